@@ -522,7 +522,7 @@ namespace CaltaTor.FlashProgrammer.RFP.CLI
             foreach (var parameters in p.ReadOptionParameters("read-view"))
             {
                 var rv = new ProjectData.ReadInfo(ParameterConverter.ToAddress(parameters[0]),
-                    ParameterConverter.ToInteger(parameters[1]));
+                    ParameterConverter.ToInteger(parameters[1]), "");
                 // The read size must be a whole number of view units, using (int)ViewSize as the
                 // unit. For example, if ViewSize casts to 4, a size of 6 is rejected. View-size is
                 // read above for exactly this reason, so that order matters.
@@ -931,7 +931,7 @@ namespace CaltaTor.FlashProgrammer.RFP.CLI
                     // through GetOption before that happens.
                     using var buff = new HexBuffer();
                     buff.LoadKey(path, type);
-                    buff.GetOption(type, out var data);
+                    buff.GetOption(type, out byte[] data);
                     return data;
                 }
 

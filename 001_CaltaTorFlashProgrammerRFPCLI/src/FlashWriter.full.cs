@@ -1,6 +1,7 @@
 using CaltaTor.FlashProgrammer.Api;
 using CaltaTor.FlashProgrammer.CommandLine;
 using CaltaTor.FlashProgrammer.DataType;
+using static CaltaTor.FlashProgrammer.RFP.CLI.CommandLine;
 
 namespace CaltaTor.FlashProgrammer.RFP.CLI;
 
@@ -727,7 +728,7 @@ internal static class FlashWriter
             flash.WriteToHexBuffer(buffer, image, ranges, flags);
             Terminal.WriteLine("Write to file: " + project.OutputImageFileName);
             FilePath.CreateFileDirectory(project.OutputImageFileName);
-            image.SaveFile(project.OutputImageFileName, FileType.Hex, SaveFileFlags.Trim);
+            image.SaveFile(project.OutputImageFileName, FileType.RenesasPartition, SaveFileFlags.Trim);
             Terminal.WriteLine();
         }
     }
@@ -1007,7 +1008,7 @@ internal static class FlashWriter
             var flag = (T)(object)value;
             // Only the first matching state name is shown, in upper case; if the option is missing
             // or nothing matches, nothing is printed and the label line stays open.
-            string[] text = [.. descriptions.Where(s => flag.HasFlag(s.Value)).Select(s => s.Key)];
+            string[] text = [.. descriptions.Where(s => flag.Equals(s.Value)).Select(s => s.Key)];
             if (text.Any())
             {
                 Terminal.WriteLine(text[0].ToUpperInvariant());

@@ -747,7 +747,7 @@ namespace CaltaTor.FlashProgrammer.RFP.CLI
         string errorMsg = null;
         // The extra description text is printed only when a localized entry exists for the error
         // code.
-        if (LocalizeMessage.TryGetErrorDescription(ex.ErrorCodeString, false, ref errorMsg))
+        if (LocalizeMessage.TryGetErrorDescription(ex.ErrorCodeString, false, out errorMsg))
         {
           Terminal.WriteLines(errorMsg.ToLines());
           Terminal.WriteLine();
