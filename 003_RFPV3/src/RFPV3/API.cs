@@ -1,5 +1,5 @@
 using CaltaTor.FlashProgrammer.Common;
-using CaltaTor.FlashProgrammer.Common.LocalizeMessage;
+using static CaltaTor.FlashProgrammer.Common.LocalizeMessage;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text;
-using Constants = RFPV3.RaltaniaBase.Constants;
+using Constants = RFPV3.Constants;
 using System.Windows.Forms;
 
 

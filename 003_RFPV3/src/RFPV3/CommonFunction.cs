@@ -27,7 +27,7 @@ namespace RFPV3
             return items;
         }
 
-        public static string CovertByteArrayToString(byte[] data)
+        public static string CovertByteArrayToString(this byte[] data)
         {
             // BitConverter writes "0A-FF"; removing the dashes gives "0AFF".
             string strHex = BitConverter.ToString(data);
@@ -35,7 +35,7 @@ namespace RFPV3
             return strHex.Replace("-", "");
         }
 
-        public static byte[] ConvertStringToByteArray(string text)
+        public static byte[] ConvertStringToByteArray(this string text)
         {
             // Only the surrounding whitespace is trimmed, and an odd length is rejected before
             // parsing; a character that is not hex throws in Convert.ToByte.

@@ -1,4 +1,4 @@
-using System;
+﻿using System;
 
 namespace RFPV3
 {
@@ -113,6 +113,13 @@ namespace RFPV3
             OPTTYPE_SIPOTPARRAY = (uint)0x0610,
             OPTTYPE_SIPSTATUSREG = (uint)0x0611,
             OPTTYPE_SIPPMR = (uint)0x0612,
+            // Option types set into a buffer (SetOption); the same numbers as OPTTYPE_*.
+            SET_OPBT = OPTTYPE_OPBT,
+            SET_OPBTEX = OPTTYPE_OPBTEX,
+            SET_ACCESSWIN = OPTTYPE_FAW,
+            RFLG_MEM_SETTING_AW = OPTTYPE_FAWFLAG,
+            SET_LOCKBIT = OPTTYPE_LOCKBIT,
+            SET_OTP = OPTTYPE_OTP,
         };
 
         /// <summary>
@@ -253,6 +260,8 @@ namespace RFPV3
             Command = 0,
             /// <summary> ID authentication </summary>
             IDAuthen = 1,
+            Full = 2,
+            AlwaysAuthen = 3,
         };
 
         /// <summary> Device type </summary>
@@ -305,6 +314,8 @@ namespace RFPV3
             COMMTYPE_E2L = 13,
             /// <summary> J-Link </summary>
             COMMTYPE_JLINK = 100,
+            COMMTYPE_FP5 = 20,
+            COMMTYPE_SKIP = 0xFFFF,
         };
 
         /// <summary>	Tool connect mode </summary>
@@ -331,6 +342,11 @@ namespace RFPV3
             IFTYPE_FINE = (5),
             /// <summary> SW-DP </summary>
             IFTYPE_SWD = (10),
+            // The UART interface as the device list filters it (RL78 with an emulator, other
+            // families through a COM port).
+            IFTYPE_UART = IFTYPE_UART1,
+            IFTYPE_C_API = IFTYPE_UART1,
+            IFTYPE_SPI_BC = (13),
         };
 
         /// <summary> Reset signal type </summary>
@@ -560,6 +576,7 @@ namespace RFPV3
             EraseAll,
             /// <summary> Erase chip </summary>
             EraseChip,
+            EraseRange,
         };
 
         /// <summary> Flash status type </summary>
@@ -662,6 +679,32 @@ namespace RFPV3
             PROTECT_AL2 = 0x00200000,
             PROTECT_AL1 = 0x00400000,
             PROTECT_LCKBOOT = 0x00100000,
+            // Option types of the security settings set into a buffer (SetOption, with
+            // AL_ProtectOption); the same numbers as OPTTYPE_*.
+            RFLG_MEM_SETTING_SETIDCODE = OptionDataType.OPTTYPE_ID,
+            RFLG_MEM_SETTING_CODEFLASH_PWD = OptionDataType.OPTTYPE_CFPW,
+            RFLG_MEM_SETTING_DATAFLASH_PWD = OptionDataType.OPTTYPE_DFPW,
+            RFLG_MEM_SETTING_STATE = OptionDataType.OPTTYPE_DLM,
+            RFLG_MEM_SETTING_BOUNDARY = OptionDataType.OPTTYPE_BOUNDARY,
+            RFLG_MEM_KEY_SECKEY = OptionDataType.OPTTYPE_SECKEY,
+            RFLG_MEM_KEY_NONSECKEY = OptionDataType.OPTTYPE_NONSECKEY,
+            RFLG_MEM_KEY_USER = OptionDataType.OPTTYPE_RMAKEY,
+            RFLG_MEM_SETTING_SECURITY = OptionDataType.OPTTYPE_SECURITY,
+            RFLG_MEM_SETTING_RP = OptionDataType.OPTTYPE_READPROTECTION,
+            RFLG_MEM_SETTING_RP_WREN = OptionDataType.OPTTYPE_READPROTECTIONFLAG,
+            RFLG_MEM_SETTING_EXTRAOPTION = OptionDataType.OPTTYPE_EXTRAOPTION,
+            RFLG_MEM_SETTING_EXTRAOPTION_WREN = OptionDataType.OPTTYPE_EXTRAOPTIONFLAG,
+            RFLG_MEM_LOCKBIT_OPTION = OptionDataType.OPTTYPE_LOCKBITOPT,
+            RFLG_MEM_SETTING_ANTI_ROLLBACK_CONFIG = OptionDataType.OPTTYPE_ARCCONFIG,
+            RFLG_MEM_SETTING_BTBLS = OptionDataType.OPTTYPE_BTBLS,
+            RFLG_MEM_SETTING_BTBLS_WREN = OptionDataType.OPTTYPE_BTBLSFLAG,
+            RFLG_MEM_OEMROOTKEY_PROTECT = OptionDataType.OPTTYPE_OEMROOTKEYFLAG,
+            RFLG_MEM_DLM_KEY_CERTIFICATE = OptionDataType.OPTTYPE_KEYCERT,
+            RFLG_MEM_DLM_CODE_CERTIFICATE = OptionDataType.OPTTYPE_CODECERT,
+            RFLG_MEM_SYNC_PURSUANCE = OptionDataType.OPTTYPE_CPUFLAG,
+            RFLG_MEM_SETTING_SFLSH_OTP = OptionDataType.OPTTYPE_SIPOTPARRAY,
+            RFLG_MEM_SETTING_SFLSH_STSREG = OptionDataType.OPTTYPE_SIPSTATUSREG,
+            RFLG_MEM_SETTING_SFLSH_PMR = OptionDataType.OPTTYPE_SIPPMR,
         };
 
         /// <summary>
@@ -675,6 +718,269 @@ namespace RFPV3
             /// </summary>
             None = 0,
             Protection = 0x01,
+            RFLG_MEM_OEMROOTKEY_PROTECT = Protection,
+        }
+
+            // Option type groups OR-ed with the option type of a buffer option (the native numbers
+        // are the OPTTYPE_* values themselves).
+        public const uint AL_AreaOption = 0x00000000;
+        public const uint AL_ProtectOption = 0x00000000;
+
+        public const string EMPTY_STR = "";
+        public const string TOOL_AUTOSELECT = "Tool_AutoSelect";
+        public const int MAX_OPTION_BYTE_ARRAY = 16;
+        public const int DEF_MAX_SUPPORT_CLOCK = 8;
+        public const int DEF_MAX_CPUCLOCK_RATIOS = 32;
+        public const int DEF_MAX_ARRAY_NUM_BR = 32;
+
+        // Protocol numbers reported by RFP_GetDeviceInfo(DEVINFO_PROTOCOL) (TypeCodeRFP PROT_*).
+        public const uint RFLG_DEVICE_PROT_TYPE_78K0R = 0x50;
+        public const uint RFLG_DEVICE_PROT_TYPE_RL78S3 = TypeCodeRFP.PROT_RL78_C;
+        public const uint RFLG_DEVICE_PROT_TYPE_RV40FA = TypeCodeRFP.PROT_RV40F_A;
+        public const uint RFLG_DEVICE_PROT_TYPE_RV40FB = TypeCodeRFP.PROT_RV40F_B;
+        public const uint RFLG_DEVICE_PROT_TYPE_RX_GENERIC = TypeCodeRFP.PROT_GENERIC;
+        public const uint RFLG_DEVICE_PROT_TYPE_RH850_E2X = TypeCodeRFP.PROT_RH850_2B;
+        public const uint RFLG_DEVICE_PROT_TYPE_RH850_U2A_U2B = TypeCodeRFP.PROT_RH850_2C;
+        public const uint RFLG_DEVICE_PROT_TYPE_RH850_U2C = 33;
+        public const uint RFLG_DEVICE_PROT_TYPE_RH850_EPF = 34;
+        public const uint RFLG_DEVICE_PROT_TYPE_RA8T1 = TypeCodeRFP.PROT_RA8_A;
+        public const uint RFLG_DEVICE_PROT_TYPE_RCR_L1A_A = TypeCodeRFP.PROT_RCAR_U5L;
+        public const uint RFLG_DEVICE_PROT_TYPE_SWDFLASHWRITER = TypeCodeRFP.PROT_SWD_A;
+        public const uint RFLG_DEVICE_PROT_TYPE_DA = TypeCodeRFP.PROT_DA;
+
+        // id_type codes handed to the query callback (TypeCodeRFP SECTYPE_*).
+        public const uint RFLG_FUNC_UINITCODE_PROT_ADD_ID_CODE = TypeCodeRFP.SECTYPE_ID;
+        public const uint RFLG_FUNC_UINITCODE_PROT_ADD_FLASH_PASS = TypeCodeRFP.SECTYPE_CFPW;
+        public const uint RFLG_FUNC_UINITCODE_PROT_ADD_EEPFLASH_PASS = TypeCodeRFP.SECTYPE_DFPW;
+        public const uint RFLG_FUNC_UINITCODE_PROT_ADD_RH_OCD_ID = TypeCodeRFP.SECTYPE_OCDID;
+        public const uint RFLG_FUNC_UINITCODE_PROT_ADD_RH_EEPFLASH_ID = TypeCodeRFP.SECTYPE_DATAFLASHID;
+        public const uint RFLG_FUNC_UINITCODE_PROT_ADD_RH_CTEST_ID = TypeCodeRFP.SECTYPE_CTESTID;
+        public const uint RFLG_FUNC_UINITCODE_PROT_ADD_RH_RHSIF_ID = TypeCodeRFP.SECTYPE_RHSIFID;
+        public const uint RFLG_FUNC_UINITCODE_PROT_ADD_RH_CUSTOMER_ID = TypeCodeRFP.SECTYPE_CUSTOMERID;
+        public const uint RFLG_FUNC_UINITCODE_PROT_ADD_RH_CUSTOMER_ID_B = TypeCodeRFP.SECTYPE_CUSTOMERIDB;
+        public const uint RFLG_FUNC_UINITCODE_PROT_ADD_RH_CUSTOMER_ID_C = TypeCodeRFP.SECTYPE_CUSTOMERIDC;
+        public const uint RFLG_FUNC_UINITCODE_SET_AUTHKEY_SECDBG = TypeCodeRFP.SECTYPE_SECKEY;
+        public const uint RFLG_FUNC_UINITCODE_SET_AUTHKEY_NONSECDBG = TypeCodeRFP.SECTYPE_NONSECKEY;
+        public const uint RFLG_FUNC_UINITCODE_SET_AUTHKEY_RMA = TypeCodeRFP.SECTYPE_RMAKEY;
+        public const uint RFLG_FUNC_UINITCODE_SET_AUTHKEY_AL2 = TypeCodeRFP.SECTYPE_AL2KEY;
+        public const uint RFLG_FUNC_UINITCODE_SET_AUTHKEY_AL1 = TypeCodeRFP.SECTYPE_AL1KEY;
+
+        // Option types read back from a buffer (the same numbers as OptionDataType).
+        public enum OptionType : uint
+        {
+            OPT_OPBT = TypeCodeRFP.OPTTYPE_OPBT,
+            OPT_OPBTEX = TypeCodeRFP.OPTTYPE_OPBTEX,
+            OPT_FAW = TypeCodeRFP.OPTTYPE_FAW,
+            OPT_FAWCTRL = TypeCodeRFP.OPTTYPE_FAWFLAG,
+            OPT_IDCODE = TypeCodeRFP.OPTTYPE_ID,
+            OPT_PW_CODE = TypeCodeRFP.OPTTYPE_CFPW,
+            OPT_PW_DATA = TypeCodeRFP.OPTTYPE_DFPW,
+            OPT_LOCK = TypeCodeRFP.OPTTYPE_LOCKBIT,
+            OPT_OTP = TypeCodeRFP.OPTTYPE_OTP,
+            OPT_LCST = TypeCodeRFP.OPTTYPE_DLM,
+            OPT_BNYBL = TypeCodeRFP.OPTTYPE_BOUNDARY,
+            OPT_ICUS2ND = TypeCodeRFP.OPTTYPE_SECURITY,
+            OPT_PRGRP = TypeCodeRFP.OPTTYPE_READPROTECTIONFLAG,
+            OPT_LOCKREG = TypeCodeRFP.OPTTYPE_LOCKBITOPT,
+            OPT_AROL = TypeCodeRFP.OPTTYPE_ARCCONFIG,
+            OPT_BTBLS = TypeCodeRFP.OPTTYPE_BTBLS,
+            OPT_BTBLSCTRL = TypeCodeRFP.OPTTYPE_BTBLSFLAG,
+            OPT_CPU_FLG = TypeCodeRFP.OPTTYPE_CPUFLAG,
+        }
+
+        public enum DeviceOptionDataType : uint
+        {
+            DOPT_LOCK = TypeCodeRFP.OPTTYPE_LOCKBIT,
+            DOPT_OTP = TypeCodeRFP.OPTTYPE_OTP,
+        }
+
+        public enum GET_DeviceInfoType : uint
+        {
+            RFI_GET_AREA_NUM = TypeCodeRFP.DEVINFO_AREANUM,
+            RFI_GET_ID_SIZE = TypeCodeRFP.DEVINFO_IDSIZE,
+            RFI_GET_PW_SIZE = TypeCodeRFP.DEVINFO_PWSIZE,
+            RFI_GET_OPBT_SIZE = TypeCodeRFP.DEVINFO_OPBTSIZE,
+            RFI_GET_OPBTEX_SIZE = TypeCodeRFP.DEVINFO_OPBTEXSIZE,
+            RFI_GET_INJECTION_SIZE = TypeCodeRFP.DEVINFO_AUTHKEYSIZE,
+            RFI_GET_SUPPORT_OPTION = TypeCodeRFP.DEVINFO_SUPPORT_OPT,
+            RFI_GET_SECURITY_ID = TypeCodeRFP.DEVINFO_SUPPORT_CHKSUM,
+            RFI_GET_SUPPORT_ICUS = TypeCodeRFP.DEVINFO_SUPPORT_ICUS,
+            RFI_GET_SUPPORT_ENDIAN = TypeCodeRFP.DEVINFO_SUPPORT_BIENDIAN,
+            RFI_GET_SUPPORT_FAW = TypeCodeRFP.DEVINFO_SUPPORT_FAW,
+            RFI_GET_SUPPORT_TM = TypeCodeRFP.DEVINFO_SUPPORT_TM,
+            RFI_GET_SUPPORT_GENERIC_AWPR = TypeCodeRFP.DEVINFO_SUPPORT_AWPR,
+            RFI_GET_SUPPORT_SVR = TypeCodeRFP.DEVINFO_SUPPORT_SVR,
+            RFI_GET_SUPPORT_HEADER = TypeCodeRFP.DEVINFO_SUPPORT_HEADER,
+            RFI_GET_SUPPORT_EXTERNAL_MEMORY_AREA = TypeCodeRFP.DEVINFO_SUPPORT_EXT_MEMORY,
+            RFI_GET_HASCMD_BLANKCHECK = TypeCodeRFP.DEVINFO_CMD_BLKCHK,
+            RFI_GET_HASCMD_VERIFY = TypeCodeRFP.DEVINFO_CMD_VRFDEV,
+            RFI_GET_HASCMD_READ = TypeCodeRFP.DEVINFO_CMD_READ,
+            RFI_GET_SUPPORT_TZ = TypeCodeRFP.DEVINFO_TRUSTZONE,
+            RFI_GET_DEVICE_NAME = TypeCodeRFP.DEVINFO_NAME,
+            RFI_GET_PROTOCOL_VERSION = TypeCodeRFP.DEVINFO_PROTOCOL,
+        }
+
+        public enum UnlockType : uint
+        {
+            ID = TypeCodeRFP.SECTYPE_ID,
+            CFPW = TypeCodeRFP.SECTYPE_CFPW,
+            DFPW = TypeCodeRFP.SECTYPE_DFPW,
+            OID = TypeCodeRFP.SECTYPE_OCDID,
+            DID = TypeCodeRFP.SECTYPE_DATAFLASHID,
+            CTID = TypeCodeRFP.SECTYPE_CTESTID,
+            SID = TypeCodeRFP.SECTYPE_RHSIFID,
+            CIDA = TypeCodeRFP.SECTYPE_CUSTOMERID,
+            CIDB = TypeCodeRFP.SECTYPE_CUSTOMERIDB,
+            CIDC = TypeCodeRFP.SECTYPE_CUSTOMERIDC,
+            SecKey = TypeCodeRFP.SECTYPE_SECKEY,
+            NonSecKey = TypeCodeRFP.SECTYPE_NONSECKEY,
+            ROtpKey = TypeCodeRFP.SECTYPE_RMAKEY,
+            AL2AKey = TypeCodeRFP.SECTYPE_AL2KEY,
+            AL1AKey = TypeCodeRFP.SECTYPE_AL1KEY,
+        }
+
+        public enum RFI_SetInfoType : uint
+        {
+            RFP_CONNECTINFO_RHID_OCDID = TypeCodeRFP.SECTYPE_OCDID,
+            RFP_CONNECTINFO_RHID_DF_ID = TypeCodeRFP.SECTYPE_DATAFLASHID,
+            RFP_CONNECTINFO_RHID_CTEST_ID = TypeCodeRFP.SECTYPE_CTESTID,
+            RFP_CONNECTINFO_RHID_RHSIF_ID = TypeCodeRFP.SECTYPE_RHSIFID,
+            RFP_CONNECTINFO_RHID_CUSTOMERID = TypeCodeRFP.SECTYPE_CUSTOMERID,
+            RFP_CONNECTINFO_RHID_CUSTOMERID_B = TypeCodeRFP.SECTYPE_CUSTOMERIDB,
+            RFP_CONNECTINFO_RHID_CUSTOMERID_C = TypeCodeRFP.SECTYPE_CUSTOMERIDC,
+            RFP_CONNECTINFO_SECKEY = TypeCodeRFP.SECTYPE_SECKEY,
+            RFP_CONNECTINFO_NONSECKEY = TypeCodeRFP.SECTYPE_NONSECKEY,
+            RFP_CONNECTINFO_ACK_RMAKEY = TypeCodeRFP.SECTYPE_RMAKEY,
+            RFP_CONNECTINFO_AL2KEY = TypeCodeRFP.SECTYPE_AL2KEY,
+            RFP_CONNECTINFO_AL1KEY = TypeCodeRFP.SECTYPE_AL1KEY,
+        }
+
+        // Key types asked with RFP_VerifyDeviceOption (OPTTYPE_* key codes, API.LoadKeyType).
+        public enum RFP_INJECTION_STATUS : uint
+        {
+            RFP_INJECTION_STATUS_BLANKKEY = TypeCodeRFP.OPTTYPE_BLANKKEY,
+            RFP_INJECTION_STATUS_SECKEY = TypeCodeRFP.OPTTYPE_SECKEY,
+            RFP_INJECTION_STATUS_NONSECKEY = TypeCodeRFP.OPTTYPE_NONSECKEY,
+            RFP_INJECTION_STATUS_USERKEY = TypeCodeRFP.OPTTYPE_RMAKEY,
+            RFP_INJECTION_STATUS_USERKEYACK = TypeCodeRFP.OPTTYPE_RMAACKKEY,
+            RFP_INJECTION_STATUS_AL2KEY = TypeCodeRFP.OPTTYPE_AL2KEY,
+            RFP_INJECTION_STATUS_AL1KEY = TypeCodeRFP.OPTTYPE_AL1KEY,
+            RFP_INJECTION_STATUS_OEMROOTKEY_0 = TypeCodeRFP.OPTTYPE_OEMROOTKEY0,
+            RFP_INJECTION_STATUS_OEMROOTKEY_1 = TypeCodeRFP.OPTTYPE_OEMROOTKEY1,
+            RFP_INJECTION_STATUS_OEMROOTKEY_2 = TypeCodeRFP.OPTTYPE_OEMROOTKEY2,
+            RFP_INJECTION_STATUS_OEMROOTKEY_3 = TypeCodeRFP.OPTTYPE_OEMROOTKEY3,
+        }
+
+        // Bits of the security setting word (OPTTYPE_SECURITY), the PROTECT_* bits.
+        public enum OptionData : uint
+        {
+            SECURITY_SETTING_DIS_ERASE = TypeCodeRFP.PROTECT_ERASE,
+            SECURITY_SETTING_DIS_PROGRAM = TypeCodeRFP.PROTECT_WRITE,
+            SECURITY_SETTING_DIS_READ = TypeCodeRFP.PROTECT_READ,
+            SECURITY_SETTING_ID_AUTHEN = TypeCodeRFP.PROTECT_IDMODE,
+            SECURITY_SETTING_DIS_BOOTPROG = TypeCodeRFP.PROTECT_BOOTAREA,
+            SECURITY_SETTING_DIS_INIT = TypeCodeRFP.PROTECT_CHIPERASE,
+            SECURITY_SETTING_DIS_TEST = TypeCodeRFP.PROTECT_TESTMODE,
+            SECURITY_SETTING_ICUS = TypeCodeRFP.PROTECT_ICUS,
+            SECURITY_SETTING_SERIAL_PROG = TypeCodeRFP.PROTECT_CONNECT,
+            SECCURITY_SETTING_LOCK_BOOT_TRANSITION = TypeCodeRFP.PROTECT_LCKBOOT,
+            SECCURITY_SETTING_DIS_AUTHEN_AL2 = TypeCodeRFP.PROTECT_AL2,
+            SECCURITY_SETTING_DIS_AUTHEN_AL1 = TypeCodeRFP.PROTECT_AL1,
+        }
+
+        // The same bits read back (OPT_ICUS2ND).
+        [Flags]
+        public enum ICUSFlags : uint
+        {
+            DisableEraseCmd = OptionData.SECURITY_SETTING_DIS_ERASE,
+            DisableProgramCmd = OptionData.SECURITY_SETTING_DIS_PROGRAM,
+            DisableReadCmd = OptionData.SECURITY_SETTING_DIS_READ,
+            SecurityMode = OptionData.SECURITY_SETTING_ID_AUTHEN,
+            DisableBootProgram = OptionData.SECURITY_SETTING_DIS_BOOTPROG,
+            DisableIDAuth = OptionData.SECURITY_SETTING_DIS_INIT,
+            DisableTestmode = OptionData.SECURITY_SETTING_DIS_TEST,
+            SmartPkg = OptionData.SECURITY_SETTING_ICUS,
+            DisableSerialProgram = OptionData.SECURITY_SETTING_SERIAL_PROG,
+            DisableLockBootTransition = OptionData.SECCURITY_SETTING_LOCK_BOOT_TRANSITION,
+            DisableAuthenticationAL2 = OptionData.SECCURITY_SETTING_DIS_AUTHEN_AL2,
+            DisableAuthenticationAL1 = OptionData.SECCURITY_SETTING_DIS_AUTHEN_AL1,
+        }
+
+        public enum TrustZoneInjectionKeyType : uint
+        {
+            OwnerAuthPublicKey = 0x400,
+            KuFwAuthKeyPairKey = 0x401,
+            KuFwAuthKeyPairNonce = 0x402,
+            AesKey = 0x403,
+            ShaDigest = 0x404,
+        }
+
+        public enum TrustZonePKIInjectionKeyType : uint
+        {
+            NonSecurePrivateKey = 0x410,
+            NonSecureCertificate = 0x411,
+        }
+
+        public enum DRV_Type : uint
+        {
+            RFLG_DRV_SCAN_S = 1,
+            RFLG_DRV_SCAN_R = 2,
+        }
+
+        // Flags of RFP_Open.
+        public enum OpenMode : uint
+        {
+            Offline = TypeCodeRFP.RFLG_OFFLINE,
+            Query = 0x00000002,
+            EnableDebugLog = TypeCodeRFP.RFLG_ENABLEDEBUGLOG,
+        }
+
+        public enum CpuFlagType : uint
+        {
+            Enable1 = TypeCodeRFP.CPUFLAG_CHANGE_CPU1,
+            Couete = TypeCodeRFP.CPUFLAG_NOSECEX_CPU1,
+        }
+
+        public enum AWControlFlags : uint
+        {
+            Disable = TypeCodeRFP.FAW_PROTECT,
+            Inside = TypeCodeRFP.FAW_CONTROL,
+        }
+
+        public enum ProgramProtectionFlags : uint
+        {
+            Dislable = TypeCodeRFP.RP_PROTECT,
+        }
+
+        public enum BTBLSControlType : uint
+        {
+            Disable = TypeCodeRFP.BTBLS_PROTECT,
+        }
+
+        public enum WriteMode : uint
+        {
+            WithAutoErase = 0,
+        }
+
+        public enum SunapiProtocolType : uint
+        {
+            RPType2 = TypeCodeRFP.PROT_RA6E2,
+        }
+
+        public enum SpecialOperationType : uint
+        {
+            SWAS_RECOVER = TypeCodeRFP.BOOT_SWASRECOVER,
+        }
+
+        public enum RFI_SetIdCodeProtectType : uint
+        {
+            RFI_IDCODE_TYPE_AUTH = TypeCodeRFP.RQT_IDAUTH,
+        }
+
+        // Mode entry handed to RFP_ConnectEx when the connect pins are set by the user.
+        public enum EntryType : uint
+        {
+            ENTRYTYPE_SETINITIAL = TypeCodeRFP.MODEENTRY_MANUAL,
         }
 
     }

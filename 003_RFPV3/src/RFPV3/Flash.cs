@@ -2275,12 +2275,12 @@ namespace RFPV3
 
             uint api_result = API.Instance.CheckSupportedFileType(filePath.GetAbsolutePath(), out fileType);
             // Cleared whatever the outcome. On failure only the last driver message is shown.
-            API.Instance.ErrorMsgList.Clear();
+            string lastErrorMsg = GetLastErrorMsg();
             if (api_result != 0)
             {
                 if (!ignoreErrorMessage)
                 {
-                    OutputMessage(GetLastErrorMsg(), Constants.MessageMode.Error);
+                    OutputMessage(lastErrorMsg, Constants.MessageMode.Error);
                     MainForm.Instance.DisplayErrorDialog(ErrorMessageType.FileExtensionError, filePath);
                 }
                 return false;

@@ -35,8 +35,7 @@ namespace RFPV3 {
             // a call per step.
             var action = Constants.AutoProcedureActions.None;
             if (runErase) {
-                // An erase option outside the three handled cases adds no erase action, even with
-                // runErase set.
+                // The block erase (the default) erases the program/verify block ranges.
                 switch (ProjectData.Instance.OperationSettingTab.EraseOption) {
                     case Constants.EraseOptionType.EraseChip:
                         action = action | Constants.AutoProcedureActions.EraseChip;
@@ -44,6 +43,7 @@ namespace RFPV3 {
                     case Constants.EraseOptionType.EraseAll:
                         action = action | Constants.AutoProcedureActions.EraseAll;
                         break;
+                    case Constants.EraseOptionType.EraseBlock:
                     case Constants.EraseOptionType.EraseRange:
                         action = action | Constants.AutoProcedureActions.EraseRange;
                         break;

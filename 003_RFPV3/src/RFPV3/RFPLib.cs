@@ -4,7 +4,7 @@ using System.Runtime.InteropServices;
 using System.IO;
 using System.Security.Cryptography;
 using System.Xml.Serialization;
-using CUI;
+using static RFPV3.CUI;
 
 namespace RFPV3
 {

@@ -72,7 +72,7 @@ public class BlockSettingTab : UserControl
                     ChildButtonChecked(node, BlockTreeView.CurrentCell.ColumnIndex, check);
                 }
             }
-            OwnerButtonChecked(BlockTreeView.CurrentNode.Parent, BlockTreeView.CurrentCell.ColumnIndex);
+            if (BlockTreeView.CurrentNode.Parent != null) OwnerButtonChecked(BlockTreeView.CurrentNode.Parent, BlockTreeView.CurrentCell.ColumnIndex);
         }
     }
 

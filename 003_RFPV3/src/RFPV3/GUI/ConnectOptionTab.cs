@@ -211,13 +211,13 @@ namespace RFPV3.GUI {
 					return;
 				}
 
-				// The bounds are in Hz, and the message shows them in MHz, e.g. 1,000,000 to
-				// 20,000,000 gives "1.000000 - 20.000000". Cancelling keeps focus in the box.
-				if(this.Clock > ProjectData.Instance.DeviceInfo.ClockInfo.osc_max || this.Clock < ProjectData.Instance.DeviceInfo.ClockInfo.osc_min) {
+				// The bounds are in kHz (RFP_ClockInfo), and the message shows them in MHz, e.g. 1,000
+				// to 20,000 gives "1.000000 - 20.000000". Cancelling keeps focus in the box.
+				if(this.Clock > ProjectData.Instance.DeviceInfo.ClockInfo.osc_max * 1000 || this.Clock < ProjectData.Instance.DeviceInfo.ClockInfo.osc_min * 1000) {
 					string message =
-						(ProjectData.Instance.DeviceInfo.ClockInfo.osc_min / 1_000_000.0).ToString("F6")
+						(ProjectData.Instance.DeviceInfo.ClockInfo.osc_min / 1_000.0).ToString("F6")
 						+ " - "
-						+ (ProjectData.Instance.DeviceInfo.ClockInfo.osc_max / 1_000_000.0).ToString("F6")
+						+ (ProjectData.Instance.DeviceInfo.ClockInfo.osc_max / 1_000.0).ToString("F6")
 						;
 					MainForm.Instance.DisplayErrorDialog(CaltaTor.FlashProgrammer.Common.ErrorMessageType.InvalidClockRange, message);
 					e.Cancel = true;

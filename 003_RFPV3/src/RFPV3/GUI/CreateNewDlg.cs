@@ -104,6 +104,7 @@ namespace RFPV3.GUI
             // The OK button state is re-evaluated on every idle pass instead of on each text
             // change.
             Application.Idle += new EventHandler(OnUpdateOKbutton);
+            FormClosed += (s, a) => Application.Idle -= OnUpdateOKbutton;
         }
 
         private void UpdateMicrocontroller()

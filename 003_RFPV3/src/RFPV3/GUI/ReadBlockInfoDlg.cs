@@ -121,7 +121,6 @@ namespace RFPV3.GUI
                     OwnerImageChecked(parentnestNode, 4);
                     OwnerImageChecked(parentnestNode, 5);
                     OwnerImageChecked(parentnestNode, 6);
-                    OwnerImageChecked(parentnestNode, 7);
             }
 
             // Hidden columns still hold their cell values; only the display changes.

@@ -4,9 +4,9 @@ using System.ComponentModel.Design;
 
 using CaltaTor.MicomTool.ComponentModel;
 
-using RFPV3.GUI.Controls;
 
-using RFPV3.Constants;
+
+using static RFPV3.Constants;
 
 using System.Collections;
 

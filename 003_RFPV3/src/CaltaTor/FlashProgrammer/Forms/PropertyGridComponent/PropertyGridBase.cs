@@ -7,7 +7,7 @@ using System.ComponentModel;
 
 using CaltaTor.MicomTool.ComponentModel;
 
-using RFPV3.GUI.Forms;
+
 using RFPV3.GUI.PropertyGridComponent;
 using System;
 

@@ -1,0 +1,427 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Drawing;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using AdvancedDataGridView;
+using CaltaTor.FlashProgrammer.Common;
+using RFPV3;
+using RFPV3.GUI;
+using Xunit;
+
+namespace RFPV3Tests
+{
+    /// <summary>
+    /// The jobs of the five tabs and their dialogs, inside the main window (under Xvfb) on the
+    /// simulated device of the native stand-in. Each test leaves a screenshot in /tmp/team/.
+    /// </summary>
+    public class TabTests : IDisposable
+    {
+        private readonly TestSupport t = new TestSupport();
+        private MainForm window;
+
+        public void Dispose()
+        {
+            if (window != null)
+            {
+                window.Dispose();
+            }
+            t.Dispose();
+        }
+
+        /// <summary>Opens the project in a new main window and shows the tab holding T.</summary>
+        private T OpenTab<T>(string project) where T : Control
+        {
+            if (window != null)
+            {
+                window.Dispose();
+            }
+            TestSupport.Reset();
+            window = new MainForm();
+            window.Show();
+            Assert.True(window.OpenProject(project));
+            T tab = Find<T>(window);
+            TabControl tabs = Find<TabControl>(window);
+            tabs.SelectedTab = (TabPage)tab.Parent;
+            Application.DoEvents();
+            return tab;
+        }
+
+        private static T Find<T>(Control root) where T : Control
+        {
+            foreach (Control child in root.Controls)
+            {
+                T found = child as T ?? Find<T>(child);
+                if (found != null)
+                {
+                    return found;
+                }
+            }
+            return null;
+        }
+
+        private static T Field<T>(object owner, string name)
+        {
+            return (T)owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
+        }
+
+        /// <summary>Acts on the first form of type T shown from now on (inside its modal loop).</summary>
+        private static void WhenShown<T>(Action<T> act) where T : Form
+        {
+            System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 50 };
+            timer.Tick += (s, e) =>
+            {
+                T form = Application.OpenForms.OfType<T>().FirstOrDefault(f => f.Visible);
+                if (form != null)
+                {
+                    timer.Dispose();
+                    act(form);
+                }
+            };
+            timer.Start();
+        }
+
+        /// <summary>A left click in the middle of a grid cell, through the grid's mouse handlers.</summary>
+        private static void ClickCell(DataGridView grid, int column, int row)
+        {
+            Rectangle cell = grid.GetCellDisplayRectangle(column, row, false);
+            MouseEventArgs e = new MouseEventArgs(MouseButtons.Left, 1, cell.X + cell.Width / 2, cell.Y + cell.Height / 2, 0);
+            foreach (string handler in new[] { "OnMouseDown", "OnMouseUp", "OnMouseClick" })
+            {
+                typeof(DataGridView).GetMethod(handler, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(grid, new object[] { e });
+            }
+            Application.DoEvents();
+        }
+
+        /// <summary>Draws the control and its children (Mono's DrawToBitmap leaves children out).</summary>
+        private static void Shot(Control control, string name)
+        {
+            Application.DoEvents();
+            using (Bitmap bitmap = new Bitmap(control.Width, control.Height))
+            {
+                using (Graphics graphics = Graphics.FromImage(bitmap))
+                {
+                    Draw(control, graphics, Point.Empty);
+                }
+                bitmap.Save("/tmp/team/" + name + ".png");
+            }
+        }
+
+        private static void Draw(Control control, Graphics graphics, Point at)
+        {
+            if (!control.Visible || control.Width <= 0 || control.Height <= 0)
+            {
+                return;
+            }
+            using (Bitmap own = new Bitmap(control.Width, control.Height))
+            {
+                control.DrawToBitmap(own, new Rectangle(0, 0, control.Width, control.Height));
+                graphics.DrawImage(own, at);
+            }
+            Point origin = control.PointToScreen(Point.Empty);
+            foreach (Control child in control.Controls.Cast<Control>().Reverse())
+            {
+                Point childOrigin = child.PointToScreen(Point.Empty);
+                Draw(child, graphics, new Point(at.X + childOrigin.X - origin.X, at.Y + childOrigin.Y - origin.Y));
+            }
+        }
+
+        private byte[] ReadDevice(string project, uint address, int size)
+        {
+            string bin = t.PathOf("read.bin");
+            Assert.Equal(0, TestSupport.Run(out string output, "/console", project, "/read", "bin", address.ToString("X"), size.ToString("X"), bin));
+            return File.ReadAllBytes(bin);
+        }
+
+        /// <summary>The window's message log (message boxes go there in silent mode).</summary>
+        private string Log()
+        {
+            return Find<RichTextBox>(window).Text;
+        }
+
+        private static void WhenShown(Func<Form, bool> which, Action<Form> act)
+        {
+            System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 50 };
+            timer.Tick += (s, e) =>
+            {
+                Form form = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Visible && which(f));
+                if (form != null)
+                {
+                    timer.Dispose();
+                    act(form);
+                }
+            };
+            timer.Start();
+        }
+
+        private static void SetGridValue(PropertyGrid grid, string name, object value)
+        {
+            // What the grid does with an edited row: the row's descriptor sets the value.
+            TypeDescriptor.GetProperties(grid.SelectedObject)[name].SetValue(grid.SelectedObject, value);
+            grid.Refresh();
+        }
+
+        [Fact]
+        public void BlockSettingTab_TickedBlocksAreSavedAndProgrammedAlone()
+        {
+            string project = t.MakeProject("RA");
+            BlockSettingTab tab = OpenTab<BlockSettingTab>(project);
+            TreeGridView tree = Find<TreeGridView>(tab);
+            TreeGridNode codeFlash = tree.Nodes.First().Nodes.First();
+            codeFlash.Expand();
+            // The device row's box ticks everything (it threw before: the top row has no parent);
+            // the area's box clears its blocks; then blocks 0 and 2 are ticked.
+            ClickCell(tree, 5, 0);
+            Assert.Equal(CheckState.Checked, codeFlash.Cells[5].Value);
+            ClickCell(tree, 5, codeFlash.Index);
+            TreeGridNode[] blocks = codeFlash.Nodes.ToArray();
+            ClickCell(tree, 5, blocks[0].Index);
+            ClickCell(tree, 5, blocks[2].Index);
+            Assert.Equal(CheckState.Indeterminate, codeFlash.Cells[5].Value);
+            Assert.Equal(CheckState.Indeterminate, tree.Nodes.First().Cells[5].Value);
+            Shot(window, "tab-blocksetting");
+            Assert.True(window.SaveProject());
+
+            tab = OpenTab<BlockSettingTab>(project);
+            tree = Find<TreeGridView>(tab);
+            blocks = tree.Nodes.First().Nodes.First().Nodes.ToArray();
+            Assert.Equal(new[] { CheckState.Checked, CheckState.Unchecked, CheckState.Checked },
+                blocks.Take(3).Select(b => (CheckState)b.Cells[5].Value).ToArray());
+
+            // 24 KiB over blocks 0-2 (8 KiB each): only blocks 0 and 2 are programmed.
+            byte[] data = Enumerable.Repeat((byte)0x5A, 0x6000).ToArray();
+            Assert.True(window.AddProgramFile(t.WriteHex("three.hex", 0, data)));
+            Assert.True(window.RunOperations(Constants.OperationType.Erase, Constants.OperationType.Program, Constants.OperationType.Verify), Log());
+            byte[] device = ReadDevice(project, 0, 0x6000);
+            Assert.Equal(0x5A, device[0]);
+            Assert.Equal(0xFF, device[0x2000]);
+            Assert.Equal(0x5A, device[0x4000]);
+        }
+
+        [Fact]
+        public void ReadBlockInfoDlg_ShowsTheProgrammedBlockAsNotBlank()
+        {
+            string project = t.MakeProject("RA");
+            Assert.Equal(0, TestSupport.Run(out string output, "/console", project, "/command", "epv", "/file", t.WriteHex("one.hex", 0x2000, new byte[] { 1, 2, 3, 4 })));
+            OpenTab<BlockSettingTab>(project);
+            Image[] notBlank = null;
+            WhenShown<ReadBlockInfoDlg>(dialog =>
+            {
+                TreeGridView view = Find<TreeGridView>(dialog);
+                TreeGridNode codeFlash = view.Nodes.First().Nodes.First();
+                codeFlash.Expand();
+                notBlank = codeFlash.Nodes.Take(3).Select(b => b.Cells[4].Value as Image).ToArray();
+                Field<CheckBox>(dialog, "checkBoxNotBlank").Checked = true;
+                Shot(dialog, "dlg-readblockinfo");
+                Field<Button>(dialog, "buttonOK").PerformClick();
+            });
+            Assert.True(window.ReadBlockInfo(), Log());
+            Assert.Null(notBlank[0]);
+            Assert.NotNull(notBlank[1]);
+            Assert.Null(notBlank[2]);
+            // "Not blank" taken into the block settings: only block 1 is selected.
+            Assert.Equal(new List<int> { 1 }, ProjectData.Instance.BlockSettingTab.ListPV);
+        }
+
+        [Fact]
+        public void DeviceOptionTab_OptionSetInTheGridIsProgrammedAndReadBack()
+        {
+            string project = t.MakeProject("RH850");
+            DeviceOptionTab tab = OpenTab<DeviceOptionTab>(project);
+            PropertyGrid grid = Find<PropertyGrid>(tab);
+            SetGridValue(grid, "SetOptionByte", true);
+            SetGridValue(grid, "OPBT0", "12345678");
+            // Text that is not hex is refused: the old value stays.
+            object opbt1 = TypeDescriptor.GetProperties(grid.SelectedObject)["OPBT1"].GetValue(grid.SelectedObject);
+            SetGridValue(grid, "OPBT1", "XYZ");
+            Assert.Equal(opbt1, TypeDescriptor.GetProperties(grid.SelectedObject)["OPBT1"].GetValue(grid.SelectedObject));
+            Shot(window, "tab-deviceoption");
+            Assert.True(window.RunOperations(Constants.OperationType.Program_Option), Log());
+            Assert.Equal(0x12345678u, ProjectData.Instance.DeviceOptionTab.ListOPBT[0]);
+            Assert.True(window.SaveProject());
+
+            string read = null;
+            WhenShown(f => f.Text.StartsWith("Flash Options"), viewer =>
+            {
+                read = (string)TypeDescriptor.GetProperties(Find<PropertyGrid>(viewer).SelectedObject)["OPBT0"].GetValue(Find<PropertyGrid>(viewer).SelectedObject);
+                Shot(viewer, "dlg-readflashoptions");
+                viewer.Close();
+            });
+            Assert.True(window.ReadFlashOptions(), Log());
+            Assert.Equal("12345678", read);
+        }
+
+        /// <summary>
+        /// File - New for the RX device in the window (Create_New queries the simulated device,
+        /// which needs an input clock: SetClockDlg is answered by 'answer'), then the .rpj.
+        /// </summary>
+        private string MakeRxProject(Action<SetClockDlg> answer)
+        {
+            TestSupport.Reset();
+            window = new MainForm();
+            window.Show();
+            ProjectData data = ProjectData.Instance;
+            data.DeviceKey = "RX";
+            data.DeviceType = DeviceListFile.Instance.GetDeviceType("RX");
+            data.ProjectFile = t.PathOf("RX.rpj");
+            data.ConnectOptionTab.Tool = Constants.ToolType.COMMTYPE_E2;
+            data.ConnectOptionTab.ToolInterface = Constants.ToolInterfaceType.IFTYPE_FINE;
+            data.ConnectOptionTab.ToolNum = Constants.TOOL_AUTOSELECT;
+            WhenShown(answer);
+            window.StartFlashThread(new List<Constants.OperationType> { Constants.OperationType.Create_New });
+            Assert.True(Environment.ExitCode == 0, Log());
+            Assert.True(XML.Instance.CreateProjectFile(data.ProjectFile));
+            return data.ProjectFile;
+        }
+
+        private static void AnswerClock(SetClockDlg dialog, string megahertz)
+        {
+            Field<TextBox>(dialog, "textBoxFrequency").Text = megahertz;
+            Field<Button>(dialog, "buttonOK").PerformClick();
+        }
+
+        [Fact]
+        public void SetClockDlg_AsksTheInputClockAtNewProjectAndRefusesOneOutOfRange()
+        {
+            MakeRxProject(dialog =>
+            {
+                Shot(dialog, "dlg-setclock");
+                // Message boxes go to the log while silent: 30 MHz is outside 8-24 MHz.
+                CUI.Instance.IsSilentMode = true;
+                AnswerClock(dialog, "30");
+                CUI.Instance.IsSilentMode = false;
+                Assert.True(dialog.Visible);
+                AnswerClock(dialog, "12.5");
+            });
+            Assert.Contains("8.000000 - 24.000000", Log());
+            Assert.Equal(12500000u, ProjectData.Instance.ConnectOptionTab.MainClock);
+        }
+
+        [Fact]
+        public void ConnectOptionTab_ClockAndToolDetailsSurviveSaveAndReopen()
+        {
+            string project = MakeRxProject(dialog => AnswerClock(dialog, "16"));
+            ConnectOptionTab tab = OpenTab<ConnectOptionTab>(project);
+            Control frequency = Field<Control>(tab, "numericTextBoxFrequency");
+            // An invalid clock shows the program's error (in the log while silent) and is not taken.
+            CUI.Instance.IsSilentMode = true;
+            frequency.Text = "abc";
+            ((TextBoxBase)frequency).Modified = true;
+            window.ValidateChildren();
+            Assert.Contains(LocalizeMessage.GetMessage(ErrorMessageType.InvalidClock, "").Title, Log());
+            frequency.Text = "20";
+            ((TextBoxBase)frequency).Modified = true;
+            window.ValidateChildren();
+            CUI.Instance.IsSilentMode = false;
+            Assert.Equal(20000000u, ProjectData.Instance.ConnectOptionTab.MainClock);
+
+            // Tool details: the simulated tool is listed and chosen, with 3.3 V power.
+            WhenShown<ToolDetailDlg>(dialog =>
+            {
+                dialog.ToolNum = "SIM00001";
+                dialog.ToolPower = 33;
+                Application.RaiseIdle(EventArgs.Empty);
+                Shot(dialog, "dlg-tooldetail");
+                Field<Button>(dialog, "buttonOK").PerformClick();
+            });
+            Field<Button>(tab, "buttonToolDetail").PerformClick();
+            Assert.Equal("SIM00001", ProjectData.Instance.ConnectOptionTab.ToolNum);
+            Shot(window, "tab-connectoption");
+            Assert.True(window.SaveProject());
+
+            tab = OpenTab<ConnectOptionTab>(project);
+            Assert.Equal("20.000000", Field<Control>(tab, "numericTextBoxFrequency").Text);
+            Assert.Equal(33u, ProjectData.Instance.ConnectOptionTab.ToolPower);
+            Assert.Contains("SIM00001", Field<Label>(tab, "labelToolDetail").Text);
+        }
+
+        [Fact]
+        public void UniqueCodeTab_TwoProgramRunsWriteTwoCodes()
+        {
+            string project = t.MakeProject("RH850");
+            string ucp = t.PathOf("codes.ucp");
+            File.WriteAllLines(ucp, new[] { "# serial numbers", "1,00000100,A1A2A3A4,serial 1", "2,00000100,B1B2B3B4,serial 2", "3,00000100,C1C2C3C4,serial 3" });
+            UniqueCodeTab tab = OpenTab<UniqueCodeTab>(project);
+            Field<CheckBox>(tab, "checkBoxEnable").Checked = true;
+            // What Browse does with the chosen file.
+            ProjectData.Instance.UniqueCodeTab.CodeFile = Utility.TryGetProjectRelativePath(ucp);
+            tab.InitializeIndex();
+            tab.LoadData();
+            Assert.Equal("1", Field<Control>(tab, "textBoxNextIndex").Text);
+            Assert.Equal("3", Field<Control>(tab, "textBoxFinalIndex").Text);
+            Shot(window, "tab-uniquecode");
+            Assert.True(window.AddProgramFile(t.WriteHex("app.hex", 0, new byte[] { 0x10, 0x20, 0x30, 0x40 })));
+
+            Assert.True(window.RunOperations(Constants.OperationType.Erase, Constants.OperationType.Program, Constants.OperationType.Verify), Log());
+            Assert.Equal(new byte[] { 0xA1, 0xA2, 0xA3, 0xA4 }, ReadDevice(project, 0x100, 4));
+            Assert.True(window.RunOperations(Constants.OperationType.Erase, Constants.OperationType.Program, Constants.OperationType.Verify), Log());
+            Assert.Equal(new byte[] { 0xB1, 0xB2, 0xB3, 0xB4 }, ReadDevice(project, 0x100, 4));
+            Assert.Equal("3", Field<Control>(tab, "textBoxNextIndex").Text);
+        }
+
+        [Fact]
+        public void ExternalMemoryTab_ChosenLoaderIsShownAndItsAreaJoinsTheBlockSettings()
+        {
+            string project = t.MakeProject("RA");
+            ExternalMemoryTab tab = OpenTab<ExternalMemoryTab>(project);
+            ComboBox loaders = Field<ComboBox>(tab, "comboBoxSelectTarget");
+            Assert.NotEmpty(loaders.Items);
+            Field<CheckBox>(tab, "checkBoxEnableExternalMemorySettings").Checked = true;
+            Assert.NotEqual("-", Field<Label>(tab, "labelExternalDeviceNameValue").Text);
+            Shot(window, "tab-externalmemory");
+            Assert.True(window.SaveProject());
+
+            OpenTab<ExternalMemoryTab>(project);
+            Assert.Equal(loaders.Items[0], ProjectData.Instance.ExternalMemoryTab.SelectedTargetName);
+            BlockSettingTab blocks = OpenTab<BlockSettingTab>(project);
+            Assert.Contains(Find<TreeGridView>(blocks).Nodes.First().Nodes, area => (string)area.Cells[0].Value == "External Flash 1");
+        }
+
+        [Fact]
+        public void IDCodeAndPwdDlg_AnswersTheDevicesIDCodeQuery()
+        {
+            string project = t.MakeProject("RH850");
+            string id = string.Concat(Enumerable.Range(1, 32).Select(i => i.ToString("X2")));
+            DeviceOptionTab options = OpenTab<DeviceOptionTab>(project);
+            PropertyGrid grid = Find<PropertyGrid>(options);
+            SetGridValue(grid, "SetSecurityCode", true);
+            SetGridValue(grid, "IDCode", id);
+            Assert.True(window.RunOperations(Constants.OperationType.Program_Option), Log());
+            Assert.True(window.SaveProject());
+
+            // The next connection asks for the ID code: a short value is refused with the
+            // program's error, then the right one is given and kept for later connections.
+            WhenShown<RFPV3.GUI.IDandPwdDlgComponent.IDCodeAndPwdDlg>(dialog =>
+            {
+                Shot(dialog, "dlg-idcodeandpwd");
+                CUI.Instance.IsSilentMode = true;
+                dialog.Value = "1234";
+                Field<Button>(dialog, "buttonOK").PerformClick();
+                CUI.Instance.IsSilentMode = false;
+                Assert.True(dialog.Visible);
+                dialog.Value = id;
+                dialog.AutoAuthen = true;
+                Field<Button>(dialog, "buttonOK").PerformClick();
+            });
+            Assert.True(window.RunOperations(Constants.OperationType.Signature), Log());
+            Assert.Contains(LocalizeMessage.GetMessage(ErrorMessageType.INVALID_INPUT_ERROR, "").Title, Log());
+            Assert.Equal(id, ProjectData.Instance.ConnectOptionTab.IdCodeAuthen);
+
+            // The connect tab's ID code settings show it.
+            ConnectOptionTab connect = OpenTab<ConnectOptionTab>(project);
+            object shown = null;
+            WhenShown<IDCodeSettingDlg>(dialog =>
+            {
+                object holder = Find<PropertyGrid>(dialog).SelectedObject;
+                shown = TypeDescriptor.GetProperties(holder)["IDCode"].GetValue(holder);
+                Shot(dialog, "dlg-idcodesetting");
+                dialog.Close();
+            });
+            Field<Button>(connect, "buttonIdCode").PerformClick();
+            Assert.Equal(id, shown);
+        }
+    }
+}
