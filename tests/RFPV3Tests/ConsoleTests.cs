@@ -36,6 +36,8 @@ namespace RFPV3Tests
             string project = t.MakeProject("RH850");
             string hex = t.WriteHex("data.hex", 0, Data);
             string output = TestSupport.Expect(0, "/console", project, "/command", "epv", "/file", hex);
+            Assert.Contains("Erasing...", output);
+            Assert.Contains("Verifying...", output);
             Assert.Contains("Operation completed.", output);
         }
 

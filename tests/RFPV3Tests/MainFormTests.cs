@@ -20,15 +20,40 @@ namespace RFPV3Tests
         private readonly TestSupport t = new TestSupport();
         private MainForm form;
 
+        private readonly List<string> unexpected = new List<string>();
+        private Timer watchdog;
+
         public void Dispose()
         {
+            watchdog?.Dispose();
             form?.Close();
             form?.Dispose();
             t.Dispose();
+            Assert.True(unexpected.Count == 0, string.Join("\n", unexpected));
         }
 
         private MainForm Window(string project = null)
         {
+            // A modal dialog no step answers is noted and closed, so that a test fails instead of
+            // waiting for it.
+            Dictionary<Form, DateTime> seen = new Dictionary<Form, DateTime>();
+            watchdog = watchdog ?? new Timer { Interval = 1000, Enabled = true };
+            watchdog.Tick += (s, e) =>
+            {
+                foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f.Visible && f.Modal).ToList())
+                {
+                    if (!seen.ContainsKey(f))
+                    {
+                        seen[f] = DateTime.Now;
+                    }
+                    else if ((DateTime.Now - seen[f]).TotalSeconds > 8)
+                    {
+                        unexpected.Add(f.Text + ": " + string.Join(" ", f.GetType().GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+                            .Where(x => x.FieldType == typeof(string)).Select(x => x.GetValue(f))));
+                        f.Close();
+                    }
+                }
+            };
             form = new MainForm();
             form.Show();
             Application.DoEvents();
@@ -111,7 +136,7 @@ namespace RFPV3Tests
         {
             Window();
             NewProject(device);
-            string hex = t.WriteHex("data.hex", 0, Data);
+            string hex = t.PathOf(t.WriteHex("data.hex", 0, Data));
             Drive<FileAddressDlg>(() => form.AddProgramFile(hex), d => Click(d, "buttonOK"));
             for (int i = 0; i < 3; i++)
             {
@@ -174,7 +199,7 @@ namespace RFPV3Tests
         {
             Window();
             NewProject("RX");
-            string hex = t.WriteHex("code.hex", 0, Data);
+            string hex = t.PathOf(t.WriteHex("code.hex", 0, Data));
             string bin = t.PathOf("code.bin");
             File.WriteAllBytes(bin, Data);
 
@@ -188,7 +213,7 @@ namespace RFPV3Tests
                 });
 
             List<ProjectData.ProgramFileInfo> files = ProjectData.Instance.OperationTab.ProgramFiles;
-            Assert.Equal(new[] { RfpFileType.IHEX, RfpFileType.BINARY }, files.Select(f => f.FileType));
+            Assert.Equal(new[] { RfpFileType.IHEX, RfpFileType.BINARY }, files.Select(f => f.FileType).ToArray());
             Assert.Equal(0xFFFE0000u, files[1].Address);
             Assert.Equal(2, form.listBoxProgramFiles.Items.Count);
         }
@@ -197,11 +222,16 @@ namespace RFPV3Tests
         public void Start_RunsEraseProgramVerifyWithProgress()
         {
             ProgramProject("RA");
-            Drive<ProgressDlg>(() => form.buttonStart.PerformClick(), d => { });
+            bool progress = false;
+            ProgressDlg.Instance.VisibleChanged += (s, e) => progress |= ProgressDlg.Instance.Visible;
+            form.buttonStart.PerformClick();
 
             string log = form.richTextBoxLog.Text;
+            Assert.True(progress);
             Assert.Equal(0, Environment.ExitCode);
-            Assert.Contains("Operation completed.", log);
+            int erase = log.LastIndexOf("Erasing..."), program = log.LastIndexOf("Programming..."), verify = log.LastIndexOf("Verifying...");
+            Assert.True(0 < erase && erase < program && program < verify, log);
+            Assert.EndsWith("Operation completed.\n", log);
         }
 
         [Fact]

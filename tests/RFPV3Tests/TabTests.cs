@@ -129,11 +129,18 @@ namespace RFPV3Tests
             }
         }
 
+        /// <summary>Adds a HEX program file on the operation page, keeping offset 0 in FileAddressDlg.</summary>
+        private void AddProgramFile(string path)
+        {
+            WhenShown<FileAddressDlg>(dialog => Field<Button>(dialog, "buttonOK").PerformClick());
+            Assert.True(window.AddProgramFile(path));
+        }
+
         private byte[] ReadDevice(string project, uint address, int size)
         {
-            string bin = t.PathOf("read.bin");
-            Assert.Equal(0, TestSupport.Run(out string output, "/console", project, "/read", "bin", address.ToString("X"), size.ToString("X"), bin));
-            return File.ReadAllBytes(bin);
+            int exitCode = TestSupport.Run(out string output, "/console", project, "/read", "bin", address.ToString("X"), size.ToString(), "read.bin");
+            Assert.True(exitCode == 0, output);
+            return File.ReadAllBytes(t.PathOf("read.bin"));
         }
 
         /// <summary>The window's message log (message boxes go there in silent mode).</summary>
@@ -157,11 +164,31 @@ namespace RFPV3Tests
             timer.Start();
         }
 
+        /// <summary>The descriptor of the grid's row for a property (what the grid edits it through).</summary>
+        private static PropertyDescriptor Row(PropertyGrid grid, string name)
+        {
+            GridItem root = grid.SelectedGridItem;
+            while (root.Parent != null)
+            {
+                root = root.Parent;
+            }
+            return Rows(root).First(item => item.PropertyDescriptor != null && item.PropertyDescriptor.Name == name).PropertyDescriptor;
+        }
+
+        private static IEnumerable<GridItem> Rows(GridItem item)
+        {
+            return new[] { item }.Concat(item.GridItems.Cast<GridItem>().SelectMany(Rows));
+        }
+
         private static void SetGridValue(PropertyGrid grid, string name, object value)
         {
-            // What the grid does with an edited row: the row's descriptor sets the value.
-            TypeDescriptor.GetProperties(grid.SelectedObject)[name].SetValue(grid.SelectedObject, value);
+            Row(grid, name).SetValue(grid.SelectedObject, value);
             grid.Refresh();
+        }
+
+        private static object GridValue(PropertyGrid grid, string name)
+        {
+            return Row(grid, name).GetValue(grid.SelectedObject);
         }
 
         [Fact]
@@ -193,7 +220,7 @@ namespace RFPV3Tests
 
             // 24 KiB over blocks 0-2 (8 KiB each): only blocks 0 and 2 are programmed.
             byte[] data = Enumerable.Repeat((byte)0x5A, 0x6000).ToArray();
-            Assert.True(window.AddProgramFile(t.WriteHex("three.hex", 0, data)));
+            AddProgramFile(t.WriteHex("three.hex", 0, data));
             Assert.True(window.RunOperations(Constants.OperationType.Erase, Constants.OperationType.Program, Constants.OperationType.Verify), Log());
             byte[] device = ReadDevice(project, 0, 0x6000);
             Assert.Equal(0x5A, device[0]);
@@ -205,7 +232,8 @@ namespace RFPV3Tests
         public void ReadBlockInfoDlg_ShowsTheProgrammedBlockAsNotBlank()
         {
             string project = t.MakeProject("RA");
-            Assert.Equal(0, TestSupport.Run(out string output, "/console", project, "/command", "epv", "/file", t.WriteHex("one.hex", 0x2000, new byte[] { 1, 2, 3, 4 })));
+            t.WriteHex("one.hex", 0x2000, new byte[] { 1, 2, 3, 4 });
+            Assert.Equal(0, TestSupport.Run(out string output, "/console", project, "/command", "epv", "/file", "one.hex"));
             OpenTab<BlockSettingTab>(project);
             Image[] notBlank = null;
             WhenShown<ReadBlockInfoDlg>(dialog =>
@@ -235,9 +263,9 @@ namespace RFPV3Tests
             SetGridValue(grid, "SetOptionByte", true);
             SetGridValue(grid, "OPBT0", "12345678");
             // Text that is not hex is refused: the old value stays.
-            object opbt1 = TypeDescriptor.GetProperties(grid.SelectedObject)["OPBT1"].GetValue(grid.SelectedObject);
+            object opbt1 = GridValue(grid, "OPBT1");
             SetGridValue(grid, "OPBT1", "XYZ");
-            Assert.Equal(opbt1, TypeDescriptor.GetProperties(grid.SelectedObject)["OPBT1"].GetValue(grid.SelectedObject));
+            Assert.Equal(opbt1, GridValue(grid, "OPBT1"));
             Shot(window, "tab-deviceoption");
             Assert.True(window.RunOperations(Constants.OperationType.Program_Option), Log());
             Assert.Equal(0x12345678u, ProjectData.Instance.DeviceOptionTab.ListOPBT[0]);
@@ -246,7 +274,7 @@ namespace RFPV3Tests
             string read = null;
             WhenShown(f => f.Text.StartsWith("Flash Options"), viewer =>
             {
-                read = (string)TypeDescriptor.GetProperties(Find<PropertyGrid>(viewer).SelectedObject)["OPBT0"].GetValue(Find<PropertyGrid>(viewer).SelectedObject);
+                read = (string)GridValue(Find<PropertyGrid>(viewer), "OPBT0");
                 Shot(viewer, "dlg-readflashoptions");
                 viewer.Close();
             });
@@ -353,7 +381,7 @@ namespace RFPV3Tests
             Assert.Equal("1", Field<Control>(tab, "textBoxNextIndex").Text);
             Assert.Equal("3", Field<Control>(tab, "textBoxFinalIndex").Text);
             Shot(window, "tab-uniquecode");
-            Assert.True(window.AddProgramFile(t.WriteHex("app.hex", 0, new byte[] { 0x10, 0x20, 0x30, 0x40 })));
+            AddProgramFile(t.WriteHex("app.hex", 0, new byte[] { 0x10, 0x20, 0x30, 0x40 }));
 
             Assert.True(window.RunOperations(Constants.OperationType.Erase, Constants.OperationType.Program, Constants.OperationType.Verify), Log());
             Assert.Equal(new byte[] { 0xA1, 0xA2, 0xA3, 0xA4 }, ReadDevice(project, 0x100, 4));
@@ -415,8 +443,7 @@ namespace RFPV3Tests
             object shown = null;
             WhenShown<IDCodeSettingDlg>(dialog =>
             {
-                object holder = Find<PropertyGrid>(dialog).SelectedObject;
-                shown = TypeDescriptor.GetProperties(holder)["IDCode"].GetValue(holder);
+                shown = GridValue(Find<PropertyGrid>(dialog), "IDCode");
                 Shot(dialog, "dlg-idcodesetting");
                 dialog.Close();
             });

@@ -127,7 +127,6 @@ namespace RFPV3
         {
             CUI cui = CUI.Instance;
             ProjectData.Instance.Initialize();
-            TempData.Instance.Initialize();
             ProjectData.Instance.ProjectFile = cui.ProjectPath;
             XML.LoadResult result = XML.Instance.LoadProjectFile(cui.ProjectPath);
             if (result != XML.LoadResult.OK)
