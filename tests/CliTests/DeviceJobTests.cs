@@ -39,7 +39,7 @@ namespace CliTests
         [Fact]
         public void SignatureShowsDeviceAndMemorySizes()
         {
-            var output = RunRA("-sig");
+            var output = RunRA("-sig", "-iomode", "manual", "-io0", "high", "-io1", "low");
 
             Assert.Contains("Tool: E2 (SIM00001)", output);
             Assert.Contains("Connected to RA_SIM", output);
@@ -134,7 +134,7 @@ namespace CliTests
             var (code, output) = TestSupport.Run("-d", "RA", "-t", "e2", "-program", "-noerase", "-file", _hex);
 
             Assert.Equal(1, code);
-            Assert.Contains("not erased (E1000011)", output);
+            Assert.Contains("not erased. (E1000011)", output);
         }
 
         [Fact]
@@ -159,6 +159,8 @@ namespace CliTests
             var (code, output) = TestSupport.Run("-d", "RA", "-t", "e2", "-blankcheck", "-blankcheck-mode", "blank");
             Assert.Equal(1, code);
             Assert.Contains("Blank check results do not match", output);
+            // A range blank check covers whole write units (128 bytes on the RA code flash).
+            Assert.Contains("0x00000000 - 0x0000007F: Not Blank", RunRA("-blankcheck", "-range", "0x10,0x10"));
 
             RunRA("-erase-chip");
             Assert.Contains("Blank", RunRA("-blankcheck", "-blankcheck-mode", "blank"));
@@ -222,12 +224,12 @@ namespace CliTests
         [Fact]
         public void DlmStateChangesAndRefusesGoingBack()
         {
-            Assert.Contains("SSD -> NSECSD", RunRA("-dlm", "nsecsd", "-use-uid"));
+            Assert.Contains("CM -> NSECSD", RunRA("-dlm", "nsecsd", "-use-uid"));
 
             var (code, output) = TestSupport.Run("-d", "RA", "-t", "e2", "-dlm", "cm");
 
             Assert.Equal(1, code);
-            Assert.Contains("cannot change from state NSECSD to CM (E3000902)", output);
+            Assert.Contains("cannot change from state NSECSD to CM. (E3000902)", output);
         }
 
         [Fact]

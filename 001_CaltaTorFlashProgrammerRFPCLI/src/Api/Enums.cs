@@ -5,9 +5,7 @@ namespace CaltaTor.FlashProgrammer.Api
     /// </summary>
     public enum ApiErrorCode : uint
     {
-        None = 0x00000000,
         ApiUserCancel = 0xE3000001,
-        ApiAreaOver = 0xE3000109,
     }
 
     /// <summary>
@@ -15,7 +13,6 @@ namespace CaltaTor.FlashProgrammer.Api
     /// </summary>
     public enum ApiWarningCode : uint
     {
-        None = 0,
         UserBootAreaAuthenticationError = 0x83000001,
         CodeFlashPasswordAuthenticationError = 0x83000002,
         DataFlashPasswordAuthenticationError = 0x83000003,
@@ -125,8 +122,6 @@ namespace CaltaTor.FlashProgrammer.Api
     public enum AutoProcedureActions : uint
     {
         None = 0,
-        EraseChip = 0x0001,
-        EraseAll = 0x0002,
         Erase = 0x0004,
         Program = 0x0010,
         Verify = 0x0020,

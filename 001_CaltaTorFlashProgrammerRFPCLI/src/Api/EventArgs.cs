@@ -35,25 +35,17 @@ namespace CaltaTor.FlashProgrammer.Api
     /// <summary>A step of the library begins.</summary>
     public class FlashBeginEventArgs : EventArgs
     {
-        internal FlashBeginEventArgs(EventProcessType process, bool cancelable)
+        internal FlashBeginEventArgs(EventProcessType process)
         {
             Process = process;
-            IsCancelable = cancelable;
         }
 
         public EventProcessType Process { get; }
-        public bool IsCancelable { get; }
     }
 
     /// <summary>A step of the library ends.</summary>
     public class FlashEndEventArgs : EventArgs
     {
-        internal FlashEndEventArgs(EventProcessType process)
-        {
-            Process = process;
-        }
-
-        public EventProcessType Process { get; }
     }
 
     /// <summary>A notice from the library (authentication results).</summary>

@@ -28,7 +28,6 @@ namespace CaltaTor.FlashProgrammer.Api
         private const uint DriverReceive = 2;
 
         // Device information items (RFP_GetDeviceInfo / RFP_GetDeviceString)
-        private const uint DevInfoIdSize = 3;
         private const uint DevInfoSupportOption = 10;
         private const uint DevInfoSupportChecksum = 11;
         private const uint DevInfoSupportHeader = 18;
@@ -140,7 +139,7 @@ namespace CaltaTor.FlashProgrammer.Api
             var list = new RFP_CommListInfo[MaxCommList];
             var count = NativeMethods.RFP_GetCommList((uint)type, (uint)list.Length, list);
             return list.Take((int)Math.Min(count, (uint)list.Length))
-                       .Select(s => new CommInfo { Name = s.name ?? "", Description = s.desc_name ?? "", IsEnabled = s.enable != 0 })
+                       .Select(s => new CommInfo { Name = s.name ?? "" })
                        .ToList();
         }
 
@@ -153,7 +152,7 @@ namespace CaltaTor.FlashProgrammer.Api
 
             _deviceType = device;
             _interface = interfaceType;
-            Device = new DeviceInfo { Type = device };
+            Device = new DeviceInfo();
             _handle = NativeMethods.RFP_Open((uint)device, (uint)tool, string.IsNullOrEmpty(toolName) ? null : toolName,
                                              (uint)interfaceType, (uint)flags, _iproc, _qproc);
             ThrowCallbackException();
@@ -176,7 +175,7 @@ namespace CaltaTor.FlashProgrammer.Api
                 InterfaceName = interfaceType.ToString(),
                 Version = VersionString(status.version),
                 OldVersion = VersionString(status.version_old),
-                HasSpeed = tool == CommType.UART || interfaceType == InterfaceType.SWD || HasDefaultInitialBaudrate(),
+                HasSpeed = tool == CommType.UART || HasDefaultInitialBaudrate(),
             };
         }
 
@@ -274,8 +273,6 @@ namespace CaltaTor.FlashProgrammer.Api
             {
                 IsSetupRequired = native.setup_required != 0,
                 DefaultBaudrate = (int)native.baud_default,
-                MinBaudrate = (int)native.baud_min,
-                MaxBaudrate = (int)native.baud_max,
             };
             return list.Take((int)Math.Min(native.baud_num, (uint)list.Length)).Select(s => (int)s).ToList();
         }
@@ -290,10 +287,8 @@ namespace CaltaTor.FlashProgrammer.Api
         {
             var device = new DeviceInfo
             {
-                Type = _deviceType,
                 DeviceName = GetDeviceString(DevInfoName).TrimEnd(),
                 Protocol = GetDeviceValue(DevInfoProtocol),
-                IdSize = (int)GetDeviceValue(DevInfoIdSize),
                 HasFlashOption = GetDeviceValue(DevInfoSupportOption) != 0,
                 SupportHeader = GetDeviceValue(DevInfoSupportHeader) != 0,
                 SupportExternalMemory = GetDeviceValue(DevInfoSupportExternalMemory) != 0,
@@ -316,7 +311,6 @@ namespace CaltaTor.FlashProgrammer.Api
                 Size = s.size,
                 WriteUnitSize = s.write_unitsize,
                 EraseUnitSize = s.erase_unitsize,
-                Attribute = s.attribute,
             }));
             device.SupportedFlashOptions = device.HasFlashOption ? SupportedOptions(_deviceType) : Array.Empty<OptionDataType>();
             Device = device;
@@ -462,8 +456,14 @@ namespace CaltaTor.FlashProgrammer.Api
             }
         }
 
+        /// <summary>Writes (or with CheckOnly only checks) one flash option of the buffer; a check of an option the buffer does not hold passes.</summary>
         public void WriteDeviceOption(HexBuffer buffer, OptionDataType type, WriteDeviceOptionFlags flags)
         {
+            if (flags.HasFlag(WriteDeviceOptionFlags.CheckOnly) && !buffer.HasOption(type))
+            {
+                return;
+            }
+
             Check(NativeMethods.RFP_WriteDeviceOption(Handle, buffer.Handle, (uint)type, (uint)flags));
         }
 
@@ -608,10 +608,10 @@ namespace CaltaTor.FlashProgrammer.Api
                 switch (type)
                 {
                     case InfoBegin:
-                        OnFlashBegin?.Invoke(this, new FlashBeginEventArgs((EventProcessType)pid, param1 != 0));
+                        OnFlashBegin?.Invoke(this, new FlashBeginEventArgs((EventProcessType)pid));
                         break;
                     case InfoEnd:
-                        OnFlashEnd?.Invoke(this, new FlashEndEventArgs((EventProcessType)pid));
+                        OnFlashEnd?.Invoke(this, new FlashEndEventArgs());
                         break;
                     case InfoProgress:
                         if (OnFlashProgressChanged != null &&

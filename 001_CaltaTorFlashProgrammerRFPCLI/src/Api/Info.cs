@@ -32,8 +32,6 @@ namespace CaltaTor.FlashProgrammer.Api
     public class CommInfo
     {
         public string Name { get; internal set; } = "";
-        public string Description { get; internal set; } = "";
-        public bool IsEnabled { get; internal set; }
     }
 
     /// <summary>
@@ -60,8 +58,6 @@ namespace CaltaTor.FlashProgrammer.Api
     {
         public bool IsSetupRequired { get; internal set; }
         public int DefaultBaudrate { get; internal set; }
-        public int MinBaudrate { get; internal set; }
-        public int MaxBaudrate { get; internal set; }
     }
 
     /// <summary>
@@ -77,9 +73,7 @@ namespace CaltaTor.FlashProgrammer.Api
         public AddressRange Range => new AddressRange(StartAddress, EndAddress);
         public uint WriteUnitSize { get; internal set; }
         public uint EraseUnitSize { get; internal set; }
-        public uint Attribute { get; internal set; }
         public bool SupportsWrite => WriteUnitSize != 0;
-        public bool SupportsErase => EraseUnitSize != 0;
         public bool SupportsBlankCheck => EraseUnitSize != 0;
     }
 
@@ -96,12 +90,6 @@ namespace CaltaTor.FlashProgrammer.Api
         }
 
         public IEnumerable<MemoryAreaInfo> Areas => _areas;
-
-        /// <summary>The area holding an address, or null.</summary>
-        public MemoryAreaInfo FindArea(uint address)
-        {
-            return _areas.FirstOrDefault(s => s.StartAddress <= address && address <= s.EndAddress);
-        }
 
         /// <summary>The areas the ranges touch, in memory-map order.</summary>
         public IEnumerable<AreaType> GetAreaTypes(AddressRange[] ranges)
@@ -123,7 +111,6 @@ namespace CaltaTor.FlashProgrammer.Api
         }
 
         public string DeviceName { get; internal set; } = "";
-        public DeviceType Type { get; internal set; }
         public uint Protocol { get; internal set; }
         public MemoryInfo Memory { get; internal set; } = new MemoryInfo(Array.Empty<MemoryAreaInfo>());
         public IEnumerable<SumTypes> SupportsChecksumTypes { get; internal set; } = Array.Empty<SumTypes>();
@@ -146,6 +133,5 @@ namespace CaltaTor.FlashProgrammer.Api
         public bool SupportsBlankCheck { get; internal set; }
         public bool SupportsRangeBlankCheck => SupportsBlankCheck;
         public bool SupportsReadCommand { get; internal set; }
-        public int IdSize { get; internal set; }
     }
 }

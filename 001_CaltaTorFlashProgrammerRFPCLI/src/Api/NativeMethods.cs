@@ -15,9 +15,6 @@ namespace CaltaTor.FlashProgrammer.Api
 
         internal delegate uint RFP_QPROC(IntPtr flash, uint type, uint id_type, uint size, IntPtr data, ref uint output);
 
-        [DllImport("RFP", EntryPoint = "RFP_GetLastError")]
-        internal static extern uint RFP_GetLastError();
-
         [DllImport("RFP", EntryPoint = "RFP_GetLastErrorString")]
         internal static extern uint RFP_GetLastErrorString(uint lang, [MarshalAs(UnmanagedType.LPStr)][In][Out] StringBuilder buf, uint bufsize);
 
@@ -84,14 +81,8 @@ namespace CaltaTor.FlashProgrammer.Api
         [DllImport("RFP", EntryPoint = "RFP_RangeBlankCheck")]
         internal static extern uint RFP_RangeBlankCheck(IntPtr flash, uint start_addr, uint end_addr, uint flag, ref uint isBlank);
 
-        [DllImport("RFP", EntryPoint = "RFP_RangeEraseArray")]
-        internal static extern uint RFP_RangeEraseArray(IntPtr flash, uint addr_num, [MarshalAs(UnmanagedType.LPArray, ArraySubType = UnmanagedType.U4, SizeParamIndex = 1)][In] uint[] start_addr, [MarshalAs(UnmanagedType.LPArray, ArraySubType = UnmanagedType.U4, SizeParamIndex = 1)][In] uint[] end_addr, uint flag);
-
         [DllImport("RFP", EntryPoint = "RFP_RangeWriteArray")]
         internal static extern uint RFP_RangeWriteArray(IntPtr flash, IntPtr hex, uint addr_num, [MarshalAs(UnmanagedType.LPArray, ArraySubType = UnmanagedType.U4, SizeParamIndex = 2)][In] uint[] start_addr, [MarshalAs(UnmanagedType.LPArray, ArraySubType = UnmanagedType.U4, SizeParamIndex = 2)][In] uint[] end_addr, uint flag);
-
-        [DllImport("RFP", EntryPoint = "RFP_RangeVerifyArray")]
-        internal static extern uint RFP_RangeVerifyArray(IntPtr flash, IntPtr hex, uint addr_num, [MarshalAs(UnmanagedType.LPArray, ArraySubType = UnmanagedType.U4, SizeParamIndex = 2)][In] uint[] start_addr, [MarshalAs(UnmanagedType.LPArray, ArraySubType = UnmanagedType.U4, SizeParamIndex = 2)][In] uint[] end_addr, uint flag);
 
         [DllImport("RFP", EntryPoint = "RFP_RangeReadArray")]
         internal static extern uint RFP_RangeReadArray(IntPtr flash, IntPtr hex, uint addr_num, [MarshalAs(UnmanagedType.LPArray, ArraySubType = UnmanagedType.U4, SizeParamIndex = 2)][In] uint[] start_addr, [MarshalAs(UnmanagedType.LPArray, ArraySubType = UnmanagedType.U4, SizeParamIndex = 2)][In] uint[] end_addr, uint flag);
@@ -101,9 +92,6 @@ namespace CaltaTor.FlashProgrammer.Api
 
         [DllImport("RFP", EntryPoint = "RFP_WriteDeviceOption")]
         internal static extern uint RFP_WriteDeviceOption(IntPtr flash, IntPtr hex, uint opt_type, uint flag);
-
-        [DllImport("RFP", EntryPoint = "RFP_VerifyDeviceOption")]
-        internal static extern uint RFP_VerifyDeviceOption(IntPtr flash, IntPtr hex, uint opt_type, uint flag);
 
         [DllImport("RFP", EntryPoint = "RFP_ReadDeviceOption")]
         internal static extern uint RFP_ReadDeviceOption(IntPtr flash, IntPtr hex, uint opt_type, uint flag);

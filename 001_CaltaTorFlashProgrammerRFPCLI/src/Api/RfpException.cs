@@ -18,7 +18,7 @@ namespace CaltaTor.FlashProgrammer.Api
         public string ErrorCodeString => ((uint)ErrorCode).ToString("X8");
 
         /// <summary>
-        /// The library's last error as an exception: the message is "Error(code): text".
+        /// The library's last error as an exception: the message is "text (code)".
         /// </summary>
         internal static RfpException FromLastError(uint result)
         {
@@ -35,7 +35,7 @@ namespace CaltaTor.FlashProgrammer.Api
                 message = "Library function failed";
             }
 
-            return new RfpException((ApiErrorCode)code, $"Error({code:X8}): {message}");
+            return new RfpException((ApiErrorCode)code, $"{message} ({code:X8})");
         }
 
         /// <summary>Throws the library's last error when result is not 0.</summary>
