@@ -75,8 +75,12 @@ namespace RFPV3Tests
             Timer timer = new Timer { Interval = 100 };
             timer.Tick += (s, e) =>
             {
-                dialog = dialog ?? Application.OpenForms.OfType<T>().FirstOrDefault(f => f.Visible && (match == null || match(f)));
-                if (dialog != null && step < steps.Length)
+                if (dialog == null)
+                {
+                    // Found on one tick, driven from the next: its Load has run by then.
+                    dialog = Application.OpenForms.OfType<T>().FirstOrDefault(f => f.Visible && (match == null || match(f)));
+                }
+                else if (step < steps.Length)
                 {
                     steps[step++](dialog);
                 }
@@ -93,14 +97,9 @@ namespace RFPV3Tests
             return step == steps.Length;
         }
 
-        private static void Drive<T>(Action show, Func<T, bool> match, params Action<T>[] steps) where T : Form
-        {
-            Assert.True(Answer(show, match, steps), typeof(T).Name + " was not driven to its end");
-        }
-
         private static void Drive<T>(Action show, params Action<T>[] steps) where T : Form
         {
-            Drive(show, null, steps);
+            Assert.True(Answer(show, null, steps), typeof(T).Name + " was not driven to its end");
         }
 
         private static TControl Find<TControl>(Control parent, string name) where TControl : Control
@@ -168,7 +167,7 @@ namespace RFPV3Tests
                     Find<TextBox>(d, "TextBoxProject").Text = "  ";
                     Find<TextBox>(d, "TextBoxFolder").Text = t.Dir;
                 },
-                d => Drive<Form>(() => Click(d, "buttonOK"), f => f.GetType().Name == "MessageBoxForm", f => { caption = f.Text; f.Close(); }),
+                d => Assert.True(Answer<Form>(() => Click(d, "buttonOK"), f => f.GetType().Name == "MessageBoxForm", f => { caption = f.Text; f.Close(); })),
                 d => Click(d, "buttonCancel"));
 
             Assert.Equal("Error", caption);
@@ -184,6 +183,8 @@ namespace RFPV3Tests
             form.checkedListBoxOperation.SetItemChecked(2, true);
             form.checkBoxEraseBeforeProgram.Checked = true;
             form.comboBoxEraseOption.SelectedItem = Constants.EraseOptionType.EraseChip;
+            Assert.True(form.comboBoxEndian.Visible);
+            form.comboBoxEndian.SelectedItem = Constants.EndianType.RFLG_ENDIAN_BIG;
             Assert.True(form.SaveProject());
 
             form.Close();
@@ -192,6 +193,7 @@ namespace RFPV3Tests
             Assert.Equal(new object[] { Constants.OperationType.Erase, Constants.OperationType.Verify }, form.checkedListBoxOperation.CheckedItems.Cast<object>());
             Assert.True(form.checkBoxEraseBeforeProgram.Checked);
             Assert.Equal(Constants.EraseOptionType.EraseChip, form.comboBoxEraseOption.SelectedItem);
+            Assert.Equal(Constants.EndianType.RFLG_ENDIAN_BIG, form.comboBoxEndian.SelectedItem);
         }
 
         [Fact]
@@ -261,10 +263,23 @@ namespace RFPV3Tests
             Window();
             NewProject("RX");
             DeviceOptionProperty shown = null;
-            Drive<Form>(() => Assert.True(form.ReadFlashOptions()), f => f.Text.StartsWith("Flash Options"),
-                f => { shown = (DeviceOptionProperty)Find<PropertyGrid>(f, "propertyGridControl").SelectedObject; f.Close(); });
+            Assert.True(Answer<Form>(() => Assert.True(form.ReadFlashOptions()), f => f.Text.StartsWith("Flash Options"),
+                f => { shown = (DeviceOptionProperty)Find<PropertyGrid>(f, "propertyGridControl").SelectedObject; f.Close(); }));
 
             Assert.True(shown.IsDisplayMode);
+        }
+
+        [Fact]
+        public void ReadBlockInfo_TheNotBlankBlocksGoIntoTheBlockSettings()
+        {
+            ProgramProject("RA");
+            Assert.True(form.StartProjectOperations());
+            Drive<ReadBlockInfoDlg>(() => Assert.True(form.ReadBlockInfo()),
+                d => Find<CheckBox>(d, "checkBoxNotBlank").Checked = true,
+                d => Click(d, "buttonOK"));
+
+            Assert.Single(ProjectData.Instance.BlockSettingTab.ListPV);
+            Assert.Equal(TempData.Instance.BlockInfoNotBlank, ProjectData.Instance.BlockSettingTab.ListPV);
         }
 
         [Fact]

@@ -35,6 +35,7 @@ namespace RFPV3Tests
         /// <summary>Opens the project in a new main window and shows the tab holding T.</summary>
         private T OpenTab<T>(string project) where T : Control
         {
+            File.AppendAllText("/tmp/rfpv3tabs/progress.txt", "open " + typeof(T).Name + " " + project + "\n");
             if (window != null)
             {
                 window.Dispose();
@@ -99,6 +100,7 @@ namespace RFPV3Tests
         /// <summary>Draws the control and its children (Mono's DrawToBitmap leaves children out).</summary>
         private static void Shot(Control control, string name)
         {
+            File.AppendAllText("/tmp/rfpv3tabs/progress.txt", "shot " + name + "\n");
             Application.DoEvents();
             using (Bitmap bitmap = new Bitmap(control.Width, control.Height))
             {
@@ -384,7 +386,11 @@ namespace RFPV3Tests
             AddProgramFile(t.WriteHex("app.hex", 0, new byte[] { 0x10, 0x20, 0x30, 0x40 }));
 
             Assert.True(window.RunOperations(Constants.OperationType.Erase, Constants.OperationType.Program, Constants.OperationType.Verify), Log());
+            Assert.True(window.SaveProject());
             Assert.Equal(new byte[] { 0xA1, 0xA2, 0xA3, 0xA4 }, ReadDevice(project, 0x100, 4));
+            // The next index was saved with the project.
+            tab = OpenTab<UniqueCodeTab>(project);
+            Assert.Equal("2", Field<Control>(tab, "textBoxNextIndex").Text);
             Assert.True(window.RunOperations(Constants.OperationType.Erase, Constants.OperationType.Program, Constants.OperationType.Verify), Log());
             Assert.Equal(new byte[] { 0xB1, 0xB2, 0xB3, 0xB4 }, ReadDevice(project, 0x100, 4));
             Assert.Equal("3", Field<Control>(tab, "textBoxNextIndex").Text);
@@ -398,14 +404,14 @@ namespace RFPV3Tests
             ComboBox loaders = Field<ComboBox>(tab, "comboBoxSelectTarget");
             Assert.NotEmpty(loaders.Items);
             Field<CheckBox>(tab, "checkBoxEnableExternalMemorySettings").Checked = true;
-            Assert.NotEqual("-", Field<Label>(tab, "labelExternalDeviceNameValue").Text);
+            Assert.Equal("Simulated QSPI flash", Field<Label>(tab, "labelExternalDeviceNameValue").Text);
             Shot(window, "tab-externalmemory");
             Assert.True(window.SaveProject());
 
             OpenTab<ExternalMemoryTab>(project);
             Assert.Equal(loaders.Items[0], ProjectData.Instance.ExternalMemoryTab.SelectedTargetName);
             BlockSettingTab blocks = OpenTab<BlockSettingTab>(project);
-            Assert.Contains(Find<TreeGridView>(blocks).Nodes.First().Nodes, area => (string)area.Cells[0].Value == "External Flash 1");
+            Assert.Contains(Find<TreeGridView>(blocks).Nodes.First().Nodes, area => (string)area.Cells[1].Value == "0x60000000");
         }
 
         [Fact]
@@ -437,6 +443,7 @@ namespace RFPV3Tests
             Assert.True(window.RunOperations(Constants.OperationType.Signature), Log());
             Assert.Contains(LocalizeMessage.GetMessage(ErrorMessageType.INVALID_INPUT_ERROR, "").Title, Log());
             Assert.Equal(id, ProjectData.Instance.ConnectOptionTab.IdCodeAuthen);
+            Assert.True(window.SaveProject());
 
             // The connect tab's ID code settings show it.
             ConnectOptionTab connect = OpenTab<ConnectOptionTab>(project);

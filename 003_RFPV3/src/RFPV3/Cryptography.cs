@@ -22,16 +22,19 @@ namespace RFPV3
 
         /// <summary>
         /// The array length must be a multiple of 16 bytes. Encryption happens in place, so the ref
-        /// keyword is not needed here.
+        /// keyword is not needed here. Where the platform has no in-memory protection (Mono), the
+        /// bytes stay as they are.
         /// </summary>
         internal virtual void ProtectMemory(ref byte[] userData)
         {
-            ProtectedMemory.Protect(userData, MemoryProtectionScope.SameProcess);
+            try { ProtectedMemory.Protect(userData, MemoryProtectionScope.SameProcess); }
+            catch (System.PlatformNotSupportedException) { }
         }
 
         internal virtual void UnprotectMemory(ref byte[] encryptedData)
         {
-            ProtectedMemory.Unprotect(encryptedData, MemoryProtectionScope.SameProcess);
+            try { ProtectedMemory.Unprotect(encryptedData, MemoryProtectionScope.SameProcess); }
+            catch (System.PlatformNotSupportedException) { }
         }
     }
 }

@@ -189,7 +189,7 @@ namespace RFPV3.GUI
         private Button buttonAddFile;
         private Button buttonRemoveFile;
         private Label labelEndian;
-        private ComboBox comboBoxEndian;
+        internal ComboBox comboBoxEndian;
         internal Button buttonStart;
         internal CheckedListBox checkedListBoxOperation;
         internal CheckBox checkBoxEraseBeforeProgram;
