@@ -35,7 +35,6 @@ namespace RFPV3Tests
         /// <summary>Opens the project in a new main window and shows the tab holding T.</summary>
         private T OpenTab<T>(string project) where T : Control
         {
-            File.AppendAllText("/tmp/rfpv3tabs/progress.txt", "open " + typeof(T).Name + " " + project + "\n");
             if (window != null)
             {
                 window.Dispose();
@@ -85,11 +84,11 @@ namespace RFPV3Tests
             timer.Start();
         }
 
-        /// <summary>A left click in the middle of a grid cell, through the grid's mouse handlers.</summary>
-        private static void ClickCell(DataGridView grid, int column, int row)
+        /// <summary>A left click in a grid cell (its middle unless x is given), through the grid's mouse handlers.</summary>
+        private static void ClickCell(DataGridView grid, int column, int row, int? x = null)
         {
             Rectangle cell = grid.GetCellDisplayRectangle(column, row, false);
-            MouseEventArgs e = new MouseEventArgs(MouseButtons.Left, 1, cell.X + cell.Width / 2, cell.Y + cell.Height / 2, 0);
+            MouseEventArgs e = new MouseEventArgs(MouseButtons.Left, 1, cell.X + (x ?? cell.Width / 2), cell.Y + cell.Height / 2, 0);
             foreach (string handler in new[] { "OnMouseDown", "OnMouseUp", "OnMouseClick" })
             {
                 typeof(DataGridView).GetMethod(handler, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(grid, new object[] { e });
@@ -100,7 +99,6 @@ namespace RFPV3Tests
         /// <summary>Draws the control and its children (Mono's DrawToBitmap leaves children out).</summary>
         private static void Shot(Control control, string name)
         {
-            File.AppendAllText("/tmp/rfpv3tabs/progress.txt", "shot " + name + "\n");
             Application.DoEvents();
             using (Bitmap bitmap = new Bitmap(control.Width, control.Height))
             {
@@ -212,6 +210,11 @@ namespace RFPV3Tests
             Assert.Equal(CheckState.Indeterminate, codeFlash.Cells[5].Value);
             Assert.Equal(CheckState.Indeterminate, tree.Nodes.First().Cells[5].Value);
             Shot(window, "tab-blocksetting");
+            // The area's +/- glyph collapses and expands it.
+            ClickCell(tree, 0, codeFlash.Index, 20);
+            Assert.False(blocks[0].Visible);
+            ClickCell(tree, 0, codeFlash.Index, 20);
+            Assert.True(blocks[0].Visible);
             Assert.True(window.SaveProject());
 
             tab = OpenTab<BlockSettingTab>(project);
