@@ -9,11 +9,13 @@
  *
  * Memory maps (address, size, write / erase unit in bytes; erased memory reads 0xFF):
  *   RX    (DEVTYPE_RX 1, "RX_SIM", protocol 12)
- *         AREA_CODE1   Code Flash  0xFFFE0000 128 KiB  write 128  erase 8 KiB (blocks from the top)
+ *         AREA_CODE1   Code Flash  0xFFFE0000 128 KiB  write 128  erase 8 KiB (blocks from the top),
+ *                      lock bits (MATTR_LOCKBIT): option LOCKBIT 0x50 = the 4-byte LE start
+ *                      addresses of the locked blocks (empty when none; chip erase clears it)
  *         AREA_DATA1   Data Flash  0x00100000   8 KiB  write 4    erase 1 KiB
  *         AREA_CONFIG1 Config Area 0xFE7F5D00 128 B    write 16   erase 128 B
  *         needs an input clock (8-24 MHz, RFP_SetupClock in Hz); endian selectable;
- *         options OPBT (8 B), FAW (8 B: start, end), FAWFLAG (4 B), ID (16 B).
+ *         options OPBT (8 B), FAW (8 B: start, end), FAWFLAG (4 B), ID (16 B), LOCKBIT.
  *   RH850 (DEVTYPE_RH850 2, "RH850_SIM", protocol 30)
  *         AREA_CODE1   Code Flash  0x00000000 256 KiB  write 256  erase 32 KiB
  *         AREA_DATA1   Data Flash  0xFF200000  32 KiB  write 4    erase 4 KiB
@@ -25,7 +27,7 @@
  *   RA    (DEVTYPE_RA 7, also SYNERGY 5, RE 6; "RA_SIM", protocol 44 = RA8 type 2)
  *         AREA_CODE1   Code Flash  0x00000000 128 KiB  write 128  erase 8 KiB
  *         AREA_DATA1   Data Flash  0x08000000   8 KiB  write 4    erase 1 KiB
- *         AREA_EXTERNAL1 after RFP_SetupExternalLoader (from the loader's configuration file)
+ *         AREA_EXTERNAL1 "External Flash 1" after RFP_SetupExternalLoader (loader's configuration file)
  *         TrustZone, DLM states (option 0x70, 4 bytes LE; a new device is in CM, chip erase
  *         leaves SSD; BLANK/CM cannot be entered again), key injection (0x80-0x93,
  *         0x300-0x305: write-only, RFP_VerifyDeviceOption answers 0 when injected), SWAS
@@ -110,11 +112,13 @@ uint32_t RFP_GetLastErrorString(uint32_t lang, char *buf, uint32_t bufsize);  /*
 #define AREA_OPTION 0x01000000u
 #define AREA_EXTERNAL1 0x40000000u
 #define MATTR_DESCORDER 0x00000002u
+#define MATTR_LOCKBIT 0x00000004u
 #define OPTTYPE_OPBT 0x01
 #define OPTTYPE_FAW 0x10
 #define OPTTYPE_FAWFLAG 0x11
 #define OPTTYPE_PROTECT 0x20
 #define OPTTYPE_ID 0x30
+#define OPTTYPE_LOCKBIT 0x50
 #define OPTTYPE_DLM 0x70                  /* the literal 112 of API.ReadState/WriteState */
 #define OPTTYPE_BOUNDARY 0x71
 #define OPTTYPE_BLANKKEY 0x80
@@ -169,7 +173,7 @@ typedef struct {
     AreaDef areas[3];
 } Family;
 
-static const uint32_t opts_rx[] = {OPTTYPE_OPBT, OPTTYPE_FAW, OPTTYPE_FAWFLAG, OPTTYPE_ID, 0};
+static const uint32_t opts_rx[] = {OPTTYPE_OPBT, OPTTYPE_FAW, OPTTYPE_FAWFLAG, OPTTYPE_ID, OPTTYPE_LOCKBIT, 0};
 static const uint32_t opts_rh[] = {OPTTYPE_OPBT, OPTTYPE_PROTECT, OPTTYPE_ID, OPTTYPE_SECURITY, 0};
 static const uint32_t opts_rl[] = {OPTTYPE_OPBT, OPTTYPE_PROTECT, OPTTYPE_ID, OPTTYPE_SECURITY,
                                    OPTTYPE_BTBLS, OPTTYPE_BTBLSFLAG, 0};
@@ -183,7 +187,7 @@ static const uint32_t opts_ra[] = {OPTTYPE_FAW, OPTTYPE_FAWFLAG, OPTTYPE_ID, OPT
 static const Family families[] = {
     {"RX", "RX_SIM", "SIM-RX-0001", "52580000000000000000000000000001", 12, 16, 0, 0, 8,
      SUMTYPE_ADD32 | SUMTYPE_CRC32, 1, 1, 1, 1, 1, 1, 0, 0, 0, opts_rx, 3,
-     {{AREA_CODE1, 0xFFFE0000u, 0x20000, 128, 0x2000, 4, 1, MATTR_DESCORDER, "Code Flash"},
+     {{AREA_CODE1, 0xFFFE0000u, 0x20000, 128, 0x2000, 4, 1, MATTR_DESCORDER | MATTR_LOCKBIT, "Code Flash"},
       {AREA_DATA1, 0x00100000u, 0x2000, 4, 0x400, 4, 1, 0, "Data Flash"},
       {AREA_CONFIG1, 0xFE7F5D00u, 0x80, 16, 0x80, 4, 1, 0, "Config Area"}}},
     {"RH850", "RH850_SIM", "SIM-RH850-0001", "", 30, 32, 0, 0, 32,
@@ -481,7 +485,7 @@ static int key_injected(const Sess *s, uint32_t t)
         return !hb_get_option(s->mem, OPTTYPE_SECKEY, NULL) && !hb_get_option(s->mem, OPTTYPE_NONSECKEY, NULL);
     return hb_get_option(s->mem, t, NULL) != NULL;
 }
-/* An option of the device: stored, or its default (OPBT erased, DLM state). NULL when unset. */
+/* An option of the device: stored, or its default (OPBT erased, DLM state, no lock bits). NULL when unset. */
 static const uint8_t *opt_get(const Sess *s, uint32_t t, uint32_t *size, uint8_t *tmp)
 {
     const uint8_t *p = hb_get_option(s->mem, t, size);
@@ -494,6 +498,10 @@ static const uint8_t *opt_get(const Sess *s, uint32_t t, uint32_t *size, uint8_t
     if (t == OPTTYPE_DLM && opt_supported(s->f, t)) {
         uint32_t st = dlm_state(s);
         memcpy(tmp, (uint8_t[]){st, st >> 8, st >> 16, st >> 24}, *size = 4);
+        return tmp;
+    }
+    if (t == OPTTYPE_LOCKBIT && opt_supported(s->f, t)) {
+        *size = 0;
         return tmp;
     }
     return NULL;
@@ -1567,8 +1575,7 @@ uint32_t RFP_SetupExternalLoader(void *h, const char *conf_path, const char *tar
         return code;
     s->loader = li;
     s->ext = (AreaDef){AREA_EXTERNAL1, li.start_address, li.external_memory_size, li.write_unit,
-                       li.sector_size[0], 4, 1, 0, ""};
-    snprintf(s->ext.name, sizeof s->ext.name, "%s", li.external_memory_name[0] ? li.external_memory_name : li.name);
+                       li.sector_size[0], 4, 1, 0, "External Flash 1"};
     s->ext_on = 1;
     return rfp_ok();
 }

@@ -234,20 +234,26 @@ namespace RFPV3Tests
         }
 
         [Fact]
-        public void ReadBlockInfoDlg_ShowsTheProgrammedBlockAsNotBlank()
+        public void ReadBlockInfoDlg_ShowsTheProgrammedBlockAsNotBlankAndTheLockedBlock()
         {
-            string project = t.MakeProject("RA");
-            t.WriteHex("one.hex", 0x2000, new byte[] { 1, 2, 3, 4 });
-            Assert.Equal(0, TestSupport.Run(out string output, "/console", project, "/command", "epv", "/file", "one.hex"));
-            OpenTab<BlockSettingTab>(project);
-            Image[] notBlank = null;
+            // RX code flash: blocks counted from the top (block 1 at 0xFFFFC000); block 2 gets its lock bit.
+            string project = MakeRxProject(dialog => AnswerClock(dialog, "16"));
+            ProjectData.Instance.DeviceOptionTab.SetLockbit = true;
+            ProjectData.Instance.BlockSettingTab.ListLockbit.Add(2);
+            Assert.True(XML.Instance.CreateProjectFile(project));
+            t.WriteHex("one.hex", 0xFFFFC000, new byte[] { 1, 2, 3, 4 });
+            Assert.Equal(0, TestSupport.Run(out string output, "/console", "RX.rpj", "/command", "epvo", "/file", "one.hex"));
+            BlockSettingTab tab = OpenTab<BlockSettingTab>(project);
+            Image[] notBlank = null, locked = null;
             WhenShown<ReadBlockInfoDlg>(dialog =>
             {
                 TreeGridView view = Find<TreeGridView>(dialog);
                 TreeGridNode codeFlash = view.Nodes.First().Nodes.First();
                 codeFlash.Expand();
                 notBlank = codeFlash.Nodes.Take(3).Select(b => b.Cells[4].Value as Image).ToArray();
+                locked = codeFlash.Nodes.Take(3).Select(b => b.Cells[5].Value as Image).ToArray();
                 Field<CheckBox>(dialog, "checkBoxNotBlank").Checked = true;
+                Field<CheckBox>(dialog, "checkBoxLockbit").Checked = true;
                 Shot(dialog, "dlg-readblockinfo");
                 Field<Button>(dialog, "buttonOK").PerformClick();
             });
@@ -255,8 +261,12 @@ namespace RFPV3Tests
             Assert.Null(notBlank[0]);
             Assert.NotNull(notBlank[1]);
             Assert.Null(notBlank[2]);
-            // "Not blank" taken into the block settings: only block 1 is selected.
+            Assert.Equal(new[] { false, false, true }, locked.Select(image => image != null).ToArray());
+            // "Not blank" and the lock bits taken into the block settings: block 1 selected, block 2 locked.
             Assert.Equal(new List<int> { 1 }, ProjectData.Instance.BlockSettingTab.ListPV);
+            Assert.Equal(new List<int> { 2 }, ProjectData.Instance.BlockSettingTab.ListLockbit);
+            TreeGridNode[] blocks = Find<TreeGridView>(tab).Nodes.First().Nodes.First().Nodes.ToArray();
+            Assert.Equal(CheckState.Checked, blocks[2].Cells[6].Value);
         }
 
         [Fact]
@@ -408,13 +418,17 @@ namespace RFPV3Tests
             Assert.NotEmpty(loaders.Items);
             Field<CheckBox>(tab, "checkBoxEnableExternalMemorySettings").Checked = true;
             Assert.Equal("Simulated QSPI flash", Field<Label>(tab, "labelExternalDeviceNameValue").Text);
+            Assert.Equal("64 KB", Field<Label>(tab, "labelMemorySizeValue").Text);
             Shot(window, "tab-externalmemory");
             Assert.True(window.SaveProject());
 
             OpenTab<ExternalMemoryTab>(project);
             Assert.Equal(loaders.Items[0], ProjectData.Instance.ExternalMemoryTab.SelectedTargetName);
             BlockSettingTab blocks = OpenTab<BlockSettingTab>(project);
-            Assert.Contains(Find<TreeGridView>(blocks).Nodes.First().Nodes, area => (string)area.Cells[1].Value == "0x60000000");
+            // Re-applying the loader replaces the area's rows (removed by the name "External Flash 1").
+            ProjectData.Instance.UpdateExternalMemoryArea = true;
+            blocks.LoadData();
+            Assert.Single(Find<TreeGridView>(blocks).Nodes.First().Nodes, area => (string)area.Cells[1].Value == "0x60000000");
         }
 
         [Fact]

@@ -322,7 +322,7 @@ namespace CaltaTor.FlashProgrammer.Api
             switch (type)
             {
                 case DeviceType.RX:
-                    return new[] { OptionDataType.OptionByte, OptionDataType.AccessWindow, OptionDataType.AccessWindowFlags, OptionDataType.ID };
+                    return new[] { OptionDataType.OptionByte, OptionDataType.AccessWindow, OptionDataType.AccessWindowFlags, OptionDataType.ID, OptionDataType.LockBit };
                 case DeviceType.RH850:
                     return new[] { OptionDataType.OptionByte, OptionDataType.Protect, OptionDataType.ID, OptionDataType.Security };
                 case DeviceType.RL78:

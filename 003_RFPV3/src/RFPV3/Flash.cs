@@ -1083,7 +1083,7 @@ namespace RFPV3
                 }
                 else
                 {
-                    dlg.Clock = ProjectData.Instance.DeviceInfo.ClockInfo.osc_max;
+                    dlg.Clock = ProjectData.Instance.DeviceInfo.ClockInfo.osc_max * 1000;
                 }
                 if (api_result == 0)
                 {

@@ -241,13 +241,13 @@ namespace RFPV3
         {
             if (size >= 0x100000 && size % 0x100000 == 0)
             {
-                return (size / 0x100000) + " MB";
+                return (size / 0x100000) + " M";
             }
             if (size >= 0x400 && size % 0x400 == 0)
             {
-                return (size / 0x400) + " KB";
+                return (size / 0x400) + " K";
             }
-            return size + " bytes";
+            return size.ToString();
         }
 
         /// <summary>A voltage in tenths of a volt: 33 gives "3.3V"; without decimal, 50 gives "5V".</summary>
