@@ -931,7 +931,7 @@ namespace CaltaTor.FlashProgrammer.RFP.CLI
                     // through GetOption before that happens.
                     using var buff = new HexBuffer();
                     buff.LoadKey(path, type);
-                    buff.GetOption(type, out byte[] data);
+                    buff.GetOption(type, out var data);
                     return data;
                 }
 

@@ -61,18 +61,16 @@ namespace AdvancedDataGridView
             get { return this.nodes != null && this.nodes.Count > 0; }
         }
 
-        public bool Expand()
+        public void Expand()
         {
             this.IsExpanded = true;
             this.UpdateGrid();
-            return true;
         }
 
-        public bool Collapse()
+        public void Collapse()
         {
             this.IsExpanded = false;
             this.UpdateGrid();
-            return true;
         }
 
         private void UpdateGrid()

@@ -20,11 +20,6 @@ namespace AdvancedDataGridView
             get { return this.list.Count; }
         }
 
-        public TreeGridNode this[int index]
-        {
-            get { return this.list[index]; }
-        }
-
         public void Add(TreeGridNode node)
         {
             node.ParentInternal = this.owner;

@@ -247,7 +247,7 @@ typedef struct { uint32_t type, size; uint8_t data[64]; } ConnInfo;
 typedef struct {
     const Family *f;
     int offline, connected, dirty, ext_on;
-    uint32_t comm, flag, pid, clock, baud, power, al;
+    uint32_t pid, clock, baud, al;
     char tool[16], path[1024], loader_dir[1024];
     RFP_IPROC iproc; RFP_QPROC qproc; RFP_DPROC dproc;
     HexBuf *mem;                          /* memory (absent = erased) and options of the target */
@@ -287,6 +287,15 @@ static int area_match(uint32_t sel, uint32_t area)
     if (sel == AREA_ALL)
         return area < AREA_OPTION;
     return sel <= 0xFF && area <= 0xFF && (sel & area) != 0;
+}
+/* The whole areas (at most 8) that an area selector takes in: their count. */
+static int select_areas(const Sess *s, uint32_t sel, Rng *r)
+{
+    int nr = 0;
+    for (int i = 0; i < n_areas(s) && nr < 8; i++)
+        if (area_match(sel, area_i(s, i)->area))
+            r[nr++] = (Rng){area_i(s, i)->addr, aend(area_i(s, i))};
+    return nr;
 }
 static int is_data_area(uint32_t area) { return area >= AREA_DATA1 && area <= 0x80; }
 
@@ -597,8 +606,6 @@ void *RFP_Open(uint32_t dev_type, uint32_t comm_type, const char *name, uint32_t
     }
     s->f = &families[fi];
     s->offline = offline;
-    s->comm = comm_type;
-    s->flag = flag;
     s->iproc = iproc;
     s->qproc = qproc;
     s->baud = DEFAULT_BAUD;
@@ -670,7 +677,6 @@ uint32_t RFP_SetPowerSupply(void *h, uint16_t voltage)
     SESSION(h);
     if (voltage > 55)
         return rfp_fail(RFPERR_PARAM, "The tool cannot supply %u.%u V.", voltage / 10, voltage % 10);
-    s->power = voltage;
     return rfp_ok();
 }
 
@@ -944,13 +950,9 @@ uint32_t RFP_CheckAreaOver(void *h, void *hex)
         return RFPERR_PARAM;
     uint32_t rs, re, from = 0;
     while (hb_next_run(hb, from, &rs, &re)) {
-        for (uint64_t a = rs; a <= re; ) {
-            const AreaDef *ar = area_of(s, (uint32_t)a);
-            if (ar == NULL)
-                return rfp_fail(RFPERR_AREA_OVER, "The data at 0x%08X lies outside the memory areas of the device (%s).",
-                                (uint32_t)a, s->f->name);
-            a = (uint64_t)aend(ar) + 1;
-        }
+        uint32_t code = check_covered(s, rs, re, RFPERR_AREA_OVER, "The data at");
+        if (code != 0)
+            return code;
         if (re == 0xFFFFFFFFu)
             break;
         from = re + 1;
@@ -959,22 +961,28 @@ uint32_t RFP_CheckAreaOver(void *h, void *hex)
 }
 
 /* ---- operations on the memory --------------------------------------------------------------- */
+/* At the first of the units u[0..n-1] in an area: the area event over that area's units. */
+static int unit_area_ev(Sess *s, const Unit *u, int n, int i)
+{
+    if (i > 0 && u[i].a == u[i - 1].a)
+        return 0;
+    int j = i;
+    while (j + 1 < n && u[j + 1].a == u[i].a)
+        j++;
+    return area_ev(s, KIND_AREA, u[i].a->area, u[i].b, u[j].e);
+}
+
 static uint32_t do_erase(Sess *s, const Rng *r, int nr, uint32_t pid)
 {
     Unit *u;
     int n = get_units(s, r, nr, 1, &u);
     uint32_t code = 0;
-    Prog p = {(uint64_t)(n > 0 ? n : 0), 0, 0};
     if (n < 0)
         return rfp_fail(RFPERR_PARAM, "Out of memory.");
+    Prog p = {(uint64_t)n, 0, 0};
     ABORT_IF(begin(s, pid));
     for (int i = 0; i < n; i++) {
-        if (i == 0 || u[i].a != u[i - 1].a) {
-            int j = i;
-            while (j + 1 < n && u[j + 1].a == u[i].a)
-                j++;
-            ABORT_IF(area_ev(s, KIND_AREA, u[i].a->area, u[i].b, u[j].e));
-        }
+        ABORT_IF(unit_area_ev(s, u, n, i));
         hb_remove(s->mem, u[i].b, u[i].e);
         s->dirty = 1;
         ABORT_IF(progress(s, &p));
@@ -994,18 +1002,19 @@ static int unit_used(const HexBuf *hb, const Unit *u, uint32_t flag)
 static uint32_t do_write(Sess *s, HexBuf *hb, const Rng *r, int nr, uint32_t flag)
 {
     Unit *u;
-    int n = get_units(s, r, nr, 0, &u), used = 0, first = 1;
+    int n = get_units(s, r, nr, 0, &u), used = 0;
     uint32_t code = 0;
     if (n < 0)
         return rfp_fail(RFPERR_PARAM, "Out of memory.");
-    char *sel = calloc((size_t)n + 1, 1);
-    for (int i = 0; sel != NULL && i < n; i++)
-        used += sel[i] = (char)unit_used(hb, &u[i], flag);
-    Prog p = {(uint64_t)used, 0, 0};
+    for (int i = 0; i < n; i++)                         /* only the units that take part */
+        if (unit_used(hb, &u[i], flag))
+            u[used++] = u[i];
+    n = used;
+    Prog p = {(uint64_t)n, 0, 0};
     if (!(flag & (RFLG_NOAUTOERASE | RFLG_NOERASE)))
-        for (int i = 0; sel != NULL && i < n; i++) {   /* automatic erase of the blocks written */
+        for (int i = 0; i < n; i++) {                   /* automatic erase of the blocks written */
             const AreaDef *a = u[i].a;
-            if (!sel[i] || a->eunit == 0 || !has_data(s->mem, u[i].b, u[i].e))
+            if (a->eunit == 0 || !has_data(s->mem, u[i].b, u[i].e))
                 continue;
             uint32_t eb = a->addr + (u[i].b - a->addr) / a->eunit * a->eunit;
             uint64_t ee = (uint64_t)eb + a->eunit - 1;
@@ -1013,17 +1022,8 @@ static uint32_t do_write(Sess *s, HexBuf *hb, const Rng *r, int nr, uint32_t fla
             s->dirty = 1;
         }
     ABORT_IF(begin(s, RPID_WRITE));
-    for (int i = 0; sel != NULL && i < n; i++) {
-        if (!sel[i])
-            continue;
-        if (first || u[i].a != u[i - 1].a) {
-            int j = i;
-            for (int k = i + 1; k < n && u[k].a == u[i].a; k++)
-                if (sel[k])
-                    j = k;
-            ABORT_IF(area_ev(s, KIND_AREA, u[i].a->area, u[i].b, u[j].e));
-            first = 0;
-        }
+    for (int i = 0; i < n; i++) {
+        ABORT_IF(unit_area_ev(s, u, n, i));
         if (has_data(s->mem, u[i].b, u[i].e)) {
             uint32_t a = u[i].b;
             while (!hb_get(s->mem, a, NULL))
@@ -1038,7 +1038,6 @@ static uint32_t do_write(Sess *s, HexBuf *hb, const Rng *r, int nr, uint32_t fla
     }
     ABORT_IF(end(s));
 out:
-    free(sel);
     free(u);
     return code;
 }
@@ -1053,12 +1052,7 @@ static uint32_t do_verify(Sess *s, HexBuf *hb, const Rng *r, int nr, uint32_t fl
     Prog p = {(uint64_t)n, 0, 0};
     ABORT_IF(begin(s, RPID_VERIFY));
     for (int i = 0; i < n; i++) {
-        if (i == 0 || u[i].a != u[i - 1].a) {
-            int j = i;
-            while (j + 1 < n && u[j + 1].a == u[i].a)
-                j++;
-            ABORT_IF(area_ev(s, KIND_AREA, u[i].a->area, u[i].b, u[j].e));
-        }
+        ABORT_IF(unit_area_ev(s, u, n, i));
         if (unit_used(hb, &u[i], flag))
             for (uint64_t a = u[i].b; a <= u[i].e; a++) {
                 uint8_t d = byte_at(s->mem, (uint32_t)a), x = byte_at(hb, (uint32_t)a);
@@ -1205,10 +1199,7 @@ uint32_t RFP_Erase(void *h, uint32_t area, uint32_t flag)
     CONNECTED(s);
     uint32_t code = need_clock(s);
     Rng r[8];
-    int nr = 0;
-    for (int i = 0; i < n_areas(s) && nr < 8; i++)
-        if (area_match(area, area_i(s, i)->area))
-            r[nr++] = (Rng){area_i(s, i)->addr, aend(area_i(s, i))};
+    int nr = select_areas(s, area, r);
     if (code == 0 && nr == 0)
         code = rfp_fail(RFPERR_ADDRESS, "The device (%s) has no area 0x%08X.", s->f->name, area);
     if (code == 0)
@@ -1245,10 +1236,7 @@ uint32_t RFP_BlankCheck(void *h, uint32_t area, uint32_t flag, uint32_t *isBlank
     SESSION(h);
     CONNECTED(s);
     Rng r[8];
-    int nr = 0;
-    for (int i = 0; i < n_areas(s) && nr < 8; i++)
-        if (area_match(area, area_i(s, i)->area))
-            r[nr++] = (Rng){area_i(s, i)->addr, aend(area_i(s, i))};
+    int nr = select_areas(s, area, r);
     if (nr == 0)
         return rfp_fail(RFPERR_ADDRESS, "The device (%s) has no area 0x%08X.", s->f->name, area);
     return finish(s, blank(s, r, nr, isBlank));
@@ -1332,10 +1320,7 @@ uint32_t RFP_Read(void *h, void *hex, uint32_t area, uint32_t flag)
     SESSION(h);
     CONNECTED(s);
     Rng r[8];
-    int nr = 0;
-    for (int i = 0; i < n_areas(s) && nr < 8; i++)
-        if (area_match(area, area_i(s, i)->area))
-            r[nr++] = (Rng){area_i(s, i)->addr, aend(area_i(s, i))};
+    int nr = select_areas(s, area, r);
     if (nr == 0 && area != AREA_OPTION)
         return rfp_fail(RFPERR_ADDRESS, "The device (%s) has no area 0x%08X.", s->f->name, area);
     return finish(s, read_ranges(s, hex, r, nr, flag, area == AREA_CHIP || area == AREA_OPTION));

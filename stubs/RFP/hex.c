@@ -35,7 +35,6 @@ struct HexBuf {
     Page **pages;                   /* PAGE_COUNT pointers, NULL = no data */
     Option *opts;                   /* ascending type */
     int nopts;
-    uint8_t password[16];           /* kept for encrypted files, which are refused */
 };
 
 /* ---- the buffer ----------------------------------------------------------------------------- */
@@ -54,7 +53,8 @@ HexBuf *hb_new(void)
     return hb;
 }
 
-void hb_clear(HexBuf *hb)
+/* Removes all data and options. */
+static void hb_clear(HexBuf *hb)
 {
     for (uint32_t i = 0; i < PAGE_COUNT; i++) {
         free(hb->pages[i]);
@@ -613,6 +613,12 @@ static uint32_t parse_records(HexBuf *hb, const char *path, char *text, uint32_t
     return rfp_ok();
 }
 
+/* Whether a "0x" prefix begins at b[i]. */
+static int is_0x(const uint8_t *b, size_t i, size_t n)
+{
+    return b[i] == '0' && i + 1 < n && (b[i + 1] == 'x' || b[i + 1] == 'X');
+}
+
 /* A key file: hex text (hex digits and white space, optionally "0x" prefixes) or else raw bytes.
  * The bytes in a malloc'ed block; NULL with the last error set. */
 static uint8_t *read_key(const char *path, uint32_t *size)
@@ -623,8 +629,7 @@ static uint8_t *read_key(const char *path, uint32_t *size)
         return NULL;
     size_t digits = 0, i;
     for (i = 0; i < n; i++) {
-        if (buf[i] == '0' && i + 1 < n && (buf[i + 1] == 'x' || buf[i + 1] == 'X')) {
-            buf[i] = buf[i + 1] = ' ';
+        if (is_0x(buf, i, n)) {
             i++;
         } else if (hexval(buf[i]) >= 0) {
             digits++;
@@ -635,16 +640,13 @@ static uint8_t *read_key(const char *path, uint32_t *size)
     if (i == n && digits > 0 && digits % 2 == 0) {
         size_t k = 0, j = 0;
         for (i = 0; i < n; i++)
-            if (hexval(buf[i]) >= 0)
+            if (is_0x(buf, i, n))
+                i++;
+            else if (hexval(buf[i]) >= 0)
                 buf[k++] = buf[i];
         for (i = 0; i < k; i += 2)
             buf[j++] = (uint8_t)(hexval(buf[i]) << 4 | hexval(buf[i + 1]));
         n = j;
-    } else {
-        free(buf);                 /* raw bytes: reload, the 0x prefixes were blanked */
-        buf = read_all(path, &n);
-        if (buf == NULL)
-            return NULL;
     }
     if (n == 0) {
         free(buf);
@@ -673,16 +675,12 @@ static uint32_t crc32_of(const uint8_t *p, size_t n)
 
 /* ---- file exports --------------------------------------------------------------------------- */
 
-/* Kept for the encrypted file types, which this stand-in refuses anyway. */
+/* The password is for the encrypted file types, which this stand-in refuses: it is not kept. */
 uint32_t RFPHex_SetPassword(void *hex, const uint8_t *password, uint32_t flag)
 {
-    (void)flag;
-    HexBuf *hb = hb_from_handle(hex);
-    if (hb == NULL)
+    (void)password; (void)flag;
+    if (hb_from_handle(hex) == NULL)
         return RFPERR_PARAM;
-    memset(hb->password, 0, sizeof hb->password);
-    if (password != NULL)
-        memcpy(hb->password, password, sizeof hb->password);  /* the declared size; callers may pass more */
     return rfp_ok();
 }
 

@@ -25,7 +25,6 @@
 #define RFPERR_FILE_OPEN       0xE3000002u  /* a file cannot be opened or read */
 #define RFPERR_FILE_FORMAT     0xE3000008u  /* a bad record, checksum or container */
 #define RFPERR_FILE_UNSUPPORT  0xE3000007u  /* an encrypted or secure file type */
-#define RFPERR_NEED_PASSWORD   0xE3000009u  /* an encrypted file needs a password */
 #define RFPERR_PARAM           0xE2000001u  /* a bad argument (handle 0, size, option type) */
 #define RFPERR_AREA_OVER       0xE3000109u  /* data lies outside every area of the device */
 #define RFPERR_NO_TOOL         0xE3000201u  /* the requested tool is not found */
@@ -35,7 +34,6 @@
 #define RFPERR_VERIFY          0xE300010Au  /* verify found different data */
 #define RFPERR_ADDRESS         0xE1000008u  /* an address outside the memory map */
 #define RFPERR_AUTH            0xE1000007u  /* ID code / password authentication failed */
-#define RFPERR_BLANK           0xE100000Fu  /* blank check: memory is not blank */
 
 /* Records a failure (printf-style English text) and returns the code, so that a function can
  * end with `return rfp_fail(CODE, "...")`. */
@@ -53,8 +51,6 @@ int  hb_get(const HexBuf *hb, uint32_t addr, uint8_t *value);
 void hb_put(HexBuf *hb, uint32_t addr, uint8_t value);
 /* Removes every byte in [start, end] (inclusive). */
 void hb_remove(HexBuf *hb, uint32_t start, uint32_t end);
-/* Removes all data and options. */
-void hb_clear(HexBuf *hb);
 /* The first run of consecutive data at or after `from`: 1 with [*start, *end], else 0. */
 int  hb_next_run(const HexBuf *hb, uint32_t from, uint32_t *start, uint32_t *end);
 /* An option's bytes (NULL when absent) and its size. */

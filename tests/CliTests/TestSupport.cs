@@ -18,16 +18,13 @@ namespace CliTests
                 .GetMethod("InternalMain", BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public)!;
 
         /// <summary>Runs the program; the exit code and everything it wrote to the console.</summary>
-        public static (int ExitCode, string Output) Run(params string[] args) => RunWithInput("", args);
-
-        /// <summary>Runs the program with the given console input (answers to its queries).</summary>
-        public static (int ExitCode, string Output) RunWithInput(string input, params string[] args)
+        public static (int ExitCode, string Output) Run(params string[] args)
         {
             var output = new StringWriter();
             var oldOut = Console.Out;
             var oldIn = Console.In;
             Console.SetOut(output);
-            Console.SetIn(new StringReader(input)); // no more input: a query is answered with cancel
+            Console.SetIn(new StringReader("")); // no input: a query is answered with cancel
             try
             {
                 using var flash = new Flash();

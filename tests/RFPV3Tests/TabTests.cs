@@ -71,17 +71,7 @@ namespace RFPV3Tests
         /// <summary>Acts on the first form of type T shown from now on (inside its modal loop).</summary>
         private static void WhenShown<T>(Action<T> act) where T : Form
         {
-            System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 50 };
-            timer.Tick += (s, e) =>
-            {
-                T form = Application.OpenForms.OfType<T>().FirstOrDefault(f => f.Visible);
-                if (form != null)
-                {
-                    timer.Dispose();
-                    act(form);
-                }
-            };
-            timer.Start();
+            WhenShown(f => f is T, f => act((T)f));
         }
 
         /// <summary>A left click in a grid cell (its middle unless x is given), through the grid's mouse handlers.</summary>

@@ -376,7 +376,7 @@ namespace CaltaTor.FlashProgrammer.Api
         {
             const string prefix = "    ";
             var lines = new List<string> { "Signature:" };
-            AddIfAny(lines, prefix + "Device: ", string.IsNullOrWhiteSpace(Device.DeviceName) ? GetDeviceString(DevInfoName) : Device.DeviceName);
+            AddIfAny(lines, prefix + "Device: ", Device.DeviceName);
             AddIfAny(lines, prefix + "Boot Firmware Version: ", GetDeviceString(DevInfoVersion));
             AddIfAny(lines, prefix + "Device Unique ID: ", GetDeviceString(DevInfoDeviceId));
             AddIfAny(lines, prefix + "Device Code: ", GetDeviceString(DevInfoCode));

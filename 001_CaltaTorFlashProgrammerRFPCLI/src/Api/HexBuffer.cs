@@ -46,11 +46,6 @@ namespace CaltaTor.FlashProgrammer.Api
         /// <summary>A secure file (for the secure factory programming) was loaded.</summary>
         public bool IsSecureFileLoaded { get; private set; }
 
-        /// <summary>The secure loader password set by SetSecureLoaderPassword (empty when unset).</summary>
-        public byte[] SecureLoaderKey { get; private set; } = Array.Empty<byte>();
-
-        public byte[] SecureLoaderMac { get; private set; } = Array.Empty<byte>();
-
         public void SetPassword(string password)
         {
             // The library takes the password as 128 bytes of ASCII padded with zeros.
@@ -133,10 +128,12 @@ namespace CaltaTor.FlashProgrammer.Api
             return true;
         }
 
+        /// <summary>
+        /// The password of the secure loader, which only secure files use; the library refuses
+        /// those files, so the password is not kept.
+        /// </summary>
         public void SetSecureLoaderPassword(int size, byte[] key, byte[] mac)
         {
-            SecureLoaderKey = key.Take(size).ToArray();
-            SecureLoaderMac = mac.Take(size).ToArray();
         }
 
         public void SaveFile(string fileName, FileType type, SaveFileFlags flags)

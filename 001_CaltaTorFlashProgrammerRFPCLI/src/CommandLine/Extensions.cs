@@ -1,5 +1,3 @@
-using System.ComponentModel;
-using System.Reflection;
 using System.Text.RegularExpressions;
 using CaltaTor.FlashProgrammer.Api;
 using CaltaTor.FlashProgrammer.DataType;
@@ -53,10 +51,10 @@ namespace CaltaTor.FlashProgrammer.CommandLine
         public static bool Empty<T>(this IEnumerable<T> list) => !list.Any();
 
         /// <summary>The four bytes of a value, little endian.</summary>
-        public static byte[] UIntToByte(this uint value) => BitConverter.GetBytes(value).ToArray();
+        public static byte[] UIntToByte(this uint value) => BitConverter.GetBytes(value);
 
         /// <summary>The bytes of the values, four each, little endian.</summary>
-        public static byte[] UIntToByte(this IEnumerable<uint> values) => values.SelectMany(s => s.UIntToByte()).ToArray();
+        public static byte[] UIntToByte(this IEnumerable<uint> values) => RfpConvert.UIntToByte(values.ToArray(), false);
 
         /// <summary>Start and end address.</summary>
         public static IEnumerable<uint> ToUIntList(this AddressRange range) => new[] { range.Start, range.End };
@@ -137,8 +135,8 @@ namespace CaltaTor.FlashProgrammer.CommandLine
 
         /// <summary>
         /// Display name of an enum value: the program's own text for tools, interfaces, flash
-        /// options and ID kinds; otherwise a [Description] on the member, else the member name split
-        /// into words ("BlankCheck" gives "Blank check").
+        /// options and ID kinds; otherwise the member name split into words ("BlankCheck" gives
+        /// "Blank check").
         /// </summary>
         public static string DisplayName(this Enum value)
         {
@@ -154,13 +152,7 @@ namespace CaltaTor.FlashProgrammer.CommandLine
                     return securityName;
             }
 
-            var name = value.ToString();
-            var field = value.GetType().GetField(name, BindingFlags.Public | BindingFlags.Static);
-            var description = field?.GetCustomAttribute<DescriptionAttribute>();
-            if (description != null)
-                return description.Description;
-
-            var words = Regex.Replace(name.Replace('_', ' '), "(?<=[a-z0-9])(?=[A-Z])", " ").Split(' ');
+            var words = Regex.Replace(value.ToString().Replace('_', ' '), "(?<=[a-z0-9])(?=[A-Z])", " ").Split(' ');
             return string.Join(" ", words.Select((w, i) => i == 0 || w.Length < 2 || w.ToUpperInvariant() == w ? w : w.ToLowerInvariant()));
         }
 
@@ -184,9 +176,7 @@ namespace CaltaTor.FlashProgrammer.CommandLine
             if (filters.Length == 0)
                 return ranges.ToArray();
 
-            return ranges.SelectMany(r => filters.Where(f => f.Start <= r.End && r.Start <= f.End)
-                                                .Select(f => new AddressRange(Math.Max(r.Start, f.Start), Math.Min(r.End, f.End))))
-                         .SortAndMerge();
+            return ranges.Overlap(filters).SortAndMerge();
         }
 
         /// <summary>The ranges with the removed ranges cut out.</summary>
@@ -222,9 +212,14 @@ namespace CaltaTor.FlashProgrammer.CommandLine
         /// </summary>
         public static IEnumerable<AddressRange> SplitByArea(this IEnumerable<AddressRange> ranges, MemoryInfo memory)
         {
-            var areas = memory.Areas.Select(s => s.Range).OrderBy(s => s.Start).ToArray();
-            return ranges.SelectMany(r => areas.Where(a => a.Start <= r.End && r.Start <= a.End)
-                                               .Select(a => new AddressRange(Math.Max(r.Start, a.Start), Math.Min(r.End, a.End))));
+            return ranges.Overlap(memory.Areas.Select(s => s.Range).OrderBy(s => s.Start).ToArray());
+        }
+
+        /// <summary>The parts of the ranges that lie inside the others, one part per overlapping pair.</summary>
+        private static IEnumerable<AddressRange> Overlap(this IEnumerable<AddressRange> ranges, AddressRange[] others)
+        {
+            return ranges.SelectMany(r => others.Where(o => o.Start <= r.End && r.Start <= o.End)
+                                                .Select(o => new AddressRange(Math.Max(r.Start, o.Start), Math.Min(r.End, o.End))));
         }
 
         /// <summary>The ranges sorted by address, overlapping and adjoining ranges joined.</summary>

@@ -33,8 +33,7 @@ namespace CaltaTor.FlashProgrammer.CommandLine
         /// <summary>"[area name] start - end" for a range of an area.</summary>
         public static string RangeLogMessage(Flash flash, AreaType areaType, AddressRange range)
         {
-            var area = flash.Device.Memory.Areas.FirstOrDefault(s => s.Area == areaType);
-            return $"[{AreaName(area, areaType)}] 0x{range.Start:X8} - 0x{range.End:X8}";
+            return $"{RangeLogMessage(flash, areaType)} 0x{range.Start:X8} - 0x{range.End:X8}";
         }
 
         /// <summary>"[Flash option] name" for a flash option.</summary>

@@ -1,4 +1,4 @@
-﻿using System;
+using System;
 
 namespace RFPV3
 {
@@ -721,7 +721,7 @@ namespace RFPV3
             RFLG_MEM_OEMROOTKEY_PROTECT = Protection,
         }
 
-            // Option type groups OR-ed with the option type of a buffer option (the native numbers
+        // Option type groups OR-ed with the option type of a buffer option (the native numbers
         // are the OPTTYPE_* values themselves).
         public const uint AL_AreaOption = 0x00000000;
         public const uint AL_ProtectOption = 0x00000000;

@@ -134,7 +134,6 @@ namespace RFPV3
                 mainForm.MessageUpdate("Error: the project file cannot be loaded (" + result + "): " + cui.ProjectPath, Constants.MessageMode.Error);
                 return 1;
             }
-            ProjectData.Instance.ProjectFile = cui.ProjectPath;
             if (!Flash.Instance.LoadDeviceInfo())
             {
                 mainForm.MessageUpdate(Flash.Instance.GetLastErrorMsg() ?? "Error: the device information cannot be read.", Constants.MessageMode.Error);

@@ -57,7 +57,7 @@ namespace RFPV3
                 }
                 entries.Add(index, new Entry
                 {
-                    Address = Utility.ParseHex(parts[1].Trim().Replace("0x", "").Replace("0X", "")),
+                    Address = Utility.HexStringToUint32(parts[1].Trim()),
                     Data = data,
                     Text = parts.Length > 3 ? parts[3].Trim() : "",
                 });

@@ -129,7 +129,7 @@ namespace RFPV3
             {
                 return 0;
             }
-            return Convert.ToUInt32(text, 16);
+            return HexStringToUint32(text);
         }
 
         public static bool TryConvertToEnum<T>(this string text, out T value) where T : struct

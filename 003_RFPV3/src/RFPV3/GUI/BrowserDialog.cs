@@ -36,7 +36,7 @@ namespace RFPV3.GUI
                 using (FolderBrowserDialog dialog = new FolderBrowserDialog())
                 {
                     dialog.Description = Title;
-                    dialog.SelectedPath = string.IsNullOrEmpty(SelectedPath) ? InitialDirectory : SelectedPath;
+                    dialog.SelectedPath = InitialDirectory;
                     DialogResult result = dialog.ShowDialog();
                     if (result == DialogResult.OK)
                     {

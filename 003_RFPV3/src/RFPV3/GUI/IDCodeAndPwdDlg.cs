@@ -1,6 +1,5 @@
 using System;
 using System.Drawing;
-using System.Globalization;
 using System.Windows.Forms;
 using CaltaTor.FlashProgrammer.Common;
 
@@ -72,13 +71,7 @@ namespace RFPV3.GUI.IDandPwdDlgComponent
         private void buttonOK_Click(object sender, EventArgs e)
         {
             string text = this.Value;
-            uint dummy;
-            bool valid = text.Length == _size * 2;
-            for (int i = 0; valid && i < text.Length; i += 2)
-            {
-                valid = uint.TryParse(text.Substring(i, 2), NumberStyles.AllowHexSpecifier, null, out dummy);
-            }
-            if (!valid)
+            if (text.Length != _size * 2 || !text.IsHexString())
             {
                 MainForm.Instance.DisplayErrorDialog(ErrorMessageType.INVALID_INPUT_ERROR, "");
                 return;

@@ -1,11 +1,5 @@
-// The layout half of MainForm (rfpv3-window): this file and MainForm.Pages.cs.
-// Expected from MainForm.cs (rfpv3-core): the constructor, which calls InitializeComponent();
-// Instance, MessageUpdate (writing into richTextBoxLog), DisplayErrorDialog,
-// DisplayWarningDialog, DisplayConfirmationDialog and StartFlashThread (returns when the run is
-// over, Environment.ExitCode 0 only for "OK").
-// Provided here: components, Dispose, InitializeComponent, the menu, the pages with the five tabs,
-// richTextBoxLog (RichTextBox, the message log); MainForm.Pages.cs: NewProject, OpenProject,
-// SaveProject, AddProgramFile, RunOperations and the operation entry points.
+// The layout of MainForm: the menu, the pages with the five tabs and richTextBoxLog, the message
+// log. MainForm.Pages.cs holds what the menu and pages do.
 using System;
 using System.Drawing;
 using System.Linq;
@@ -33,39 +27,34 @@ namespace RFPV3.GUI
 
             // Menu
             this.menuStrip = new MenuStrip();
-            this.newProjectToolStripMenuItem = MenuItem("&New Project...", (s, e) => NewProject());
-            this.openProjectToolStripMenuItem = MenuItem("&Open Project...", openProjectToolStripMenuItem_Click);
             this.saveProjectToolStripMenuItem = MenuItem("&Save Project", (s, e) => SaveProject());
-            this.filePasswordToolStripMenuItem = MenuItem("File &Password...", (s, e) => SetFilePassword());
             ToolStripMenuItem fileMenu = MenuItem("&File", null);
             fileMenu.DropDownItems.AddRange(new ToolStripItem[] {
-                this.newProjectToolStripMenuItem, this.openProjectToolStripMenuItem, this.saveProjectToolStripMenuItem,
-                new ToolStripSeparator(), this.filePasswordToolStripMenuItem,
+                MenuItem("&New Project...", (s, e) => NewProject()),
+                MenuItem("&Open Project...", openProjectToolStripMenuItem_Click), this.saveProjectToolStripMenuItem,
+                new ToolStripSeparator(), MenuItem("File &Password...", (s, e) => SetFilePassword()),
                 new ToolStripSeparator(), MenuItem("E&xit", (s, e) => Close()) });
-            this.startToolStripMenuItem = MenuItem("&Start", (s, e) => StartProjectOperations());
-            this.blankCheckToolStripMenuItem = MenuItem("&Blank Check", (s, e) => RunOperations(Constants.OperationType.Blank_Check));
-            this.signatureToolStripMenuItem = MenuItem("Si&gnature", (s, e) => RunOperations(Constants.OperationType.Signature));
-            this.readMemoryToolStripMenuItem = MenuItem("&Read Memory...", readMemoryToolStripMenuItem_Click);
-            this.readBlockInfoToolStripMenuItem = MenuItem("Read Block &Information", (s, e) => ReadBlockInfo());
-            this.readFlashOptionsToolStripMenuItem = MenuItem("Read Flash &Options", (s, e) => ReadFlashOptions());
-            this.initializeToolStripMenuItem = MenuItem("&Initialize", (s, e) => RunOperations(Constants.OperationType.Initialize));
             this.deviceToolStripMenuItem = MenuItem("&Device", null);
             this.deviceToolStripMenuItem.DropDownItems.AddRange(new ToolStripItem[] {
-                this.startToolStripMenuItem, new ToolStripSeparator(),
-                this.blankCheckToolStripMenuItem, this.signatureToolStripMenuItem, this.readMemoryToolStripMenuItem,
-                this.readBlockInfoToolStripMenuItem, this.readFlashOptionsToolStripMenuItem, this.initializeToolStripMenuItem });
+                MenuItem("&Start", (s, e) => StartProjectOperations()), new ToolStripSeparator(),
+                MenuItem("&Blank Check", (s, e) => RunOperations(Constants.OperationType.Blank_Check)),
+                MenuItem("Si&gnature", (s, e) => RunOperations(Constants.OperationType.Signature)),
+                MenuItem("&Read Memory...", readMemoryToolStripMenuItem_Click),
+                MenuItem("Read Block &Information", (s, e) => ReadBlockInfo()),
+                MenuItem("Read Flash &Options", (s, e) => ReadFlashOptions()),
+                MenuItem("&Initialize", (s, e) => RunOperations(Constants.OperationType.Initialize)) });
             this.menuStrip.Items.AddRange(new ToolStripItem[] { fileMenu, this.deviceToolStripMenuItem });
 
             // Operation page: program files, endian, Start
             this.labelProject = Place(new Label { AutoSize = true }, 8, 10, 0, 0, "");
             this.labelDevice = Place(new Label { AutoSize = true }, 8, 30, 0, 0, "");
             this.listBoxProgramFiles = Place(new ListBox { HorizontalScrollbar = true }, 10, 20, 460, 134, null);
-            this.buttonAddFile = Place(new Button(), 480, 20, 90, 23, "&Add...");
-            this.buttonAddFile.Click += buttonAddFile_Click;
-            this.buttonRemoveFile = Place(new Button(), 480, 50, 90, 23, "&Remove");
-            this.buttonRemoveFile.Click += buttonRemoveFile_Click;
+            Button buttonAddFile = Place(new Button(), 480, 20, 90, 23, "&Add...");
+            buttonAddFile.Click += buttonAddFile_Click;
+            Button buttonRemoveFile = Place(new Button(), 480, 50, 90, 23, "&Remove");
+            buttonRemoveFile.Click += buttonRemoveFile_Click;
             GroupBox groupBoxProgramFiles = Place(new GroupBox(), 8, 55, 580, 165, "Program Files");
-            groupBoxProgramFiles.Controls.AddRange(new Control[] { this.listBoxProgramFiles, this.buttonAddFile, this.buttonRemoveFile });
+            groupBoxProgramFiles.Controls.AddRange(new Control[] { this.listBoxProgramFiles, buttonAddFile, buttonRemoveFile });
             this.labelEndian = Place(new Label { AutoSize = true }, 8, 233, 0, 0, "Endian:");
             this.comboBoxEndian = Place(new ComboBox { DropDownStyle = ComboBoxStyle.DropDownList }, 80, 230, 200, 21, null);
             this.comboBoxEndian.Items.AddRange(Enum.GetValues(typeof(Constants.EndianType)).Cast<object>().ToArray());
@@ -168,26 +157,14 @@ namespace RFPV3.GUI
         }
 
         private MenuStrip menuStrip;
-        private ToolStripMenuItem newProjectToolStripMenuItem;
-        private ToolStripMenuItem openProjectToolStripMenuItem;
         private ToolStripMenuItem saveProjectToolStripMenuItem;
-        private ToolStripMenuItem filePasswordToolStripMenuItem;
         private ToolStripMenuItem deviceToolStripMenuItem;
-        private ToolStripMenuItem startToolStripMenuItem;
-        private ToolStripMenuItem blankCheckToolStripMenuItem;
-        private ToolStripMenuItem signatureToolStripMenuItem;
-        private ToolStripMenuItem readMemoryToolStripMenuItem;
-        private ToolStripMenuItem readBlockInfoToolStripMenuItem;
-        private ToolStripMenuItem readFlashOptionsToolStripMenuItem;
-        private ToolStripMenuItem initializeToolStripMenuItem;
         private TabControl tabControlMain;
         private TabPage tabPageOperation;
         private TabPage tabPageOperationSetting;
         private Label labelProject;
         private Label labelDevice;
         internal ListBox listBoxProgramFiles;
-        private Button buttonAddFile;
-        private Button buttonRemoveFile;
         private Label labelEndian;
         internal ComboBox comboBoxEndian;
         internal Button buttonStart;

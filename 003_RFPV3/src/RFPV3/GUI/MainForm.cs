@@ -1,7 +1,5 @@
-// The core half of MainForm (rfpv3-core): Instance, the constructor, MessageUpdate, the message
-// boxes and StartFlashThread. The layout half (MainForm.Designer.cs, MainForm.Pages.cs,
-// rfpv3-window) provides InitializeComponent(), richTextBoxLog (RichTextBox, the message log) and
-// OpenProject(string), which Program opens the command line's project with.
+// MainForm: Instance, the constructor, MessageUpdate, the message boxes and StartFlashThread.
+// The layout (MainForm.Designer.cs) and the pages (MainForm.Pages.cs) hold the rest.
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

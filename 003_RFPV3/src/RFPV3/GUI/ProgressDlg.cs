@@ -56,7 +56,6 @@ namespace RFPV3.GUI
         /// <summary>Shows the dialog (not modal) for a new run.</summary>
         public void Start(IWin32Window owner)
         {
-            IsAborting = false;
             buttonAbort.Enabled = false;
             labelText.Text = "";
             UpdateProgress(0, null);
@@ -68,7 +67,7 @@ namespace RFPV3.GUI
 
         public void UpdateProgress(int percent, ProgressInfo info)
         {
-            percent = Math.Max(0, Math.Min(100, percent));
+            percent = Utility.Clamp(percent, 0, 100);
             progressBar.Value = percent;
             labelPercent.Text = percent + "%";
             if (info != null && info.ProgressChange)

@@ -1,7 +1,6 @@
 using System;
 using System.ComponentModel;
 using System.Drawing.Design;
-using System.IO;
 using System.Windows.Forms;
 
 namespace RFPV3.GUI.PropertyGridComponent
@@ -21,18 +20,14 @@ namespace RFPV3.GUI.PropertyGridComponent
 
         public override object EditValue(ITypeDescriptorContext context, IServiceProvider provider, object value)
         {
-            using (OpenFileDialog dialog = new OpenFileDialog())
+            BrowserDialog dialog = new BrowserDialog(BrowserDialog.DialogType.Open);
+            dialog.Filter = this.Filter;
+            string path = value as string;
+            if (!string.IsNullOrEmpty(path))
             {
-                dialog.Filter = this.Filter;
-                string path = value as string;
-                if (!string.IsNullOrEmpty(path))
-                {
-                    path = Utility.GetAbsolutePath(path);
-                    dialog.InitialDirectory = Path.GetDirectoryName(path);
-                    dialog.FileName = Path.GetFileName(path);
-                }
-                return dialog.ShowDialog() == DialogResult.OK ? dialog.FileName : value;
+                dialog.SelectFile = Utility.GetAbsolutePath(path);
             }
+            return dialog.ShowDialog() == DialogResult.OK ? dialog.FileName : value;
         }
     }
 }
