@@ -675,8 +675,8 @@ uint32_t RFP_GetCommStatus(void *h, RFP_CommStatus *st)
 uint32_t RFP_SetPowerSupply(void *h, uint16_t voltage)
 {
     SESSION(h);
-    if (voltage > 55)
-        return rfp_fail(RFPERR_PARAM, "The tool cannot supply %u.%u V.", voltage / 10, voltage % 10);
+    if (voltage > 550)  /* 10 mV units: the tool supplies up to 5.5 V */
+        return rfp_fail(RFPERR_PARAM, "The tool cannot supply %u.%02u V.", voltage / 100, voltage % 100);
     return rfp_ok();
 }
 

@@ -16,7 +16,7 @@ namespace RFPV3Tests
 {
     /// <summary>
     /// The jobs of the five tabs and their dialogs, inside the main window (under Xvfb) on the
-    /// simulated device of the native stand-in. Each test leaves a screenshot in /tmp/team/.
+    /// simulated device of the native stand-in.
     /// </summary>
     public class TabTests : IDisposable
     {
@@ -84,39 +84,6 @@ namespace RFPV3Tests
                 typeof(DataGridView).GetMethod(handler, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(grid, new object[] { e });
             }
             Application.DoEvents();
-        }
-
-        /// <summary>Draws the control and its children (Mono's DrawToBitmap leaves children out).</summary>
-        private static void Shot(Control control, string name)
-        {
-            Application.DoEvents();
-            using (Bitmap bitmap = new Bitmap(control.Width, control.Height))
-            {
-                using (Graphics graphics = Graphics.FromImage(bitmap))
-                {
-                    Draw(control, graphics, Point.Empty);
-                }
-                bitmap.Save("/tmp/team/" + name + ".png");
-            }
-        }
-
-        private static void Draw(Control control, Graphics graphics, Point at)
-        {
-            if (!control.Visible || control.Width <= 0 || control.Height <= 0)
-            {
-                return;
-            }
-            using (Bitmap own = new Bitmap(control.Width, control.Height))
-            {
-                control.DrawToBitmap(own, new Rectangle(0, 0, control.Width, control.Height));
-                graphics.DrawImage(own, at);
-            }
-            Point origin = control.PointToScreen(Point.Empty);
-            foreach (Control child in control.Controls.Cast<Control>().Reverse())
-            {
-                Point childOrigin = child.PointToScreen(Point.Empty);
-                Draw(child, graphics, new Point(at.X + childOrigin.X - origin.X, at.Y + childOrigin.Y - origin.Y));
-            }
         }
 
         /// <summary>Adds a HEX program file on the operation page, keeping offset 0 in FileAddressDlg.</summary>
@@ -199,7 +166,6 @@ namespace RFPV3Tests
             ClickCell(tree, 5, blocks[2].Index);
             Assert.Equal(CheckState.Indeterminate, codeFlash.Cells[5].Value);
             Assert.Equal(CheckState.Indeterminate, tree.Nodes.First().Cells[5].Value);
-            Shot(window, "tab-blocksetting");
             // The area's +/- glyph collapses and expands it.
             ClickCell(tree, 0, codeFlash.Index, 20);
             Assert.False(blocks[0].Visible);
@@ -244,7 +210,6 @@ namespace RFPV3Tests
                 locked = codeFlash.Nodes.Take(3).Select(b => b.Cells[5].Value as Image).ToArray();
                 Field<CheckBox>(dialog, "checkBoxNotBlank").Checked = true;
                 Field<CheckBox>(dialog, "checkBoxLockbit").Checked = true;
-                Shot(dialog, "dlg-readblockinfo");
                 Field<Button>(dialog, "buttonOK").PerformClick();
             });
             Assert.True(window.ReadBlockInfo(), Log());
@@ -271,7 +236,6 @@ namespace RFPV3Tests
             object opbt1 = GridValue(grid, "OPBT1");
             SetGridValue(grid, "OPBT1", "XYZ");
             Assert.Equal(opbt1, GridValue(grid, "OPBT1"));
-            Shot(window, "tab-deviceoption");
             Assert.True(window.RunOperations(Constants.OperationType.Program_Option), Log());
             Assert.Equal(0x12345678u, ProjectData.Instance.DeviceOptionTab.ListOPBT[0]);
             Assert.True(window.SaveProject());
@@ -280,11 +244,42 @@ namespace RFPV3Tests
             WhenShown(f => f.Text.StartsWith("Flash Options"), viewer =>
             {
                 read = (string)GridValue(Find<PropertyGrid>(viewer), "OPBT0");
-                Shot(viewer, "dlg-readflashoptions");
                 viewer.Close();
             });
             Assert.True(window.ReadFlashOptions(), Log());
             Assert.Equal("12345678", read);
+        }
+
+        [Fact]
+        public void DeviceOptionTab_AccessWindowOfTopDownNumberedBlocksIsProgrammedAndShownAgain()
+        {
+            // RX numbers its code flash blocks from the top: Block13 at 0xFFFE4000 lies below Block4 at 0xFFFF6000.
+            string project = MakeRxProject(dialog => AnswerClock(dialog, "16"));
+            DeviceOptionTab tab = OpenTab<DeviceOptionTab>(project);
+            List<BlockInfo> blocks = ProjectData.Instance.DeviceInfo.ListBlock;
+            int start = blocks.First(b => b.StartAddress == 0xFFFE4000).Num;
+            int end = blocks.First(b => b.StartAddress == 0xFFFF6000).Num;
+            PropertyGrid grid = Find<PropertyGrid>(tab);
+            SetGridValue(grid, "SetAccessWindow", true);
+            SetGridValue(grid, "AccessWindowStartAddress", start);
+            SetGridValue(grid, "AccessWindowEndAddress", end);
+            Assert.True(window.SaveProject());
+            Assert.Equal(10, ProjectData.Instance.BlockSettingTab.ListAW.Count);
+            Assert.True(window.RunOperations(Constants.OperationType.Program_Option), Log());
+
+            int[] read = null;
+            WhenShown(f => f.Text.StartsWith("Flash Options"), viewer =>
+            {
+                PropertyGrid shown = Find<PropertyGrid>(viewer);
+                read = new[] { (int)GridValue(shown, "AccessWindowStartAddress"), (int)GridValue(shown, "AccessWindowEndAddress") };
+                viewer.Close();
+            });
+            Assert.True(window.ReadFlashOptions(), Log());
+            Assert.Equal(new[] { start, end }, read);
+
+            grid = Find<PropertyGrid>(OpenTab<DeviceOptionTab>(project));
+            Assert.Equal(start, GridValue(grid, "AccessWindowStartAddress"));
+            Assert.Equal(end, GridValue(grid, "AccessWindowEndAddress"));
         }
 
         /// <summary>
@@ -321,7 +316,6 @@ namespace RFPV3Tests
         {
             MakeRxProject(dialog =>
             {
-                Shot(dialog, "dlg-setclock");
                 // Message boxes go to the log while silent: 30 MHz is outside 8-24 MHz.
                 CUI.Instance.IsSilentMode = true;
                 AnswerClock(dialog, "30");
@@ -357,18 +351,19 @@ namespace RFPV3Tests
                 dialog.ToolNum = "SIM00001";
                 dialog.ToolPower = 33;
                 Application.RaiseIdle(EventArgs.Empty);
-                Shot(dialog, "dlg-tooldetail");
                 Field<Button>(dialog, "buttonOK").PerformClick();
             });
             Field<Button>(tab, "buttonToolDetail").PerformClick();
             Assert.Equal("SIM00001", ProjectData.Instance.ConnectOptionTab.ToolNum);
-            Shot(window, "tab-connectoption");
             Assert.True(window.SaveProject());
 
             tab = OpenTab<ConnectOptionTab>(project);
             Assert.Equal("20.000000", Field<Control>(tab, "numericTextBoxFrequency").Text);
             Assert.Equal(33u, ProjectData.Instance.ConnectOptionTab.ToolPower);
             Assert.Contains("SIM00001", Field<Label>(tab, "labelToolDetail").Text);
+            // The project connects with the tool powering the target at 3.3 V.
+            Assert.True(window.RunOperations(Constants.OperationType.Signature), Log());
+            Assert.Contains("3.3V", Log());
         }
 
         [Fact]
@@ -385,7 +380,6 @@ namespace RFPV3Tests
             tab.LoadData();
             Assert.Equal("1", Field<Control>(tab, "textBoxNextIndex").Text);
             Assert.Equal("3", Field<Control>(tab, "textBoxFinalIndex").Text);
-            Shot(window, "tab-uniquecode");
             AddProgramFile(t.WriteHex("app.hex", 0, new byte[] { 0x10, 0x20, 0x30, 0x40 }));
 
             Assert.True(window.RunOperations(Constants.OperationType.Erase, Constants.OperationType.Program, Constants.OperationType.Verify), Log());
@@ -409,7 +403,6 @@ namespace RFPV3Tests
             Field<CheckBox>(tab, "checkBoxEnableExternalMemorySettings").Checked = true;
             Assert.Equal("Simulated QSPI flash", Field<Label>(tab, "labelExternalDeviceNameValue").Text);
             Assert.Equal("64 KB", Field<Label>(tab, "labelMemorySizeValue").Text);
-            Shot(window, "tab-externalmemory");
             Assert.True(window.SaveProject());
 
             OpenTab<ExternalMemoryTab>(project);
@@ -437,7 +430,6 @@ namespace RFPV3Tests
             // program's error, then the right one is given and kept for later connections.
             WhenShown<RFPV3.GUI.IDandPwdDlgComponent.IDCodeAndPwdDlg>(dialog =>
             {
-                Shot(dialog, "dlg-idcodeandpwd");
                 CUI.Instance.IsSilentMode = true;
                 dialog.Value = "1234";
                 Field<Button>(dialog, "buttonOK").PerformClick();
@@ -458,7 +450,6 @@ namespace RFPV3Tests
             WhenShown<IDCodeSettingDlg>(dialog =>
             {
                 shown = GridValue(Find<PropertyGrid>(dialog), "IDCode");
-                Shot(dialog, "dlg-idcodesetting");
                 dialog.Close();
             });
             Field<Button>(connect, "buttonIdCode").PerformClick();

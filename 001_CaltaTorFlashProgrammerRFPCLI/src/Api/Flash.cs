@@ -199,10 +199,10 @@ namespace CaltaTor.FlashProgrammer.Api
             Check(result);
         }
 
-        /// <summary>Powers the target with the given voltage (the library takes tenths of volts).</summary>
+        /// <summary>Powers the target with the given voltage (the library takes units of 10 mV).</summary>
         public void SetPowerSupply(double voltage)
         {
-            Check(NativeMethods.RFP_SetPowerSupply(Handle, (ushort)Math.Round(voltage * 10)));
+            Check(NativeMethods.RFP_SetPowerSupply(Handle, (ushort)Math.Round(voltage * 100)));
         }
 
         /// <summary>Drives the tool's mode pins IO0..IO5: Low and High are driven, the others left free.</summary>

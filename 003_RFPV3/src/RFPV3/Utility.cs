@@ -213,22 +213,30 @@ namespace RFPV3
             return 0;
         }
 
-        /// <summary>First and last block of the access window; -1, -1 when it is empty.</summary>
+        /// <summary>
+        /// The lowest-addressed and highest-addressed blocks of the access window (blocks may be
+        /// numbered from either end of the memory); -1, -1 when it is empty.
+        /// </summary>
         public static Tuple<int, int> GetAWAddress(List<int> listAW)
         {
-            if (listAW == null || listAW.Count == 0)
+            List<BlockInfo> blocks = ProjectData.Instance.DeviceInfo.ListBlock.Where(b => listAW != null && listAW.Contains(b.Num)).OrderBy(b => b.StartAddress).ToList();
+            if (blocks.Count == 0)
             {
                 return new Tuple<int, int>(-1, -1);
             }
-            return new Tuple<int, int>(listAW.Min(), listAW.Max());
+            return new Tuple<int, int>(blocks.First().Num, blocks.Last().Num);
         }
 
+        /// <summary>The access window: every block from the start block's address to the end block's.</summary>
         public static void SetListAW(int startBlock, int endBlock)
         {
+            List<BlockInfo> blocks = ProjectData.Instance.DeviceInfo.ListBlock;
+            BlockInfo start = blocks.FirstOrDefault(b => b.Num == startBlock);
+            BlockInfo end = blocks.FirstOrDefault(b => b.Num == endBlock);
             List<int> list = new List<int>();
-            if (startBlock >= 0 && endBlock >= startBlock)
+            if (start != null && end != null)
             {
-                list.AddRange(Enumerable.Range(startBlock, endBlock - startBlock + 1));
+                list.AddRange(blocks.Where(b => b.StartAddress >= start.StartAddress && b.StartAddress <= end.StartAddress).Select(b => b.Num));
             }
             ProjectData.Instance.BlockSettingTab.ListAW = list;
         }
