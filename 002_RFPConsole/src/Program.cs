@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.Linq;
+using System.Text.RegularExpressions;
 
 namespace RFP_Console
 {
@@ -11,9 +12,10 @@ namespace RFP_Console
             string arguments = "";
             foreach (var singleArg in args)
             {
-                // Only spaces trigger quoting; an argument containing a tab or a quote character
-                // is passed on as is.
-                arguments += (singleArg.Contains(' ') ? "\"" + singleArg + "\"" : singleArg) +" ";
+                // An empty argument, or one with a space, tab or quote, is quoted; quotes and the
+                // backslashes before a quote or the closing quote are escaped.
+                arguments += (singleArg.Length > 0 && singleArg.IndexOfAny(new[] { ' ', '\t', '"' }) < 0 ? singleArg
+                    : "\"" + Regex.Replace(Regex.Replace(singleArg, @"(\\*)""", "$1$1\\\""), @"(\\+)$", "$1$1") + "\"") + " ";
             }
             return arguments.TrimEnd(); // remove trailing space
         }

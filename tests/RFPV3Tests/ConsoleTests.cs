@@ -47,6 +47,17 @@ namespace RFPV3Tests
             string project = Programmed();
             string output = TestSupport.Expect(0, "/console", project, "/command", "s");
             Assert.Contains("Device checksum", output);
+
+            // Runs that cannot load the parameter file leave no session open behind them (the
+            // stand-in holds 16).
+            string fcf = Directory.GetFiles(t.Dir, "*.fcf").Single();
+            File.Move(fcf, fcf + ".away");
+            for (int i = 0; i < 16; i++)
+            {
+                TestSupport.Expect(1, "/console", project, "/command", "s");
+            }
+            File.Move(fcf + ".away", fcf);
+            TestSupport.Expect(0, "/console", project, "/command", "s");
         }
 
         [Fact]

@@ -686,7 +686,8 @@ namespace RFPV3
         public virtual uint RangeModifyHex(uint addr_num, uint[] start_addr, uint[] end_addr, uint flag)
         {
             // The selected ranges are copied into a new hex object rather than trimmed in place.
-            // On success the old data is deleted and _hex then holds only the copied ranges.
+            // On success the old data is deleted and _hex then holds only the copied ranges; on
+            // failure the copy is deleted.
             IntPtr hWork = RFPHex_Create();
             uint ret = RFP_RangeCopyHex(_flash, _hex, hWork, addr_num, start_addr, end_addr, flag);
 
@@ -694,6 +695,10 @@ namespace RFPV3
             {
                 RFPHex_Delete(_hex);
                 _hex = hWork;
+            }
+            else
+            {
+                RFPHex_Delete(hWork);
             }
 
             this.AddErrorMsgToList(ret);

@@ -58,14 +58,13 @@ namespace RFPV3
         {
             try
             {
-                // The new document replaces the old one before any check runs. After a failed
-                // load, the Get* methods still read this file.
-                _xdoc = XElement.Load(filePath);
+                // The new document replaces the old one only once every check has passed.
+                XElement xdoc = XElement.Load(filePath);
 
                 // ヘッダ・デバイスリストの取得
-                XElement headr = _xdoc.Element("Header");
-                XElement devices = _xdoc.Element("Devices");
-                XElement check = _xdoc.Element("Checksum");
+                XElement headr = xdoc.Element("Header");
+                XElement devices = xdoc.Element("Devices");
+                XElement check = xdoc.Element("Checksum");
                 
                 // Missing child elements inside Header, such as FormatVersion or Revision, throw
                 // instead. The catch below turns that into false as well.
@@ -155,6 +154,7 @@ namespace RFPV3
                 {
                     AppInfo.CustomAttentionMessage = headr.Element("Message").Value; 
                 }
+                _xdoc = xdoc;
             }
             catch (Exception)
             {

@@ -2200,8 +2200,8 @@ namespace RFPV3
         }
 
         /// <summary>
-        /// GetBaudrateList(false) leaves its offline session open, so the external loader and area
-        /// reads below run in it. It is closed here.
+        /// GetBaudrateList(false) leaves its offline session open when it succeeds, so the external
+        /// loader and area reads below run in it. It is closed here.
         /// </summary>
         public bool LoadDeviceInfo()
         {
@@ -2253,8 +2253,8 @@ namespace RFPV3
                 api_result = GetDeviceInfo();
             }
 
-            // flag Close
-            if(close)
+            // flag Close, also after a failure, which LoadDeviceInfo does not go on from
+            if(close || api_result != 0)
             {
                 CloseOfflineSession();
             }

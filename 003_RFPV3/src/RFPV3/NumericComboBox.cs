@@ -86,6 +86,7 @@ namespace RFPV3 {
                         // portion of the combo box.
                         e.Handled = true;
                     }
+                    base.OnKeyPress(e);
                 }
             }
         }

@@ -77,6 +77,7 @@ namespace RFPV3 {
                         // the text.
                         e.Handled = true;
                     }
+                    base.OnKeyPress(e);
                 }
             }
         }

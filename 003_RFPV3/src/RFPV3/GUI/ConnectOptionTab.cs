@@ -25,10 +25,10 @@ namespace RFPV3.GUI {
 		private System.Windows.Forms.Button buttonIdCode;
 		private RFPV3.GUI.TextBoxComponent.NumericTextBox numericTextBoxFrequency;
 		private uint Clock {
-			// The text is in MHz and the value is in Hz, truncated toward zero: "12.3456789"
-			// becomes 12,345,678. The getter throws on text that is not a number, so callers must
+			// The text is in MHz and the value is in Hz, rounded to the nearest: "12.3456789"
+			// becomes 12,345,679. The getter throws on text that is not a number, so callers must
 			// parse the text first.
-			get => (uint)(double.Parse(numericTextBoxFrequency.Text) * 1_000_000);
+			get => (uint)Math.Round(double.Parse(numericTextBoxFrequency.Text) * 1_000_000);
 			// 16,000,000 is shown as "16.000000".
 			set => numericTextBoxFrequency.Text = ((double)value / 1_000_000).ToString("F6");
 		}
@@ -192,12 +192,14 @@ namespace RFPV3.GUI {
 
 				this.ToolDetailDispUpdata();
 			}
+			toolDetailDlg.Dispose();
 		}
 
 		// --------------------------------------------------------------------
 		private void buttonIdCode_Click(object sender, EventArgs e) {
 			IDCodeSettingDlg idCodeSettingDlg = this.NewTestableForm<IDCodeSettingDlg>(new IDCodeSettingDlg());
 			idCodeSettingDlg.ShowDialog();
+			idCodeSettingDlg.Dispose();
 		}
 
 		// --------------------------------------------------------------------

@@ -209,6 +209,7 @@ namespace RFPV3.GUI
                 this.ToolResetSignalFlag = dlg.ToolResetSignalFlag;
                 UpdateLabelToolDisplay();
             }
+            dlg.Dispose();
         }
 
         private void OnUpdateOKbutton(object sender, EventArgs e)

@@ -45,6 +45,7 @@ namespace RFPV3.GUI
             // GUI
             this.checkBoxEnableExternalMemorySettings.Checked
                 = ProjectData.Instance.ExternalMemoryTab.EnableExternalMemoryOperation;
+            this.UpdateGUI();
 
             List<RFP_ExternalLoaderInfo> loader_infos = new List<RFP_ExternalLoaderInfo>();
             UInt32 result = Flash.Instance.GetExternalLoaderInfomations(loader_infos);
@@ -73,7 +74,6 @@ namespace RFPV3.GUI
                 // Setting SelectedIndex can raise TextChanged, but _is_loading makes that handler
                 // return. So loading never calls SetupExternalAreaInfo.
                 this.comboBoxSelectTarget.SelectedIndex = select_index;
-                this.UpdateGUI();
 
                 // Target Information
                 // 表示中.

@@ -50,7 +50,7 @@ namespace RFPV3
                 MainForm.Instance.DisplayErrorDialog(ErrorMessageType.InvalidClock, "");
                 return;
             }
-            uint clock = (uint)(value * 1_000_000);
+            uint clock = (uint)Math.Round(value * 1_000_000);
             RFP_ClockInfo info = ProjectData.Instance.DeviceInfo.ClockInfo;
             if (clock > info.osc_max * 1000 || clock < info.osc_min * 1000)
             {

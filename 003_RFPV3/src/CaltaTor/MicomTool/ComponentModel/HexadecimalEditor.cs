@@ -36,10 +36,14 @@ namespace CaltaTor.MicomTool.ComponentModel
 				throw new ArgumentNullException("e");
 			}
 
-			Stream stream = Assembly.GetExecutingAssembly().GetManifestResourceStream("RFPV3.GUI.PropertyGridComponent.IdeCommonLibrary.Resources.HexIconForPropertyPanel.bmp");
-			// The bitmap is read from the manifest resource on every paint. It is drawn at its own
-			// size from the top-left corner of e.Bounds and is not scaled to fit.
-			e.Graphics.DrawImageUnscaled(new Bitmap(stream), e.Bounds.X, e.Bounds.Y);
+			using (Stream stream = Assembly.GetExecutingAssembly().GetManifestResourceStream("RFPV3.GUI.PropertyGridComponent.IdeCommonLibrary.Resources.HexIconForPropertyPanel.bmp"))
+			using (Bitmap bitmap = new Bitmap(stream))
+			{
+				// The bitmap is read from the manifest resource on every paint and released after
+				// it. It is drawn at its own size from the top-left corner of e.Bounds and is not
+				// scaled to fit.
+				e.Graphics.DrawImageUnscaled(bitmap, e.Bounds.X, e.Bounds.Y);
+			}
 		}
 	}
 }

@@ -103,9 +103,9 @@ namespace CaltaTor.MicomTool.ComponentModel
             //メッセージを取得する
             try
             {
-                // GetString returns null when the key is absent but the resource set exists. That
-                // null is returned as is; only the caught exceptions fall back to the key.
-                returnValue = manager.GetString(key, culture);
+                // GetString returns null when the key is absent but the resource set exists; that
+                // falls back to the key as well.
+                returnValue = manager.GetString(key, culture) ?? key;
             }
             // 引数で渡された name または culture が null 参照です。
             catch (ArgumentNullException)
