@@ -907,15 +907,15 @@ namespace CaltaTor.FlashProgrammer.RFP.CLI
         FlashWriter.LoadUserData(hex, project);
 
         // If an output file is specified, it will operate on the file without using the device.
-        if (project.OutputFile.Item2.IsNullOrWhiteSpace() == false)
+        if (project.OutputFile.FileName.IsNullOrWhiteSpace() == false)
         {
           // Saving to a file needs user data even though no device is involved.
           if (project.SpecifiedAnyUserData == false)
             throw new ArgumentException("No data specified");
 
-          Terminal.WriteLine("Save file: " + project.OutputFile.Item2);
+          Terminal.WriteLine("Save file: " + project.OutputFile.FileName);
           // The file is always overwritten, so an existing file is replaced without prompting.
-          hex.SaveFile(project.OutputFile.Item2, project.OutputFile.Item1, SaveFileFlags.Overwrite);
+          hex.SaveFile(project.OutputFile.FileName, project.OutputFile.Format, SaveFileFlags.Overwrite);
           // The I/O exception cases are handled in an upper level.
           return ExitCode.Success;
         }
