@@ -734,7 +734,7 @@ namespace CaltaTor.FlashProgrammer.RFP.CLI
 
         return result;
       }
-      catch (RfpException ex) when ((int)ex.ErrorCode == unchecked((int)0xE3000001L))
+      catch (RfpException ex) when (ex.ErrorCode == ApiErrorCode.ApiUserCancel)
       {
         Terminal.WriteLine();
         Terminal.WriteLine("User Cancelled", ConsoleColor.Yellow);
