@@ -119,7 +119,7 @@ namespace CaltaTor.FlashProgrammer.RFP.CLI
       /// 0x1000..0x10FF. A Size of zero or less gives an end below the start, or a wrapped one once
       /// cast to uint.
       /// </summary>
-      public AddressRange AddressRange => new AddressRange(Address, (uint)(Address + (uint)Size - 1));
+      public AddressRange AddressRange => new AddressRange(Address, Address + (uint)Size - 1);
     }
 
     /// <summary>
@@ -197,7 +197,7 @@ namespace CaltaTor.FlashProgrammer.RFP.CLI
           // The shift is done in long so a 32-bit field does not wrap: (1L << 32) - 1 is
           // 0xFFFFFFFF, whereas an int shift by 32 would shift by 0. Example: BitSize 3 with start
           // 4 gives a mask of 0x70.
-          BitMask = (uint)((long)((1L << BitSize) - 1L) & 0xffffffff) << start;
+          BitMask = (uint)(((1L << BitSize) - 1L) & 0xffffffff) << start;
           // Convert.ToUInt32 with base 2 throws on any character other than '0' or '1'. The catch
           // turns that into the same ArgumentException as the range checks.
           BitData = Convert.ToUInt32(bitData, 2) << start;
@@ -718,7 +718,7 @@ namespace CaltaTor.FlashProgrammer.RFP.CLI
 
         if (project.ShowTime)
         {
-          Terminal.WriteLine($"Time: {(double)sw.ElapsedMilliseconds / 1000.0:0.0} sec");
+          Terminal.WriteLine($"Time: {sw.ElapsedMilliseconds / 1000.0:0.0} sec");
         }
 
         // On success the result lines replace the generic message. Any non-empty list, including
