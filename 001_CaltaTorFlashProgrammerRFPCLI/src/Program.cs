@@ -662,9 +662,6 @@ namespace CaltaTor.FlashProgrammer.RFP.CLI
 
     internal static ExitCode InternalMain(Flash rfp, string[] args)
     {
-      const ExitCode success = ExitCode.Success;
-      const ExitCode error = ExitCode.Error;
-
       try // catch RfpException, Exception
       {
         var parser = CommandLine.InitializeParser();
@@ -680,12 +677,12 @@ namespace CaltaTor.FlashProgrammer.RFP.CLI
 
         // The version option ends the run here, ahead of help and everything else.
         if (parser.SpecifiedVersionOption())
-          return success;
+          return ExitCode.Success;
 
         if (parser.SpecifiedHelpOption())
         {
           parser.ShowUsage();
-          return success;
+          return ExitCode.Success;
         }
 
         // The device definitions are loaded from the application folder and not from the working
@@ -738,27 +735,26 @@ namespace CaltaTor.FlashProgrammer.RFP.CLI
       {
         Terminal.WriteLine();
         Terminal.WriteLine("User Cancelled", ConsoleColor.Yellow);
-        return error;
+        return ExitCode.Error;
       }
       catch (RfpException ex)
       {
         Terminal.WriteLine();
         Terminal.WriteErrorMessage(ex.Message);
-        string errorMsg = null;
         // The extra description text is printed only when a localized entry exists for the error
         // code.
-        if (LocalizeMessage.TryGetErrorDescription(ex.ErrorCodeString, false, out errorMsg))
+        if (LocalizeMessage.TryGetErrorDescription(ex.ErrorCodeString, false, out var errorMsg))
         {
           Terminal.WriteLines(errorMsg.ToLines());
           Terminal.WriteLine();
         }
-        return error;
+        return ExitCode.Error;
       }
       catch (Exception ex)
       {
         Terminal.WriteLine();
         Terminal.WriteErrorMessage(ex.Message);
-        return error;
+        return ExitCode.Error;
       }
     }
 
