@@ -1031,7 +1031,7 @@ namespace CaltaTor.FlashProgrammer.RFP.CLI
         FlashWriter.WriteToImageFile(rfp, hex, project);
     }
 
-    #region List opetrations
+    #region List operations
     private static IEnumerable<string> MakeDeviceList(ProjectData project)
     {
       var result = new List<string> { "[Device]" };
@@ -1083,10 +1083,10 @@ namespace CaltaTor.FlashProgrammer.RFP.CLI
       return result;
     }
 
-    private static IEnumerable<string> MakeSpeedList(IEnumerable<int> bautrateList)
+    private static IEnumerable<string> MakeSpeedList(IEnumerable<int> baudrateList)
     {
       var result = new List<string> { "[Speed]" };
-      foreach (var x in bautrateList)
+      foreach (var x in baudrateList)
         result.Add($"{x}");
       return result;
     }
