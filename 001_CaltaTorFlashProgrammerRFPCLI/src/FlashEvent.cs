@@ -23,18 +23,18 @@ namespace CaltaTor.FlashProgrammer.RFP.CLI
             _lastEventProcessType = EventProcessType.None;
         }
 
-        public static void Setup(Flash flashEvent)
+        public static void Setup(Flash flash)
         {
-            flashEvent.OnFlashProgressChanged += Flash_OnFlashProgressChanged;
-            flashEvent.OnFlashAreaChanged += Flash_OnFlashAreaChanged;
-            flashEvent.OnFlashBegin += Flash_OnFlashBegin;
-            flashEvent.OnFlashEnd += Flash_OnFlashEnd;
-            flashEvent.OnFlashWarning += Flash_OnFlashWarning;
-            flashEvent.OnFlashLogMessage += Flash_OnFlashLogMessage;
-            flashEvent.OnQueryID += Flash_OnQueryID;
+            flash.OnFlashProgressChanged += Flash_OnFlashProgressChanged;
+            flash.OnFlashAreaChanged += Flash_OnFlashAreaChanged;
+            flash.OnFlashBegin += Flash_OnFlashBegin;
+            flash.OnFlashEnd += Flash_OnFlashEnd;
+            flash.OnFlashWarning += Flash_OnFlashWarning;
+            flash.OnFlashLogMessage += Flash_OnFlashLogMessage;
+            flash.OnQueryID += Flash_OnQueryID;
 
-            flashEvent.OnDriverSendToDevice += Flash_OnDriverSendToDevice;
-            flashEvent.OnDriverRecvFromDevice += Flash_OnDriverRecvFromDevice;
+            flash.OnDriverSendToDevice += Flash_OnDriverSendToDevice;
+            flash.OnDriverRecvFromDevice += Flash_OnDriverRecvFromDevice;
 
             // Cleared after subscribing so the first begin event always prints its heading.
             Reset();
