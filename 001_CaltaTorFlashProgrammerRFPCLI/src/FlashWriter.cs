@@ -24,12 +24,12 @@ internal static class FlashWriter
         }
 
         /* hexファイル読み込み */
-        var filetype = project.HexFiles.Select(s => RfpFile.GetFileType(s.FileName));
+        var fileTypes = project.HexFiles.Select(s => RfpFile.GetFileType(s.FileName));
         // Image files must be the only file of their kind: a single-use type may not appear beside
         // any other file, and no more than one image file may be given. The check runs before any
         // load so a rejected combination leaves the buffer untouched by this call.
-        if ((filetype.Count() > 1 && filetype.Any(s => s.IsSingleUseOnlyFileType())) ||
-            filetype.Count(s => s.IsImageFileType()) > 1)
+        if ((fileTypes.Count() > 1 && fileTypes.Any(s => s.IsSingleUseOnlyFileType())) ||
+            fileTypes.Count(s => s.IsImageFileType()) > 1)
         {
             throw new ArgumentException("Multiple files cannot be specified with image file");
         }
@@ -977,21 +977,21 @@ internal static class FlashWriter
         IReadOnlyDictionary<string, T> descriptions)
         where T : Enum
     {
-        var text = new List<string>();
+        var names = new List<string>();
         if (buffer.GetOption(option, out uint value))
         {
             // The raw value is boxed and unboxed to the enum type; this works only when the enum's
             // underlying type is uint.
-            var flag = (T)(object)value;
+            var flags = (T)(object)value;
             // The "none" entry is left out of the list; when no flag is set, or the option cannot
             // be read, "none" is printed instead.
-            text.AddRange(descriptions.Where(s => s.Key != "none").Where(s => flag.HasFlag(s.Value))
+            names.AddRange(descriptions.Where(s => s.Key != "none").Where(s => flags.HasFlag(s.Value))
                               .Select(s => s.Key));
         }
 
-        if (text.Any())
+        if (names.Any())
         {
-            Terminal.WriteLine(string.Join(',', text));
+            Terminal.WriteLine(string.Join(',', names));
         }
         else
         {
@@ -1005,13 +1005,13 @@ internal static class FlashWriter
     {
         if (buffer.GetOption(option, out uint value))
         {
-            var flag = (T)(object)value;
+            var state = (T)(object)value;
             // Only the first matching state name is shown, in upper case; if the option is missing
             // or nothing matches, nothing is printed and the label line stays open.
-            string[] text = [.. descriptions.Where(s => flag.Equals(s.Value)).Select(s => s.Key)];
-            if (text.Any())
+            string[] names = [.. descriptions.Where(s => state.Equals(s.Value)).Select(s => s.Key)];
+            if (names.Any())
             {
-                Terminal.WriteLine(text[0].ToUpperInvariant());
+                Terminal.WriteLine(names[0].ToUpperInvariant());
             }
         }
     }
