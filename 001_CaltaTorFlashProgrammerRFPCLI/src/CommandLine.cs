@@ -909,7 +909,7 @@ namespace CaltaTor.FlashProgrammer.RFP.CLI
                             ssd.SramSecure,
                             ssd.SramCallable,
                             ssd.DataFlashStart
-                        }.Select((s) => (uint)s).UIntToByte();
+                        }.UIntToByte();
                     }
                     catch (FileFormatException)
                     {
