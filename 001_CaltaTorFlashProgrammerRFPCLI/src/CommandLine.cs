@@ -31,122 +31,122 @@ namespace CaltaTor.FlashProgrammer.RFP.CLI
             parser.AddVersionOptions("ver", "version");
             parser.AddGlobalOptions("nologo");
 
-            var setter = parser.MainCategory;
-            setter.Add("list-devices", "Show supported devices");
-            setter.Add("list-tools", "Show connected tools");
-            setter.Add("list-ports", "Show serial ports");
-            setter.Add("list-interfaces", "Show communication interfaces");
-            setter.Add("list-speeds", "Show supported communication speeds");
-            setter.Add("list-flashoptions", "Show supported flash options");
-            setter.Add("device", "Select device type").Param("<type>");
-            setter.Add("tool", "Select tool").Param("<type>[:<serial>]");
-            setter.Add("port", "Select serial port").Param("<name>");
-            setter.Add("interface", "Select communication type").Param("<type>");
-            setter.Add("speed", "Specify baud rate or communication speed (default: auto)").Param("<speed>[K|M]");
-            setter.Add("voltage", "Enable power supply (default: 0)").Param("<voltage>");
-            setter.Add("widevoltage", "Enable wide voltage mode of RL78 device");
-            setter.Add("iomode", "Select tool mode pin setting on device connection (default: auto)").Param("<mode>");
+            var category = parser.MainCategory;
+            category.Add("list-devices", "Show supported devices");
+            category.Add("list-tools", "Show connected tools");
+            category.Add("list-ports", "Show serial ports");
+            category.Add("list-interfaces", "Show communication interfaces");
+            category.Add("list-speeds", "Show supported communication speeds");
+            category.Add("list-flashoptions", "Show supported flash options");
+            category.Add("device", "Select device type").Param("<type>");
+            category.Add("tool", "Select tool").Param("<type>[:<serial>]");
+            category.Add("port", "Select serial port").Param("<name>");
+            category.Add("interface", "Select communication type").Param("<type>");
+            category.Add("speed", "Specify baud rate or communication speed (default: auto)").Param("<speed>[K|M]");
+            category.Add("voltage", "Enable power supply (default: 0)").Param("<voltage>");
+            category.Add("widevoltage", "Enable wide voltage mode of RL78 device");
+            category.Add("iomode", "Select tool mode pin setting on device connection (default: auto)").Param("<mode>");
             // This help text covers io0 through io5. io1 to io5 have empty descriptions, so only
             // this line appears in help.
-            setter.Add("io0", "Set io mode pin (n=0-5)", "io<n>").Param("<signal>");
-            setter.Add("io1", "").Param("<signal>");
-            setter.Add("io2", "").Param("<signal>");
-            setter.Add("io3", "").Param("<signal>");
-            setter.Add("io4", "").Param("<signal>");
-            setter.Add("io5", "").Param("<signal>");
+            category.Add("io0", "Set io mode pin (n=0-5)", "io<n>").Param("<signal>");
+            category.Add("io1", "").Param("<signal>");
+            category.Add("io2", "").Param("<signal>");
+            category.Add("io3", "").Param("<signal>");
+            category.Add("io4", "").Param("<signal>");
+            category.Add("io5", "").Param("<signal>");
             // -run and -reset exclude each other. Only -run is read; -reset matches the default.
-            setter.Add("run", "Release the reset signal and run the target device after disconnection")
+            category.Add("run", "Release the reset signal and run the target device after disconnection")
                 .Exclusive("reset");
-            setter.Add("reset", "Reset target device after disconnection (Default)")
+            category.Add("reset", "Reset target device after disconnection (Default)")
                 .Exclusive("run");
-            setter.Add("dtr", "Use DTR as reset signal")
+            category.Add("dtr", "Use DTR as reset signal")
                 .Exclusive("dtr-inv");
-            setter.Add("dtr-inv", "Use DTR as reset signal (Invert reset signal)")
+            category.Add("dtr-inv", "Use DTR as reset signal (Invert reset signal)")
                 .Exclusive("dtr");
-            setter.Add("rts", "Use RTS as reset signal")
+            category.Add("rts", "Use RTS as reset signal")
                 .Exclusive("rts-inv");
-            setter.Add("rts-inv", "Use RTS as reset signal (Invert reset signal)")
+            category.Add("rts-inv", "Use RTS as reset signal (Invert reset signal)")
                 .Exclusive("rts");
-            setter.Add("osc", "Specify main clock frequency").Param("<freq>");
-            setter.Add("auth", "Specify authentication codes").Param("<type>").Param("<code>").Multiple();
-            setter.Add("endian", "Select endianness of bi-endian device (default: little)").Param("<endian>");
-            setter.Add("svr-override", "").Exclusive("svr-disable");
-            setter.Add("svr-disable", "").Exclusive("svr-override");
-            setter.Add("range", "Specify the target address range").Param("<start address>,<end address>")
+            category.Add("osc", "Specify main clock frequency").Param("<freq>");
+            category.Add("auth", "Specify authentication codes").Param("<type>").Param("<code>").Multiple();
+            category.Add("endian", "Select endianness of bi-endian device (default: little)").Param("<endian>");
+            category.Add("svr-override", "").Exclusive("svr-disable");
+            category.Add("svr-disable", "").Exclusive("svr-override");
+            category.Add("range", "Specify the target address range").Param("<start address>,<end address>")
                 .Multiple();
-            setter.Add("range-exclude", "Specify the non-target address range").Param("<start address>,<end address>")
+            category.Add("range-exclude", "Specify the non-target address range").Param("<start address>,<end address>")
                 .Multiple();
-            setter.Add("fill", "Fill empty space with 0xFF").Param("<area>");
-            setter.Add("file", "Use specified hex file").Alias("").Param("<hex file>").Multiple();
-            setter.Add("file-offset", "Use specified hex file with offset").Param("<offset>").Param("<hex file>")
+            category.Add("fill", "Fill empty space with 0xFF").Param("<area>");
+            category.Add("file", "Use specified hex file").Alias("").Param("<hex file>").Multiple();
+            category.Add("file-offset", "Use specified hex file with offset").Param("<offset>").Param("<hex file>")
                 .Multiple();
-            setter.Add("bin", "Use specified binary file").Param("<address>").Param("<file>").Multiple();
-            setter.Add("data", "Use specified data").Param("<address>").Param("<data>").Multiple();
-            setter.Add("rpe-password", "Specify file password to open RPE file").Param("<password>");
-            setter.Add("userkey", "Use specified user key file").Param("<address>").Param("<file>").Multiple();
-            setter.Add("flashoption", "Use specified device flash options").Param("<type>").Param("<data>").Multiple();
-            setter.Add("output-file", "Save hex data to file").Param("<type>").Param("<file>");
-            setter.Add("auto", "Same as -e -p -v");
-            setter.Add("epv");
-            setter.Add("pv");
-            setter.Add("erase", "Erase all blocks");
-            setter.Add("erase-chip", "Erase all blocks and clear flash options");
-            setter.Add("program", "Write data to device");
-            setter.Add("verify", "Verify data in device");
-            setter.Add("sig", "Show device signature");
-            setter.Add("blankcheck", "Perform blank check on device");
-            setter.Add("checksum", "Show data checksum of device");
-            setter.Add("checksum-file", "Show data checksum of file");
-            setter.Add("checksum-type", "Use specified checksum algorithm if possible (default: auto)").Param("<type>")
+            category.Add("bin", "Use specified binary file").Param("<address>").Param("<file>").Multiple();
+            category.Add("data", "Use specified data").Param("<address>").Param("<data>").Multiple();
+            category.Add("rpe-password", "Specify file password to open RPE file").Param("<password>");
+            category.Add("userkey", "Use specified user key file").Param("<address>").Param("<file>").Multiple();
+            category.Add("flashoption", "Use specified device flash options").Param("<type>").Param("<data>").Multiple();
+            category.Add("output-file", "Save hex data to file").Param("<type>").Param("<file>");
+            category.Add("auto", "Same as -e -p -v");
+            category.Add("epv");
+            category.Add("pv");
+            category.Add("erase", "Erase all blocks");
+            category.Add("erase-chip", "Erase all blocks and clear flash options");
+            category.Add("program", "Write data to device");
+            category.Add("verify", "Verify data in device");
+            category.Add("sig", "Show device signature");
+            category.Add("blankcheck", "Perform blank check on device");
+            category.Add("checksum", "Show data checksum of device");
+            category.Add("checksum-file", "Show data checksum of file");
+            category.Add("checksum-type", "Use specified checksum algorithm if possible (default: auto)").Param("<type>")
                 .Exclusive("crc");
-            setter.Add("crc", "Same as -checksum-type crc")
+            category.Add("crc", "Same as -checksum-type crc")
                 .Exclusive("checksum-type");
-            setter.Add("write-rpi", "Write data to the RFP image file").Param("<file>");
-            setter.Add("blankcheck-mode", "Stop before process according to the results of the blank check (default: none)")
+            category.Add("write-rpi", "Write data to the RFP image file").Param("<file>");
+            category.Add("blankcheck-mode", "Stop before process according to the results of the blank check (default: none)")
                 .Param("<mode>");
-            setter.Add("verifybytransfer", "Use retransfer verification method if possible");
-            setter.Add("noerase", "Skip device erasure before programming");
-            setter.Add("noverify-id", "Skip device ID code verification");
-            setter.Add("noverify-fo", "Skip device flash options verification");
-            setter.Add("nocheck-range", "Ignore file out-of-memory area errors");
-            setter.Add("nocheck-range-force");
-            setter.Add("create-write-header", "Create and write the hex data with Product Header and Image Header");
-            setter.Add("read-flashoptions", "Read flash options from device");
-            setter.Add("read", "Read device memory to hex file").Param("<file>");
-            setter.Add("read-bin", "Read device memory to binary file").Param("<address>").Param("<size>")
+            category.Add("verifybytransfer", "Use retransfer verification method if possible");
+            category.Add("noerase", "Skip device erasure before programming");
+            category.Add("noverify-id", "Skip device ID code verification");
+            category.Add("noverify-fo", "Skip device flash options verification");
+            category.Add("nocheck-range", "Ignore file out-of-memory area errors");
+            category.Add("nocheck-range-force");
+            category.Add("create-write-header", "Create and write the hex data with Product Header and Image Header");
+            category.Add("read-flashoptions", "Read flash options from device");
+            category.Add("read", "Read device memory to hex file").Param("<file>");
+            category.Add("read-bin", "Read device memory to binary file").Param("<address>").Param("<size>")
                 .Param("<file>");
-            setter.Add("read-view", "View device memory").Param("<address>").Param("<size>");
-            setter.Add("format", "Select save file format of -read option (default: srec)").Param("<type>");
-            setter.Add("view-size", "Select view size of -read-view option (default: 1)").Param("<size>");
-            setter.Add("skip-blankread", "Skip blank area when reading");
-            setter.Add("dlm", "Transition DLM state").Param("<state name>");
-            setter.Add("use-uid", "Use unique ID when transitioning DLM state");
-            setter.Add("swas-recover");
-            setter.Add("key-password").Param("<password>");
-            setter.Add("mac-password").Param("<password>");
-            setter.Add("write32", "Write specified 32bit data to device").Param("<address>")
+            category.Add("read-view", "View device memory").Param("<address>").Param("<size>");
+            category.Add("format", "Select save file format of -read option (default: srec)").Param("<type>");
+            category.Add("view-size", "Select view size of -read-view option (default: 1)").Param("<size>");
+            category.Add("skip-blankread", "Skip blank area when reading");
+            category.Add("dlm", "Transition DLM state").Param("<state name>");
+            category.Add("use-uid", "Use unique ID when transitioning DLM state");
+            category.Add("swas-recover");
+            category.Add("key-password").Param("<password>");
+            category.Add("mac-password").Param("<password>");
+            category.Add("write32", "Write specified 32bit data to device").Param("<address>")
                 .Param("<data>[,<data>...]").Multiple();
-            setter.Add("writebit", "Write specified bit-data to device").Param("<address>").Param("<bit pos>")
+            category.Add("writebit", "Write specified bit-data to device").Param("<address>").Param("<bit pos>")
                 .Param("<bit>").Multiple();
-            setter.Add("noquery", "Suppress any console prompt and treat as cancel");
-            setter.Add("log", "Save log to file").Param("<file>");
-            setter.Add("noprogress", "Suppress progress bar");
-            setter.Add("external-loader", "Enables external flash programming and loading of external flash loader file").Param("<name>");
-            setter.Add("show-external-loader", "Shows detailed external loader information").Param("<name>");
-            setter.Add("list-external-loader", "Shows a list of external loader names");
-            setter.Add("tracelog").Param("<file>");
-            setter.Add("time");
-            setter.Add("nocolor");
-            setter.Add("showtrace");
-            setter.Add("debug-enable");
-            setter.Add("skip-fwupdate");
-            setter.Add("loglevel").Param("<loglevel>");
-            setter.Add("internal");
+            category.Add("noquery", "Suppress any console prompt and treat as cancel");
+            category.Add("log", "Save log to file").Param("<file>");
+            category.Add("noprogress", "Suppress progress bar");
+            category.Add("external-loader", "Enables external flash programming and loading of external flash loader file").Param("<name>");
+            category.Add("show-external-loader", "Shows detailed external loader information").Param("<name>");
+            category.Add("list-external-loader", "Shows a list of external loader names");
+            category.Add("tracelog").Param("<file>");
+            category.Add("time");
+            category.Add("nocolor");
+            category.Add("showtrace");
+            category.Add("debug-enable");
+            category.Add("skip-fwupdate");
+            category.Add("loglevel").Param("<loglevel>");
+            category.Add("internal");
 
             // Registers the short aliases. The long names must already have been added above.
             foreach (var (shortName, longName) in Names.ShortNames)
             {
-                setter.SetAliasName(longName, shortName);
+                category.SetAliasName(longName, shortName);
             }
 
             return parser;
