@@ -22,7 +22,7 @@ namespace CaltaTor.FlashProgrammer.Api
         internal static extern uint RFP_GetCommList(uint comm_type, uint max_list, [In][Out] RFP_CommListInfo[] comm_info);
 
         [DllImport("RFP", EntryPoint = "RFP_Open")]
-        internal static extern IntPtr RFP_Open(uint dev_type, uint comm_type, [MarshalAs(UnmanagedType.LPStr)][In] string name, uint if_type, uint flag, RFP_IPROC iporc, RFP_QPROC qproc);
+        internal static extern IntPtr RFP_Open(uint dev_type, uint comm_type, [MarshalAs(UnmanagedType.LPStr)][In] string name, uint if_type, uint flag, RFP_IPROC iproc, RFP_QPROC qproc);
 
         [DllImport("RFP", EntryPoint = "RFP_Close")]
         internal static extern uint RFP_Close(IntPtr flash, uint close_type);
