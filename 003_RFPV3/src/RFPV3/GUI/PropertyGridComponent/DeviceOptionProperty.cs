@@ -1209,16 +1209,16 @@ namespace RFPV3.GUI.PropertyGridComponent
             // each supported group is shown, and UpdateProperties finally applies the dependency
             // rules. Run this again after a device change or after IsDisplayMode changes.
             bool isRH850 = (ProjectData.Instance.DeviceType == Constants.DeviceType.DEVTYPE_RH850);
-            bool isRH850P1x = (ProjectData.Instance.DeviceInfo.DeviceInfo.protocol == 12u);
+            bool isRH850P1x = (ProjectData.Instance.DeviceInfo.DeviceInfo.protocol == TypeCodeRFP.PROT_RV40F_C);
             bool isRL78_NonG10 = ProjectData.Instance.IsRL78FamilyWithoutG10();
             // isSupportAW also gates read protection, extra option, the access window control type
             // and the second serial program toggle further down.
-            bool isSupportAW = (ProjectData.Instance.DeviceInfo.DeviceInfo.protocol == 4u ||
-                    ProjectData.Instance.DeviceInfo.DeviceInfo.protocol == 6u);
+            bool isSupportAW = (ProjectData.Instance.DeviceInfo.DeviceInfo.protocol == TypeCodeRFP.PROT_RL78_C ||
+                    ProjectData.Instance.DeviceInfo.DeviceInfo.protocol == TypeCodeRFP.PROT_RL78_C2);
             bool isSupportBTBLS = ProjectData.Instance.IsSupportBTBLS();
-            bool isG1E = ProjectData.Instance.DeviceInfo.DeviceInfo.protocol == 5u;
-            bool isG3MG3K = (ProjectData.Instance.DeviceInfo.DeviceInfo.protocol == 40u ||
-                                ProjectData.Instance.DeviceInfo.DeviceInfo.protocol == 45u);
+            bool isG1E = ProjectData.Instance.DeviceInfo.DeviceInfo.protocol == TypeCodeRFP.PROT_RL78_D;
+            bool isG3MG3K = (ProjectData.Instance.DeviceInfo.DeviceInfo.protocol == TypeCodeRFP.PROT_RA6TZ ||
+                                ProjectData.Instance.DeviceInfo.DeviceInfo.protocol == TypeCodeRFP.PROT_RA4L1);
             // Starting from all hidden removes fields left over from a previously selected device.
             // Later calls only turn fields on, except the ICUS rule for OPBT8, OPBT10 and OPBT11.
             foreach (DynamicPropertyDescriptor d in EnumProperties())
@@ -1851,7 +1851,7 @@ namespace RFPV3.GUI.PropertyGridComponent
             // Every call recomputes all read-only states from scratch. It also writes
             // SetSecurityCode, SetBTBLS and BTBLSDisableRewriting, so calling it can change data
             // as well as the display.
-            bool isRH850P1x = ProjectData.Instance.DeviceInfo.DeviceInfo.protocol == 12u;
+            bool isRH850P1x = ProjectData.Instance.DeviceInfo.DeviceInfo.protocol == TypeCodeRFP.PROT_RV40F_C;
             bool enableSetDeviceSecurity = ProjectData.Instance.IsSupportBTBLS();
 
             // OptionByte
@@ -1888,8 +1888,8 @@ namespace RFPV3.GUI.PropertyGridComponent
             if (ProjectData.Instance.DeviceType == Constants.DeviceType.DEVTYPE_RH850)
             {
                 //ID code
-                if (ProjectData.Instance.DeviceInfo.DeviceInfo.protocol == 10u ||
-                        ProjectData.Instance.DeviceInfo.DeviceInfo.protocol == 11u)
+                if (ProjectData.Instance.DeviceInfo.DeviceInfo.protocol == TypeCodeRFP.PROT_RV40F_A ||
+                        ProjectData.Instance.DeviceInfo.DeviceInfo.protocol == TypeCodeRFP.PROT_RV40F_B)
                 {
                     // On RH850 with protocol 10 or 11, turning IDCodeAuthen on hides the erase,
                     // program and read disables. It also locks SetSecurityCode and ties it to

@@ -34,7 +34,7 @@ namespace CaltaTor.FlashProgrammer.Forms.PropertyGridComponent
         {
             // This default applies when the edited object does not implement IGetProtocol. It
             // selects the RA6 list because it is neither of the two RA8 values below.
-            uint deviceProtocol = 0x0028;
+            uint deviceProtocol = RFPV3.TypeCodeRFP.PROT_RA6TZ;
 
             // When several objects are selected, context.Instance can be an array rather than an
             // IGetProtocol. The default protocol is then used.
@@ -44,8 +44,8 @@ namespace CaltaTor.FlashProgrammer.Forms.PropertyGridComponent
                 deviceProtocol = protocolCheck.GetProtocol();
             }
             // 日付及びライフサイクルマネジメントの設定項目はRA8-Aグループのみ有効
-            if ((deviceProtocol == 0x002A) ||
-                (deviceProtocol == 0x002C))
+            if ((deviceProtocol == RFPV3.TypeCodeRFP.PROT_RA8_A) ||
+                (deviceProtocol == RFPV3.TypeCodeRFP.PROT_RA8_B))
             {
                 // The cast assumes the RA8 list implements the non-generic ICollection; otherwise
                 // it throws InvalidCastException.
