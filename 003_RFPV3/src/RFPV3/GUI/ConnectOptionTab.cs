@@ -96,14 +96,14 @@ namespace RFPV3.GUI {
 				// ツール詳細情報の初期設定
 				ProjectData.Instance.ConnectOptionTab.ToolPower = 0;
 				if(value != Constants.ToolType.COMMTYPE_COMPORT) {
-					// This literal must match the one checked in ToolDetailDispUpdata, which shows
+					// ToolDetailDispUpdata checks for this same value and shows
 					// the localized auto-select text in its place.
-					ProjectData.Instance.ConnectOptionTab.ToolNum = "Tool_AutoSelect";
+					ProjectData.Instance.ConnectOptionTab.ToolNum = Constants.TOOL_AUTOSELECT;
 				} else {
 					RFP_CommListInfo[] commListInfos = new RFP_CommListInfo[64];
 					// Up to 64 ports are requested. A zero result leaves ToolNum empty; otherwise
 					// the first port is used.
-					if(API.Instance.GetCommList(1u, (uint)commListInfos.Length, commListInfos) == 0) {
+					if(API.Instance.GetCommList(TypeCodeRFP.COMMTYPE_COMPORT, (uint)commListInfos.Length, commListInfos) == 0) {
 						ProjectData.Instance.ConnectOptionTab.ToolNum = System.String.Empty;
 					} else {
 						ProjectData.Instance.ConnectOptionTab.ToolNum = commListInfos[0].name;
@@ -332,7 +332,7 @@ namespace RFPV3.GUI {
 		private void ToolDetailDispUpdata() {
 			string num, toolDetailDisp;
 
-			if(ProjectData.Instance.ConnectOptionTab.ToolNum == "Tool_AutoSelect") {
+			if(ProjectData.Instance.ConnectOptionTab.ToolNum == Constants.TOOL_AUTOSELECT) {
 				num = Properties.Resources.Tool_AutoSelect;
 			} else {
 				num = ProjectData.Instance.ConnectOptionTab.ToolNum;

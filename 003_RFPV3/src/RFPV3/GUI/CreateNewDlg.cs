@@ -79,7 +79,7 @@ namespace RFPV3.GUI
             TextBoxFolder.Mode = TextBoxComponent.PathFileTextBox.ControlType.Path;
             TextBoxProject.Text = "";
             TextBoxFolder.Text = Utility.GetDefaultAppDirectory();
-            ToolNum = "Tool_AutoSelect";
+            ToolNum = Constants.TOOL_AUTOSELECT;
             ToolPower = 0;
             // Set only at load; device and tool changes keep this value.
             ToolResetSignalFlag = 0x09000000u;
@@ -148,7 +148,7 @@ namespace RFPV3.GUI
             this.ToolPower = 0;
             if (this.Tool != Constants.ToolType.COMMTYPE_COMPORT)
             {
-                this.ToolNum = "Tool_AutoSelect";
+                this.ToolNum = Constants.TOOL_AUTOSELECT;
                 return;
             }
 
@@ -156,7 +156,7 @@ namespace RFPV3.GUI
             RFP_CommListInfo[] commlistInfo = new RFP_CommListInfo[64];
 
             // Getting Comm List...
-            if (API.Instance.GetCommList(1, 64, commlistInfo) == 0)
+            if (API.Instance.GetCommList(TypeCodeRFP.COMMTYPE_COMPORT, 64, commlistInfo) == 0)
             {
                 // An empty ToolNum means no COM port was found, and it keeps OK disabled.
                 this.ToolNum = "";
@@ -373,7 +373,7 @@ namespace RFPV3.GUI
         private void UpdateLabelToolDisplay()
         {
             string tmp;
-            if (this.ToolNum == "Tool_AutoSelect")
+            if (this.ToolNum == Constants.TOOL_AUTOSELECT)
             {
                 tmp = Properties.Resources.Tool_AutoSelect;
             }

@@ -155,14 +155,14 @@ namespace RFPV3.GUI
         {
             get {
                 if( checkBoxSelect.Checked == true ) {
-                    return "Tool_AutoSelect";
+                    return Constants.TOOL_AUTOSELECT;
                 } else if( listBoxTool.Items.Count > 0  && listBoxTool.SelectedIndex != -1) {
                     return ((ToolInfoData)listBoxTool.SelectedItem).GetSerial();
                 }
                 return "";
             }
             set {
-                if( value == "Tool_AutoSelect" ) {
+                if( value == Constants.TOOL_AUTOSELECT ) {
                     checkBoxSelect.Checked = true;
                 } else {
                     checkBoxSelect.Checked = false;
@@ -445,7 +445,7 @@ namespace RFPV3.GUI
         {
             foreach (Control i in groupBoxConnection.Controls) {
                 if (i.Name.Contains("checkBoxIO")) {
-                    if ((uint)this.ToolConnectMode == 0) {
+                    if (this.ToolConnectMode == Constants.ToolConnectModeType.RFPSet) {
                         i.Enabled = false;
                     }
                     else {
