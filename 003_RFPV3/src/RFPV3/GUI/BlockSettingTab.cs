@@ -164,33 +164,33 @@ public class BlockSettingTab : UserControl
     /// </summary>
     private void OwnerButtonChecked(TreeGridNode node, int index)
     {
-        bool chk1 = true;
-        bool chk2 = true;
+        bool allChecked = true;
+        bool allUnchecked = true;
         foreach (TreeGridNode n in node.Nodes)
         {
             if (!n.Cells[index].ReadOnly)
             {
                 if ((CheckState)n.Cells[index].Value != CheckState.Checked)
                 {
-                    chk1 = false;
+                    allChecked = false;
                 }
                 if ((CheckState)n.Cells[index].Value != CheckState.Unchecked)
                 {
-                    chk2 = false;
+                    allUnchecked = false;
                 }
             }
         }
         if (!node.Cells[index].ReadOnly)
         {
-            if (chk1)
+            if (allChecked)
             {
                 node.Cells[index].Value = CheckState.Checked;
             }
-            if (chk2)
+            if (allUnchecked)
             {
                 node.Cells[index].Value = CheckState.Unchecked;
             }
-            if (!chk1 && !chk2)
+            if (!allChecked && !allUnchecked)
             {
                 node.Cells[index].Value = CheckState.Indeterminate;
             }
@@ -203,10 +203,10 @@ public class BlockSettingTab : UserControl
 
     private void BlockSettingTabTreeAppendNodeArea(TreeGridNode nodeTop, AreaInfo area)
     {
-        string size = Utility.ConvertSizeString(area.Size);
+        string areaSize = Utility.ConvertSizeString(area.Size);
         // The end address is inclusive, start + size - 1. For example, start 0x00000000 with size
         // 0x1000 shows 0x00000FFF, padded to eight hex digits.
-        TreeGridNode nodeArea = addNode(nodeTop, area.Name, $"0x{area.StartAddress:X8}", $"0x{area.StartAddress + area.Size - 1:X8}", size, CheckState.Unchecked, CheckState.Unchecked, CheckState.Unchecked, CheckState.Unchecked);
+        TreeGridNode nodeArea = addNode(nodeTop, area.Name, $"0x{area.StartAddress:X8}", $"0x{area.StartAddress + area.Size - 1:X8}", areaSize, CheckState.Unchecked, CheckState.Unchecked, CheckState.Unchecked, CheckState.Unchecked);
         nodeArea.DefaultCellStyle.ForeColor = Color.Blue;
         if (!area.SupportErase)
         {
@@ -228,24 +228,24 @@ public class BlockSettingTab : UserControl
         {
             if (blockinfo.AreaType == area.AreaType)
             {
-                string size2 = Utility.ConvertSizeString(blockinfo.Size);
-                TreeGridNode node = addNode(nodeArea, blockinfo.Name, $"0x{blockinfo.StartAddress:X8}", $"0x{blockinfo.StartAddress + blockinfo.Size - 1:X8}", size2, blockinfo.Num);
-                node.DefaultCellStyle.ForeColor = Color.Green;
+                string blockSize = Utility.ConvertSizeString(blockinfo.Size);
+                TreeGridNode nodeBlock = addNode(nodeArea, blockinfo.Name, $"0x{blockinfo.StartAddress:X8}", $"0x{blockinfo.StartAddress + blockinfo.Size - 1:X8}", blockSize, blockinfo.Num);
+                nodeBlock.DefaultCellStyle.ForeColor = Color.Green;
                 if (!blockinfo.SupportErase)
                 {
-                    node.Cells[4].ReadOnly = true;
+                    nodeBlock.Cells[4].ReadOnly = true;
                 }
                 if (!blockinfo.SupportWrite)
                 {
-                    node.Cells[5].ReadOnly = true;
+                    nodeBlock.Cells[5].ReadOnly = true;
                 }
                 if (!blockinfo.SupportLockbit)
                 {
-                    node.Cells[6].ReadOnly = true;
+                    nodeBlock.Cells[6].ReadOnly = true;
                 }
                 if (!blockinfo.SupportOTP)
                 {
-                    node.Cells[7].ReadOnly = true;
+                    nodeBlock.Cells[7].ReadOnly = true;
                 }
             }
         }
@@ -263,17 +263,17 @@ public class BlockSettingTab : UserControl
     /// </summary>
     private void BlockSettingTabTreeRemoveNodeArea(TreeGridNode parent, string area_name)
     {
-        List<TreeGridNode> NodeList = new List<TreeGridNode>();
+        List<TreeGridNode> matches = new List<TreeGridNode>();
         foreach (TreeGridNode node in parent.Nodes)
         {
             if (node.Cells[0].Value.ToString() == area_name)
             {
-                NodeList.Add(node);
+                matches.Add(node);
             }
         }
-        foreach (TreeGridNode node2 in NodeList)
+        foreach (TreeGridNode match in matches)
         {
-            parent.Nodes.Remove(node2);
+            parent.Nodes.Remove(match);
         }
     }
 
@@ -314,26 +314,26 @@ public class BlockSettingTab : UserControl
             nodeTop.Expand();
             return;
         }
-        TreeGridNode nodeTop2 = BlockTreeView.Nodes.First();
+        TreeGridNode existingTop = BlockTreeView.Nodes.First();
         // The external area is rebuilt only on request and the flag is then cleared, so this
         // happens once per request. Rows are removed by the text "External Flash 1" but added back
         // by AreaType, so that area's name must equal this text or old rows remain.
         if (ProjectData.Instance.UpdateExternalMemoryArea)
         {
-            BlockSettingTabTreeRemoveNodeArea(nodeTop2, "External Flash 1");
+            BlockSettingTabTreeRemoveNodeArea(existingTop, "External Flash 1");
             if (ProjectData.Instance.ExternalMemoryTab.EnableExternalMemoryOperation)
             {
-                foreach (AreaInfo area2 in ProjectData.Instance.DeviceInfo.ListArea)
+                foreach (AreaInfo area in ProjectData.Instance.DeviceInfo.ListArea)
                 {
-                    if (area2.AreaType == Constants.AreaType.AREA_EXTERNAL1)
+                    if (area.AreaType == Constants.AreaType.AREA_EXTERNAL1)
                     {
-                        BlockSettingTabTreeAppendNodeArea(nodeTop2, area2);
+                        BlockSettingTabTreeAppendNodeArea(existingTop, area);
                     }
                 }
             }
             ProjectData.Instance.UpdateExternalMemoryArea = false;
         }
-        foreach (TreeGridNode nodeArea in nodeTop2.Nodes)
+        foreach (TreeGridNode nodeArea in existingTop.Nodes)
         {
             foreach (TreeGridNode nodeBlock in nodeArea.Nodes)
             {

@@ -67,28 +67,28 @@ namespace RFPV3.GUI
             this.ColumnOTP.DefaultCellStyle.NullValue = null;
 
 
-            TreeGridNode parentNode = addNode(null, ProjectData.Instance.DeviceInfo.DeviceInfo.name, null, null, null);
+            TreeGridNode deviceNode = addNode(null, ProjectData.Instance.DeviceInfo.DeviceInfo.name, null, null, null);
             foreach (AreaInfo areaInfo in ProjectData.Instance.DeviceInfo.ListArea)
             {
-                    String String_Size = Utility.ConvertSizeString(areaInfo.Size);
+                    String areaSize = Utility.ConvertSizeString(areaInfo.Size);
                     // End is inclusive: start 0x00001000 with size 0x400 shows end 0x000013FF. X8
                     // pads to eight hex digits.
-                    TreeGridNode parentnestNode = addNode(parentNode, areaInfo.Name, string.Format("0x{0:X8}", areaInfo.StartAddress), string.Format("0x{0:X8}", areaInfo.StartAddress + areaInfo.Size - 1), String_Size);
-                    parentnestNode.DefaultCellStyle.ForeColor = Color.Blue;
+                    TreeGridNode areaNode = addNode(deviceNode, areaInfo.Name, string.Format("0x{0:X8}", areaInfo.StartAddress), string.Format("0x{0:X8}", areaInfo.StartAddress + areaInfo.Size - 1), areaSize);
+                    areaNode.DefaultCellStyle.ForeColor = Color.Blue;
 
                     // A read-only cell is left out when OwnerImageChecked combines the children,
                     // and the area itself is never given an aggregated image for that column.
                     if (!(areaInfo.SupportWrite))
                     {
-                        parentnestNode.Cells[4].ReadOnly = true;
+                        areaNode.Cells[4].ReadOnly = true;
                     }
                     if (!(areaInfo.SupportLockbit))
                     {
-                        parentnestNode.Cells[5].ReadOnly = true;
+                        areaNode.Cells[5].ReadOnly = true;
                     }
                     if (!(areaInfo.SupportOTP))
                     {
-                        parentnestNode.Cells[6].ReadOnly = true;
+                        areaNode.Cells[6].ReadOnly = true;
                     }
 
                     foreach (BlockInfo block in ProjectData.Instance.DeviceInfo.ListBlock)
@@ -97,30 +97,30 @@ namespace RFPV3.GUI
                         // is never listed.
                         if (block.AreaType == areaInfo.AreaType)
                         {
-                            String String_BlockSize = Utility.ConvertSizeString(block.Size);
-                            TreeGridNode childNode = addNode(parentnestNode, block.Name, string.Format("0x{0:X8}", block.StartAddress), string.Format("0x{0:X8}", block.StartAddress + block.Size - 1), String_BlockSize, block.Num);
-                            childNode.DefaultCellStyle.ForeColor = Color.Green;
+                            String blockSize = Utility.ConvertSizeString(block.Size);
+                            TreeGridNode blockNode = addNode(areaNode, block.Name, string.Format("0x{0:X8}", block.StartAddress), string.Format("0x{0:X8}", block.StartAddress + block.Size - 1), blockSize, block.Num);
+                            blockNode.DefaultCellStyle.ForeColor = Color.Green;
 
                             if (!(block.SupportWrite))
                             {
-                                childNode.Cells[4].ReadOnly = true;
+                                blockNode.Cells[4].ReadOnly = true;
                             }
                             if (!(block.SupportLockbit))
                             {
-                                childNode.Cells[5].ReadOnly = true;
+                                blockNode.Cells[5].ReadOnly = true;
                             }
                             if (!(block.SupportOTP))
                             {
-                                childNode.Cells[6].ReadOnly = true;
+                                blockNode.Cells[6].ReadOnly = true;
                             }
 
                         }
                     }
                     // Must run after this area's blocks are added, since it reads their cells and
                     // then refreshes the device row above.
-                    OwnerImageChecked(parentnestNode, 4);
-                    OwnerImageChecked(parentnestNode, 5);
-                    OwnerImageChecked(parentnestNode, 6);
+                    OwnerImageChecked(areaNode, 4);
+                    OwnerImageChecked(areaNode, 5);
+                    OwnerImageChecked(areaNode, 6);
             }
 
             // Hidden columns still hold their cell values; only the display changes.
@@ -133,7 +133,7 @@ namespace RFPV3.GUI
                 ColumnOTP.Visible = false;
             }
 
-            parentNode.Expand();
+            deviceNode.Expand();
             if (!(ProjectData.Instance.DeviceInfo.SupportLockbit))
             {
                 checkBoxLockbit.Visible = false;
