@@ -330,15 +330,15 @@ namespace RFPV3.GUI {
 
 		// --------------------------------------------------------------------
 		private void ToolDetailDispUpdata() {
-			string num, toolDetailDisp;
+			string toolNumText, toolDetailDisp;
 
 			if(ProjectData.Instance.ConnectOptionTab.ToolNum == Constants.TOOL_AUTOSELECT) {
-				num = Properties.Resources.Tool_AutoSelect;
+				toolNumText = Properties.Resources.Tool_AutoSelect;
 			} else {
-				num = ProjectData.Instance.ConnectOptionTab.ToolNum;
+				toolNumText = ProjectData.Instance.ConnectOptionTab.ToolNum;
 			}
 
-			toolDetailDisp = Properties.Resources.ConnectOptionTab_ToolDetailNum + num;
+			toolDetailDisp = Properties.Resources.ConnectOptionTab_ToolDetailNum + toolNumText;
 
 			if(Utility.HasToolPower(ProjectData.Instance.ConnectOptionTab.Tool)) {
 				bool voltageSet = true;

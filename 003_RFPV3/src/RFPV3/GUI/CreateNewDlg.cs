@@ -372,17 +372,17 @@ namespace RFPV3.GUI
 
         private void UpdateLabelToolDisplay()
         {
-            string tmp;
+            string toolNumText;
             if (this.ToolNum == Constants.TOOL_AUTOSELECT)
             {
-                tmp = Properties.Resources.Tool_AutoSelect;
+                toolNumText = Properties.Resources.Tool_AutoSelect;
             }
             else
             {
-                tmp = ToolNum;
+                toolNumText = ToolNum;
             }
 
-            string labelStr = Properties.Resources.ConnectOptionTab_ToolDetailNum + tmp;
+            string labelStr = Properties.Resources.ConnectOptionTab_ToolDetailNum + toolNumText;
             if (Utility.HasToolPower(this.Tool))
             {
                 bool power1_8flag = true;

@@ -104,9 +104,9 @@ namespace RFPV3.GUI
                 {
                     // The items are the loader name strings added in LoadData, so Cast<String>
                     // holds.
-                    List<string> releases = this.comboBoxSelectTarget.Items.Cast<String>().ToList();
+                    List<string> targetNames = this.comboBoxSelectTarget.Items.Cast<String>().ToList();
                     ProjectData.Instance.ExternalMemoryTab.SelectedTargetName
-                        = releases[this.comboBoxSelectTarget.SelectedIndex];
+                        = targetNames[this.comboBoxSelectTarget.SelectedIndex];
                 }
                 else
                 {

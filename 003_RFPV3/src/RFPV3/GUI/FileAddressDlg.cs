@@ -64,14 +64,14 @@ namespace RFPV3.GUI
         {
             get
             {
-                UInt32 tempAddress;
-                if (!Utility.TryParseHex(this.textBoxAddress.Text, out tempAddress))
+                UInt32 address;
+                if (!Utility.TryParseHex(this.textBoxAddress.Text, out address))
                 {
                     // Empty or unparsable text yields 0, which can't be told apart from an entered
                     // 0.
                     return 0;
                 }
-                return tempAddress;
+                return address;
             }
             // X8 gives eight uppercase hex digits, matching MaxLength 8. For example, 0x1000
             // becomes "00001000".

@@ -443,13 +443,13 @@ namespace RFPV3.GUI
         /// </summary>
         private void UpdateCheckBoxIO()
         {
-            foreach (Control i in groupBoxConnection.Controls) {
-                if (i.Name.Contains("checkBoxIO")) {
+            foreach (Control control in groupBoxConnection.Controls) {
+                if (control.Name.Contains("checkBoxIO")) {
                     if (this.ToolConnectMode == Constants.ToolConnectModeType.RFPSet) {
-                        i.Enabled = false;
+                        control.Enabled = false;
                     }
                     else {
-                        i.Enabled = true;
+                        control.Enabled = true;
                     }
                 }
             }

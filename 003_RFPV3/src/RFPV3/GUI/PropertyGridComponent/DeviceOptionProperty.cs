@@ -1697,9 +1697,9 @@ namespace RFPV3.GUI.PropertyGridComponent
                     // so "70000" becomes "65535" and "-3" becomes "0". Text that int.TryParse
                     // rejects restores the old value instead of being clamped. This includes "1A"
                     // and numbers beyond Int32, such as "99999999999".
-                    int temp;
-                    if (int.TryParse(newString, out temp))
-                        descriptor.SetValueDirect(component, Utility.Clamp(temp, 0, 65535).ToString())
+                    int count;
+                    if (int.TryParse(newString, out count))
+                        descriptor.SetValueDirect(component, Utility.Clamp(count, 0, 65535).ToString())
                         ;
                     else
                         descriptor.SetValueDirect(component, oldValue);
@@ -1778,8 +1778,8 @@ namespace RFPV3.GUI.PropertyGridComponent
             // never undoes the change, because the new value is already stored.
             if (newValue is bool)
             {
-                bool temp = (bool)newValue;
-                if (temp == true)
+                bool isSet = (bool)newValue;
+                if (isSet == true)
                 {
                     // Warning: Write shall be executed only for changing from the data programed to the SPPEN verified status to locked status.
                     if (new string[] { "SetDisableSerialProgram", "SetDisableDebuggerAndSerialProgram",
@@ -1821,15 +1821,15 @@ namespace RFPV3.GUI.PropertyGridComponent
             }
             if (newValue is Constants.DlmStateType)
             {
-                Constants.DlmStateType temp = (Constants.DlmStateType)newValue;
+                Constants.DlmStateType state = (Constants.DlmStateType)newValue;
                 if (descriptor.Name == "DLM_TargetState")
                 {
                     // Warning: When setting, read of the memory data and the forward transition of the DLM state are disabled.
-                    if (temp == Constants.DlmStateType.LCK_DBG || temp == Constants.DlmStateType.LCK_BOOT)
+                    if (state == Constants.DlmStateType.LCK_DBG || state == Constants.DlmStateType.LCK_BOOT)
                     {
                         // Only LCK_DBG and LCK_BOOT warn. The state's enum name is used as the
                         // title.
-                        ShowWarning(WarningMessageType.NOT_WRITE_UNLOCK_STATUS_WARNING, temp.ToString());
+                        ShowWarning(WarningMessageType.NOT_WRITE_UNLOCK_STATUS_WARNING, state.ToString());
                     }
                 }
             }

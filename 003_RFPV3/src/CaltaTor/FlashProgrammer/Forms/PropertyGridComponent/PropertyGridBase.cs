@@ -118,13 +118,13 @@ namespace CaltaTor.FlashProgrammer.Forms.PropertyGridComponent
             // The walk starts from the current selection and climbs to the root so that all
             // categories are searched. This assumes a selected item exists; a null selection
             // throws here.
-            var result = pg.SelectedGridItem;
-            while (result.Parent != null)
+            var root = pg.SelectedGridItem;
+            while (root.Parent != null)
             {
-                result = result.Parent;
+                root = root.Parent;
             }
 
-            foreach (var item in EnumerateAllGridItems(result))
+            foreach (var item in EnumerateAllGridItems(root))
             {
                 yield return item;
             }
@@ -140,11 +140,11 @@ namespace CaltaTor.FlashProgrammer.Forms.PropertyGridComponent
         {
             yield return item;
 
-            foreach (GridItem itemItem in item.GridItems)
+            foreach (GridItem child in item.GridItems)
             {
-                foreach (var itemsItem in EnumerateAllGridItems(itemItem))
+                foreach (var descendant in EnumerateAllGridItems(child))
                 {
-                    yield return itemsItem;
+                    yield return descendant;
                 }
             }
         }
