@@ -112,7 +112,7 @@ namespace RFPV3.GUI
             // A device change resets the connect settings set in the detail dialog, but
             // ToolResetSignalFlag is kept.
             this.ToolConnectMode = Constants.ToolConnectModeType.RFPSet;
-            this.ToolConnectPinOut = 0; ;
+            this.ToolConnectPinOut = 0;
             this.ToolConnectPinLvl = 0;
             this.ToolDisconnectReset = Constants.ResetPinLvlType.Low;
             this.ToolWideVoltage = false;

@@ -59,8 +59,6 @@ namespace RFPV3.GUI
 
         private void ReadBlockInfoDlg_Load(object sender, EventArgs e)
         {
-            ResourceManager res = new ResourceManager("RFPV3.Constants", Assembly.GetExecutingAssembly());
-
             // Without this, image columns draw a placeholder icon in cells whose value is null.
             this.ColumnNotBlank.DefaultCellStyle.NullValue = null;
             this.ColumnLocking.DefaultCellStyle.NullValue = null;

@@ -230,8 +230,7 @@ namespace RFPV3.GUI.PropertyGridComponent
             // default.
             if (destinationType == typeof(string) && value is int)
             {
-                var hoge = (int)value;
-                return this.ValueToDisplay(hoge);
+                return this.ValueToDisplay((int)value);
             }
 
             return base.ConvertTo(context, culture, value, destinationType);

@@ -1686,7 +1686,7 @@ namespace RFPV3.GUI.PropertyGridComponent
                 if (new string[] { "CodeFlashPassword", "DataFlashPassword" }.Contains(descriptor.Name))
                 {
                     if (newString.IsHexString())
-                        descriptor.SetValueDirect(component, newString.GetClampedHexString((int)ProjectData.Instance.DeviceInfo.PasswordSize));
+                        descriptor.SetValueDirect(component, newString.GetClampedHexString(ProjectData.Instance.DeviceInfo.PasswordSize));
                     else
                         descriptor.SetValueDirect(component, oldValue);
                 }
