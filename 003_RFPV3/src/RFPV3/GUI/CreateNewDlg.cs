@@ -124,7 +124,7 @@ namespace RFPV3.GUI
             UpdateComboBoxInterface();
             UpdateToolSelection();
             UpdateLabelToolDisplay();
-            UpdateWildVoltage();
+            UpdateWideVoltage();
         }
 
         private void comboBoxDevice_SelectedIndexChanged(object sender, EventArgs e)
@@ -351,7 +351,7 @@ namespace RFPV3.GUI
             this.comboBoxInterface.Visible = visible;
         }
 
-        private void UpdateWildVoltage()
+        private void UpdateWideVoltage()
         {
             string deviceKey = (string)comboBoxDevice.SelectedValue;
             Constants.DeviceType devType = DeviceListFile.Instance.GetDeviceType(deviceKey);
