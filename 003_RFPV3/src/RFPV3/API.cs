@@ -51,7 +51,7 @@ namespace RFPV3
             /// <summary>
             /// This bit is passed as the flag of RFP_WriteDeviceOption. None sends 0.
             /// </summary>
-            CheckOnly = 268435456U
+            CheckOnly = TypeCodeRFP.RFLG_CHECKONLY
         }
 
         public enum LoadKeyType : uint
@@ -347,11 +347,11 @@ namespace RFPV3
 
         public virtual uint Open(uint dev_type, uint comm_type, string name, uint if_type, uint flag, API.RFP_IPROC iproc, API.RFP_QPROC qproc)
         {
-            // Skip Firmware Update : The flag set 1073741824u, when Skip Firmware Update
+            // Skip Firmware Update : The flag set RFLG_SKIPFWUPDATE, when Skip Firmware Update
             if (CUI.Instance.IsSkipFwUpdate)
             {
                 // The bit is ORed in, so any other bits the caller set in flag are kept.
-                flag |= 1073741824u; // 0x40000000
+                flag |= TypeCodeRFP.RFLG_SKIPFWUPDATE;
             }
 
             _flash = RFP_Open(dev_type, comm_type, name, if_type, flag, iproc, qproc);
@@ -360,8 +360,8 @@ namespace RFPV3
             {
                 // A null handle carries no return code, so this fixed code is recorded and
                 // returned instead. The message text still comes from the library's last error.
-                AddErrorMsgToList(0xE0FFFFFFu);
-                return 0xE0FFFFFFu;
+                AddErrorMsgToList(ErrorCodeRFP.RFP_ERR);
+                return ErrorCodeRFP.RFP_ERR;
             }
 
             // The driver callback and the firmware-version setting are applied only here, after a
@@ -508,7 +508,7 @@ namespace RFPV3
             uint temp;
             uint ret = this.GetDeviceInfo(type, out temp);
             // Any nonzero value is treated as true.
-            data = temp == 0 ? false : true;
+            data = temp != 0;
             return ret;
         }
 
@@ -517,9 +517,9 @@ namespace RFPV3
             byte info_cnt = RFP_GetMemoryInfo(_flash, area_info);
             // The native call returns a count, not an error code, so a count of zero is treated as
             // failure and recorded with the fixed code.
-            if (info_cnt == (byte)0)
+            if (info_cnt == 0)
             {
-                this.AddErrorMsgToList(0xE0FFFFFFu);
+                this.AddErrorMsgToList(ErrorCodeRFP.RFP_ERR);
             }
 
             return info_cnt;
@@ -735,14 +735,14 @@ namespace RFPV3
             // untouched. It is deleted after the write whatever the result.
             IntPtr hex = RFPHex_Create();
 
-            // The state is stored as a 4-byte option under type 112, which ReadState reads back
+            // The state is stored as a 4-byte option under OPTTYPE_DLM, which ReadState reads back
             // under the same type.
-            RFPHex_SetOption(hex, 112u, 4u,
+            RFPHex_SetOption(hex, TypeCodeRFP.OPTTYPE_DLM, 4u,
                             Utility.ConvertUintToByte((uint)dlm_state));
 
             // A flag of 1 is sent only when use_unique_id is set.
             uint flag = use_unique_id ? 1u : 0u;
-            uint ret = RFP_WriteDeviceOption(_flash, hex, 112u, flag);
+            uint ret = RFP_WriteDeviceOption(_flash, hex, TypeCodeRFP.OPTTYPE_DLM, flag);
             this.AddErrorMsgToList(ret);
 
             RFPHex_Delete(hex);
@@ -753,7 +753,7 @@ namespace RFPV3
         public virtual uint ReadState(out Constants.DlmStateType dlm_state)
         {
             IntPtr hex = RFPHex_Create();
-            uint ret = RFP_ReadDeviceOption(_flash, hex, 112u, 0u);
+            uint ret = RFP_ReadDeviceOption(_flash, hex, TypeCodeRFP.OPTTYPE_DLM, 0u);
 
             this.AddErrorMsgToList(ret);
 
@@ -775,7 +775,7 @@ namespace RFPV3
             if (result == 0)
             {
                 byte[] state_data = new byte[4];
-                RFPHex_GetOption(hex, 112u, 4u,
+                RFPHex_GetOption(hex, TypeCodeRFP.OPTTYPE_DLM, 4u,
                                 state_data);
                 dlm_state = (Constants.DlmStateType)Utility.ConvertByteToUint(state_data);
             }
@@ -835,8 +835,8 @@ namespace RFPV3
             _hex = RFPHex_Create();
             if (_hex == System.IntPtr.Zero)
             {
-                AddErrorMsgToList(0xE0FFFFFFu);
-                return 0xE0FFFFFFu;
+                AddErrorMsgToList(ErrorCodeRFP.RFP_ERR);
+                return ErrorCodeRFP.RFP_ERR;
             }
 
             return 0;
@@ -923,7 +923,7 @@ namespace RFPV3
                     // The returned code changes to an error, but file_type stays DDI. This
                     // replacement code is not recorded in ErrorMsgList, because recording already
                     // happened above.
-                    ret = 0xE3000007u;
+                    ret = ErrorCodeRFP.RFPERR_UNSUPPORTED_FILE;
                 }
 
                 // Type 0 will handle binary(previous version specification)
@@ -1089,21 +1089,21 @@ namespace RFPV3
 
                 // For this return value the native text in errMsg is stored unchanged, with no
                 // code prefix and no additional description.
-                if (retVal == 0xE3000109u)
+                if (retVal == ErrorCodeRFP.RFPERR_AREA_OVER)
                 {
                     ErrorMsgList.Add(new MessageData() { ErrorMessage = errMsg, AdditionalMessage = "" });
                 }
                 else if ((retVal == 0u) ||
-                        (retVal == 0xEF00FFFFu) ||
-                        (retVal == 0xE2000001u) ||
-                        (retVal == 0xE2000002u) ||
-                        (retVal == 0xE2000003u) ||
-                        (retVal == 0xE2000004u) ||
-                        (retVal == 0xE2000006u) ||
-                        (retVal == 0xE2000105u) ||
-                        (retVal == 0xE2000106u) ||
-                        (retVal == 0xE2000107u) ||
-                        (retVal == 0xE2000108u))
+                        (retVal == ErrorCodeRFP.RFPERR_FATAL) ||
+                        (retVal == ErrorCodeRFP.RFPERR_INVALID_ARG) ||
+                        (retVal == ErrorCodeRFP.RFPERR_INVALID_HANDLE) ||
+                        (retVal == ErrorCodeRFP.RFPERR_REQUIRE_ENDIAN) ||
+                        (retVal == ErrorCodeRFP.RFPERR_INVALID_SIZE) ||
+                        (retVal == ErrorCodeRFP.RFPERR_UNSUPPORTED_AREA) ||
+                        (retVal == ErrorCodeRFP.RFPERR_UNSUPPORTED_FUNCTION) ||
+                        (retVal == ErrorCodeRFP.RFPERR_ILLEGAL_CALL) ||
+                        (retVal == ErrorCodeRFP.RFPERR_REQUIRE_PARAMETER) ||
+                        (retVal == ErrorCodeRFP.RFPERR_HEX_ROMMODE))
                 {
                     // Failed Error Code
                     DialogMessageInfo messageInfo = LocalizeMessage.GetMessage(ErrorMessageType.FailedErrorCode, "Code : " + retVal.ToString("X"));
