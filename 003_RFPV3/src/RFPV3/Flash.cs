@@ -29,10 +29,10 @@ namespace RFPV3
         /// FileDataEncryptedResult starts the password prompt, and AreaOverResult can be downgraded
         /// to a warning.
         /// </summary>
-        private const uint AbortResult = 0xE3000001;
-        private const uint ErrorResult = 0xE0FFFFFF;
-        private const uint FileDataEncryptedResult = 0xE3000009;
-        private const uint AreaOverResult = 0xE3000109;
+        private const uint AbortResult = ErrorCodeRFP.RFPERR_CANCEL;
+        private const uint ErrorResult = ErrorCodeRFP.RFP_ERR;
+        private const uint FileDataEncryptedResult = ErrorCodeRFP.RFPERR_INVALID_PASSWORD;
+        private const uint AreaOverResult = ErrorCodeRFP.RFPERR_AREA_OVER;
         /// <summary>
         /// Notice codes that arrive in param1 of information event type 4.
         /// </summary>
@@ -1045,11 +1045,11 @@ namespace RFPV3
                 {
                     // 0x1000 fills unused code space and 0x2000 fills unused data space. Both set
                     // gives 0x3000.
-                    flagval |= 0x00001000;
+                    flagval |= TypeCodeRFP.RFLG_FILLCODE;
                 }
                 if (ProjectData.Instance.OperationSettingTab.FillData)
                 {
-                    flagval |= 0x00002000;
+                    flagval |= TypeCodeRFP.RFLG_FILLDATA;
                 }
                 api_result = API.Instance.RangeModifyHex((uint)reflectBlockList.Count, reflectBlockList.ToArray(), startaddrList.ToArray(), flagval);
             }
@@ -1178,7 +1178,7 @@ namespace RFPV3
             string GetDeciceInfoExternalFlashSizeString()
             {
                 uint value;
-                if (API.Instance.GetDeviceInfo(911u, out value) == 0 && value != 0)
+                if (API.Instance.GetDeviceInfo(TypeCodeRFP.DEVINFO_EXTFLASH_SIZE, out value) == 0 && value != 0)
                 {
                     return Utility.ConvertSizeString(value);
                 }
@@ -1196,15 +1196,15 @@ namespace RFPV3
 
             var outputMessage = new List<string>();
             string prefix = "    ";
-            string deviceName = GetDeviceInfoOrDefault(100);
-            string bootFirmware = GetDeviceInfoOrDefault(101);
-            string deviceUniqueId = GetDeviceInfoOrDefault(904);
-            string deviceCode = GetDeviceInfoOrDefault(903);
-            string externalFlashName = GetDeviceInfoOrDefault(910);
+            string deviceName = GetDeviceInfoOrDefault(TypeCodeRFP.DEVINFO_NAME);
+            string bootFirmware = GetDeviceInfoOrDefault(TypeCodeRFP.DEVINFO_VERSION);
+            string deviceUniqueId = GetDeviceInfoOrDefault(TypeCodeRFP.DEVINFO_DEVICEID);
+            string deviceCode = GetDeviceInfoOrDefault(TypeCodeRFP.DEVINFO_CODE);
+            string externalFlashName = GetDeviceInfoOrDefault(TypeCodeRFP.DEVINFO_EXTFLASH_NAME);
             string externalFlashSize = GetDeciceInfoExternalFlashSizeString();
-            string externalManufacturerId = GetDeviceInfoOrDefault(912);
-            string externalFlashType = GetDeviceInfoOrDefault(913);
-            string externalFlashDensity = GetDeviceInfoOrDefault(914);
+            string externalManufacturerId = GetDeviceInfoOrDefault(TypeCodeRFP.DEVINFO_EXTFLASH_MANU_ID);
+            string externalFlashType = GetDeviceInfoOrDefault(TypeCodeRFP.DEVINFO_EXTFLASH_DEV_TYPE);
+            string externalFlashDensity = GetDeviceInfoOrDefault(TypeCodeRFP.DEVINFO_EXTFLASH_DEV_DENS);
             try
             {
                 // Driver info events raised by the reads below would be printed between the
@@ -1262,7 +1262,7 @@ namespace RFPV3
                 if (ProjectData.Instance.DeviceInfo.HasTrustZoneType2)
                 {
                     uint al;
-                    api.Result = API.Instance.GetDeviceInfo(200, out al);
+                    api.Result = API.Instance.GetDeviceInfo(TypeCodeRFP.DEVINFO_ALCODE, out al);
                     var alType = (Constants.AuthenticationLevelType) al;
                     outputMessage.Add(string.Format("{0}Current state: {1}", prefix, ReadCurrentState()));
                     outputMessage.Add(string.Format("{0}Current Authentication Level: {1}", prefix, alType));
@@ -1440,18 +1440,18 @@ namespace RFPV3
                 {
                     if (ProjectData.Instance.OperationTab.Endian == Constants.EndianType.RFLG_ENDIAN_BIG)
                     {
-                        opt = 4;    // FLAG_BIGENDIAN
+                        opt = TypeCodeRFP.RFLG_ENDIAN_BIG;
                     }
                     else
                     {
-                        opt = 2;    // FLAG_LITTLEENDIAN
+                        opt = TypeCodeRFP.RFLG_ENDIAN_LITTLE;
                     }
                 }
                 if (ProjectData.Instance.DeviceInfo.DeviceInfo.support_svr)
                 {
                     if (ProjectData.Instance.ConnectOptionTab.SVRMode == Constants.SVRModeType.Disable)
                     {
-                        opt |= 0x2000000; // FLAG_SVRDIS
+                        opt |= TypeCodeRFP.RFLG_SVRDISABLE;
                     }
                     else if (ProjectData.Instance.ConnectOptionTab.SVRMode == Constants.SVRModeType.UseFile)
                     {
@@ -1464,11 +1464,11 @@ namespace RFPV3
                 {
                     if (ProjectData.Instance.ConnectOptionTab.SetAuthenticationLevel == Constants.SetAuthenticationLevelType.AL2)
                     {
-                        opt |= 0x00100000; // FLAG_AL2
+                        opt |= TypeCodeRFP.RFLG_AUTH_AL2;
                     }
                     else if (ProjectData.Instance.ConnectOptionTab.SetAuthenticationLevel == Constants.SetAuthenticationLevelType.AL1)
                     {
-                        opt |= 0x00200000; // FLAG_AL1
+                        opt |= TypeCodeRFP.RFLG_AUTH_AL1;
                     }
                 }
 
@@ -1600,17 +1600,17 @@ namespace RFPV3
             {
                 if (ProjectData.Instance.DeviceInfo.IDSize > 0)
                 {
-                    api_result = API.Instance.SetConnectInfo(1, ProjectData.Instance.ConnectOptionTab.IdCodeAuthen.ConvertStringToByteArray());
+                    api_result = API.Instance.SetConnectInfo(Constants.RFLG_FUNC_UINITCODE_PROT_ADD_ID_CODE, ProjectData.Instance.ConnectOptionTab.IdCodeAuthen.ConvertStringToByteArray());
                 }
                 if (ProjectData.Instance.DeviceInfo.PasswordSize > 0)
                 {
                     if (api_result == 0)
                     {
-                        api_result = API.Instance.SetConnectInfo(2, ProjectData.Instance.ConnectOptionTab.CodeFlashPWDAuthen.ConvertStringToByteArray());
+                        api_result = API.Instance.SetConnectInfo(Constants.RFLG_FUNC_UINITCODE_PROT_ADD_FLASH_PASS, ProjectData.Instance.ConnectOptionTab.CodeFlashPWDAuthen.ConvertStringToByteArray());
                     }
                     if (api_result == 0)
                     {
-                        api_result = API.Instance.SetConnectInfo(3, ProjectData.Instance.ConnectOptionTab.DataFlashPWDAuthen.ConvertStringToByteArray());
+                        api_result = API.Instance.SetConnectInfo(Constants.RFLG_FUNC_UINITCODE_PROT_ADD_EEPFLASH_PASS, ProjectData.Instance.ConnectOptionTab.DataFlashPWDAuthen.ConvertStringToByteArray());
                     }
                 }
                 if (ProjectData.Instance.IsSupportRHID())
@@ -2693,16 +2693,16 @@ namespace RFPV3
                     IDCodeAndPwdDlg.DlgType dlgType;
                     switch (id_type)
                     {
-                        case 1: //Id
+                        case Constants.RFLG_FUNC_UINITCODE_PROT_ADD_ID_CODE:
                             dlgType = IDCodeAndPwdDlg.DlgType.ID;
                             break;
-                        case 2: //CodeFlash
+                        case Constants.RFLG_FUNC_UINITCODE_PROT_ADD_FLASH_PASS:
                             dlgType = IDCodeAndPwdDlg.DlgType.Code;
                             break;
-                        case 3: //DataFlash
+                        case Constants.RFLG_FUNC_UINITCODE_PROT_ADD_EEPFLASH_PASS:
                             dlgType = IDCodeAndPwdDlg.DlgType.Data;
                             break;
-                        case 57: //80000039h (ACK RMA Key)
+                        case Constants.RFLG_FUNC_UINITCODE_SET_AUTHKEY_RMA: // ACK RMA Key
                             dlgType = (size == 32) ? IDCodeAndPwdDlg.DlgType.ACK_CMAC : IDCodeAndPwdDlg.DlgType.ACK_HMAC;
                             break;
                         default: //ID Code will be random type, or other type will be added.
