@@ -785,13 +785,13 @@ namespace RFPV3
             public bool HasTrustZoneType1
             {
                 // Type1 needs support_tz plus one of the listed protocols, and R-Car W1x counts as
-                // Type1. Protocol 45u is tested the same way in IsSupportSWDBoot and
+                // Type1. PROT_RA4L1 is tested the same way in IsSupportSWDBoot and
                 // IsSupportedSecureFactory.
                 get
                 {
                     return HasTrustZone && 
                         (     DeviceInfo.protocol == Constants.RFLG_DEVICE_PROT_TYPE_RH850_EPF
-                           || DeviceInfo.protocol == 45u
+                           || DeviceInfo.protocol == TypeCodeRFP.PROT_RA4L1
                            || IsRCarW1x
                         );
                 }
@@ -818,7 +818,7 @@ namespace RFPV3
             {
                 get
                 {
-                    return IsRA8 || (DeviceInfo.protocol== Constants.RFLG_DEVICE_PROT_TYPE_RCR_L1A_A) || IsRCarW1x || (DeviceInfo.protocol == 45u);
+                    return IsRA8 || (DeviceInfo.protocol== Constants.RFLG_DEVICE_PROT_TYPE_RCR_L1A_A) || IsRCarW1x || (DeviceInfo.protocol == TypeCodeRFP.PROT_RA4L1);
                 }
             }
 
@@ -899,7 +899,7 @@ namespace RFPV3
             {
                 get
                 {
-                    return DeviceInfo.protocol == 44u;
+                    return DeviceInfo.protocol == TypeCodeRFP.PROT_RA8_B;
                 }
             }
 
@@ -910,7 +910,7 @@ namespace RFPV3
             {
                 get
                 {
-                    return DeviceInfo.protocol == 60u;
+                    return DeviceInfo.protocol == TypeCodeRFP.PROT_RCAR_W1D;
                 }
             }
 
@@ -921,7 +921,7 @@ namespace RFPV3
             {
                 get
                 {
-                    return IsRA8 || (DeviceInfo.protocol == 45u);
+                    return IsRA8 || (DeviceInfo.protocol == TypeCodeRFP.PROT_RA4L1);
                 }
             }
 
