@@ -434,7 +434,7 @@ namespace RFPV3
 
             string crc = " CRC-32=" + string.Format("{0:X8}", file_crc);
             OutputMessage(string.Format(Properties.Resources.LoadFile, filePath + string.Format("/{0:X8}", offsetAddress)) + crc);
-            api_result = API.Instance.LoadBinary(offsetAddress, filePath, 512);
+            api_result = API.Instance.LoadBinary(offsetAddress, filePath, TypeCodeRFP.RFLG_OVERWRITE);
             return api_result;
         }
 

@@ -18,8 +18,7 @@ namespace RFPV3 {
         /// Always returns 0; no device call is made.
         /// </summary>
         public UInt32 Signature() {
-            UInt32 ret = 0;
-            return ret;
+            return 0;
         }
 
         /// <summary>
@@ -144,13 +143,13 @@ namespace RFPV3 {
             API.Instance.CreateHex();
             UInt32 option = 0;
             if (TempData.Instance.MemInfoSkipBlankArea) {
-                // 256 is the option value used when blank areas are to be skipped; 0 reads
+                // RFLG_PARTIALREAD is the option used when blank areas are to be skipped; 0 reads
                 // everything.
-                option = 256;
+                option = TypeCodeRFP.RFLG_PARTIALREAD;
             }
             if (TempData.Instance.MemInfoArea == Constants.AreaType.AREA_CHIP) {
-                // A whole-chip read passes 0x00ffffff instead of a start and end address.
-                ret = API.Instance.Read(0x00ffffff, option);
+                // A whole-chip read passes AREA_ALL instead of a start and end address.
+                ret = API.Instance.Read((uint)Constants.AreaType.AREA_ALL, option);
             }
             else {
                 ret = API.Instance.RangeRead(TempData.Instance.MemInfoStartAddr, TempData.Instance.MemInfoEndAddr, option);
@@ -529,9 +528,7 @@ namespace RFPV3 {
             return ret.Result;
         }
         public UInt32 SWASRecover() {
-            UInt32 ret = 0;
-            ret = API.Instance.BootCommand((uint)Constants.SpecialOperationType.SWAS_RECOVER);
-            return ret;
+            return API.Instance.BootCommand((uint)Constants.SpecialOperationType.SWAS_RECOVER);
 
         }
 
@@ -560,7 +557,7 @@ namespace RFPV3 {
                     // In word mode the values are written as bytes in the set endian order.
                     if (!info.BitMode) {
                         var data = Utility.ConvertUintToByte(info.DataList, is_big_endian);
-                        ret.Result = API.Instance.SetData(info.Address, info.Size, data, 0x0200);
+                        ret.Result = API.Instance.SetData(info.Address, info.Size, data, (uint)RfpModifyFlag.RFP_MODIFY_ZERO);
                     }
                     else {
                         var current = new byte[sizeof(UInt32)];
@@ -569,7 +566,7 @@ namespace RFPV3 {
                         // takes masked bits from BitData. E.g. current 0xFF00, mask 0x0F0F, data
                         // 0x0505 gives 0xF505.
                         var newdata = Utility.ConvertUintToByte((Utility.ConvertByteToUint(current, is_big_endian) & (~info.BitMask)) | (info.BitData & info.BitMask), is_big_endian);
-                        ret.Result = API.Instance.SetData(info.Address, sizeof(UInt32), newdata, 0x0200);
+                        ret.Result = API.Instance.SetData(info.Address, sizeof(UInt32), newdata, (uint)RfpModifyFlag.RFP_MODIFY_ZERO);
                     }
                 }
             }
