@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text;
-using Constants = RFPV3.Constants;
 using System.Windows.Forms;
 
 
@@ -276,14 +275,14 @@ namespace RFPV3
             switch (args.GetNextOptionData().ToLowerInvariant())
             {
                 case "en":
-                    LangCode = 1033; //LangCode
+                    LangCode = TypeCodeRFP.RFPLANG_EN;
                     break;
                 case "jp":
-                    LangCode = 1041; //LangCode
+                    LangCode = TypeCodeRFP.RFPLANG_JP;
                     break;
                 // An unknown language code is not an error and yields 0.
                 default:
-                    LangCode = 0; //LangCode
+                    LangCode = TypeCodeRFP.RFPLANG_AUTO;
                     break;
             }
         }
