@@ -119,7 +119,7 @@ uint32_t RFP_GetLastErrorString(uint32_t lang, char *buf, uint32_t bufsize);  /*
 #define OPTTYPE_PROTECT 0x20
 #define OPTTYPE_ID 0x30
 #define OPTTYPE_LOCKBIT 0x50
-#define OPTTYPE_DLM 0x70                  /* the literal 112 of API.ReadState/WriteState */
+#define OPTTYPE_DLM 0x70                  /* API.ReadState/WriteState */
 #define OPTTYPE_BOUNDARY 0x71
 #define OPTTYPE_BLANKKEY 0x80
 #define OPTTYPE_SECKEY 0x82
@@ -263,11 +263,11 @@ static Sess *sess(void *h)
     for (int i = 0; h != NULL && i < MAX_SESSIONS; i++)
         if (sessions[i] == h)
             return h;
-    rfp_fail(RFPERR_PARAM, "Invalid session handle (%s).", h == NULL ? "0" : "not open");
+    rfp_fail(RFPERR_INVALID_ARG, "Invalid session handle (%s).", h == NULL ? "0" : "not open");
     return NULL;
 }
-#define SESSION(h) Sess *s = sess(h); if (s == NULL) return RFPERR_PARAM
-#define CONNECTED(s) if (!(s)->connected) return rfp_fail(RFPERR_NOT_CONNECTED, "The device is not connected%s.", (s)->offline ? " (offline session)" : "")
+#define SESSION(h) Sess *s = sess(h); if (s == NULL) return RFPERR_INVALID_ARG
+#define CONNECTED(s) if (!(s)->connected) return rfp_fail(RFPERR_ILLEGAL_CALL, "The device is not connected%s.", (s)->offline ? " (offline session)" : "")
 
 static int n_areas(const Sess *s) { return s->f->nareas + (s->ext_on ? 1 : 0); }
 static const AreaDef *area_i(const Sess *s, int i) { return i < s->f->nareas ? &s->f->areas[i] : &s->ext; }
@@ -387,11 +387,11 @@ static int fills(const AreaDef *a, uint32_t flag)
 {
     return (flag & (is_data_area(a->area) ? RFLG_FILLDATA : RFLG_FILLCODE)) != 0;
 }
-/* Fails with RFPERR_ADDRESS unless [lo, hi] lies wholly inside the areas. */
+/* Fails with RFPERR_DEV_ADDRESS unless [lo, hi] lies wholly inside the areas. */
 static uint32_t check_covered(const Sess *s, uint32_t lo, uint32_t hi, uint32_t code, const char *what)
 {
     if (lo > hi)
-        return rfp_fail(RFPERR_PARAM, "Bad address range 0x%08X-0x%08X.", lo, hi);
+        return rfp_fail(RFPERR_INVALID_ARG, "Bad address range 0x%08X-0x%08X.", lo, hi);
     for (uint64_t a = lo; a <= hi; ) {
         const AreaDef *ar = area_of(s, (uint32_t)a);
         if (ar == NULL)
@@ -409,12 +409,12 @@ static uint32_t get_ranges(const Sess *s, int n, const uint32_t *st, const uint3
         n = 0;
     Rng *r = malloc(sizeof *r * (size_t)(n > 0 ? n : n_areas(s)) + 1);
     if (r == NULL)
-        return rfp_fail(RFPERR_PARAM, "Out of memory.");
+        return rfp_fail(RFPERR_INVALID_ARG, "Out of memory.");
     if (n == 0)
         for (int i = 0; i < n_areas(s); i++)
             r[(*nr)++] = (Rng){area_i(s, i)->addr, aend(area_i(s, i))};
     for (int i = 0; i < n; i++) {
-        uint32_t code = check_covered(s, st[i], en[i], RFPERR_ADDRESS, "Address");
+        uint32_t code = check_covered(s, st[i], en[i], RFPERR_DEV_ADDRESS, "Address");
         if (code != 0) {
             free(r);
             return code;
@@ -519,13 +519,13 @@ static const uint8_t *opt_get(const Sess *s, uint32_t t, uint32_t *size, uint8_t
 static uint32_t opt_write(Sess *s, uint32_t t, const uint8_t *data, uint32_t size, int check_only)
 {
     if (!opt_supported(s->f, t))
-        return rfp_fail(RFPERR_NOT_SUPPORTED, "The device (%s) has no flash option 0x%X.", s->f->name, t);
+        return rfp_fail(RFPERR_DEV_NOT_SUPPORTED, "The device (%s) has no flash option 0x%X.", s->f->name, t);
     if (t == OPTTYPE_ID && size != s->f->id_size)
-        return rfp_fail(RFPERR_PARAM, "The ID code must be %u bytes (given: %u).", s->f->id_size, size);
+        return rfp_fail(RFPERR_INVALID_ARG, "The ID code must be %u bytes (given: %u).", s->f->id_size, size);
     if (t == OPTTYPE_DLM) {
         uint32_t st = size >= 4 ? le32(data) : 0xFFFFFFFFu, cur = dlm_state(s);
         if (size < 4 || (st > 9 && (st < 0x12 || st > 0x14)))
-            return rfp_fail(RFPERR_PARAM, "Unknown DLM state 0x%X.", st);
+            return rfp_fail(RFPERR_INVALID_ARG, "Unknown DLM state 0x%X.", st);
         if (st != cur && (st == DLMST_BLANK || st == DLMST_CM))
             return rfp_fail(RFPERR_TRANSIT_STATE, "The device cannot change from state %s to %s.", dlm_name(cur), dlm_name(st));
         if (!check_only && st != cur)
@@ -592,7 +592,7 @@ void *RFP_Open(uint32_t dev_type, uint32_t comm_type, const char *name, uint32_t
     int offline = (flag & RFLG_OFFLINE) != 0;
     if (!offline && name != NULL && name[0] != '\0' && strcasestr(name, "autoselect") == NULL &&
         strcasecmp(name, tool_name(comm_type)) != 0) {
-        rfp_fail(RFPERR_NO_TOOL, "The tool \"%s\" is not found (connected: %s).", name, tool_name(comm_type));
+        rfp_fail(RFPERR_COMM_NOT_FOUND, "The tool \"%s\" is not found (connected: %s).", name, tool_name(comm_type));
         return NULL;
     }
     int slot = 0;
@@ -601,7 +601,7 @@ void *RFP_Open(uint32_t dev_type, uint32_t comm_type, const char *name, uint32_t
     Sess *s = slot < MAX_SESSIONS ? calloc(1, sizeof *s) : NULL;
     if (s == NULL || (s->mem = hb_new()) == NULL) {
         free(s);
-        rfp_fail(RFPERR_PARAM, "Too many sessions are open.");
+        rfp_fail(RFPERR_INVALID_ARG, "Too many sessions are open.");
         return NULL;
     }
     s->f = &families[fi];
@@ -664,7 +664,7 @@ uint32_t RFP_GetCommStatus(void *h, RFP_CommStatus *st)
 {
     SESSION(h);
     if (st == NULL)
-        return rfp_fail(RFPERR_PARAM, "No status buffer.");
+        return rfp_fail(RFPERR_INVALID_ARG, "No status buffer.");
     memset(st, 0, sizeof *st);
     snprintf(st->name, sizeof st->name, "%s", s->tool);
     st->version_old = st->version = 0x01000000u;
@@ -676,7 +676,7 @@ uint32_t RFP_SetPowerSupply(void *h, uint16_t voltage)
 {
     SESSION(h);
     if (voltage > 550)  /* 10 mV units: the tool supplies up to 5.5 V */
-        return rfp_fail(RFPERR_PARAM, "The tool cannot supply %u.%02u V.", voltage / 100, voltage % 100);
+        return rfp_fail(RFPERR_INVALID_ARG, "The tool cannot supply %u.%02u V.", voltage / 100, voltage % 100);
     return rfp_ok();
 }
 
@@ -691,12 +691,12 @@ uint32_t RFP_SetConnectInfo(void *h, uint32_t type, uint32_t size, const uint8_t
 {
     SESSION(h);
     if (size > 64 || (size > 0 && data == NULL))
-        return rfp_fail(RFPERR_PARAM, "Bad authentication data (type 0x%X, %u bytes).", type, size);
+        return rfp_fail(RFPERR_INVALID_ARG, "Bad authentication data (type 0x%X, %u bytes).", type, size);
     int i = 0;
     while (i < s->nconn && s->conn[i].type != type)
         i++;
     if (i == 8)
-        return rfp_fail(RFPERR_PARAM, "Too many authentication codes.");
+        return rfp_fail(RFPERR_INVALID_ARG, "Too many authentication codes.");
     s->nconn += i == s->nconn;
     s->conn[i].type = type;
     s->conn[i].size = size;
@@ -729,11 +729,11 @@ static uint32_t authenticate(Sess *s)
     if (s->qproc == NULL || s->qproc(s, RQT_IDAUTH, SECTYPE_ID, n, buf, &out) != 0) {
         if (given == NULL && s->qproc != NULL)
             return rfp_fail(RFPERR_CANCEL, "The ID code authentication was cancelled.");
-        return rfp_fail(RFPERR_AUTH, "ID code authentication failed: %s.",
+        return rfp_fail(RFPERR_DEV_AUTHENTICATION, "ID code authentication failed: %s.",
                         given != NULL ? "the ID code does not match" : "the device is protected by an ID code");
     }
     if (memcmp(buf, id, n) != 0)
-        return rfp_fail(RFPERR_AUTH, "ID code authentication failed: the ID code does not match.");
+        return rfp_fail(RFPERR_DEV_AUTHENTICATION, "ID code authentication failed: the ID code does not match.");
     return RFP_SetConnectInfo(s, SECTYPE_ID, n, buf);
 }
 
@@ -742,7 +742,7 @@ uint32_t RFP_ConnectEx(void *h, uint32_t mode_entry, uint32_t init_baud, uint32_
     (void)mode_entry; (void)hex;
     SESSION(h);
     if (s->offline)
-        return rfp_fail(RFPERR_NOT_CONNECTED, "An offline session cannot connect to the device.");
+        return rfp_fail(RFPERR_ILLEGAL_CALL, "An offline session cannot connect to the device.");
     uint32_t code = 0;
     ABORT_IF(begin(s, RPID_CONNECT));
     TRY(authenticate(s));
@@ -759,7 +759,7 @@ uint32_t RFP_GetClockInfo(void *h, RFP_ClockInfo *ci)
 {
     SESSION(h);
     if (ci == NULL)
-        return rfp_fail(RFPERR_PARAM, "No clock information buffer.");
+        return rfp_fail(RFPERR_INVALID_ARG, "No clock information buffer.");
     memset(ci, 0, sizeof *ci);
     if (s->f->clock)
         *ci = (RFP_ClockInfo){1, 8000, 24000, 8000, 120000, 8000, 60000};
@@ -771,7 +771,7 @@ uint32_t RFP_SetupClock(void *h, uint8_t clk_set, uint32_t osc_clock, uint32_t c
     (void)clk_set; (void)cpu_clock; (void)peri_clock;
     SESSION(h);
     if (s->f->clock && !s->offline && (osc_clock < 8000000u || osc_clock > 24000000u))
-        return rfp_fail(RFPERR_PARAM, "The input clock %u Hz is outside the range 8-24 MHz.", osc_clock);
+        return rfp_fail(RFPERR_INVALID_ARG, "The input clock %u Hz is outside the range 8-24 MHz.", osc_clock);
     s->clock = osc_clock;
     if (!s->offline) {
         s->pid = RPID_SETUP;
@@ -784,7 +784,7 @@ uint32_t RFP_GetBaudrateInfo(void *h, RFP_BaudrateInfo *bi, uint32_t *list)
 {
     SESSION(h);
     if (bi == NULL)
-        return rfp_fail(RFPERR_PARAM, "No baud rate information buffer.");
+        return rfp_fail(RFPERR_INVALID_ARG, "No baud rate information buffer.");
     uint32_t n = sizeof bauds / sizeof *bauds;
     *bi = (RFP_BaudrateInfo){1, s->clock, s->clock, 0, bauds[0], bauds[n - 1], n, DEFAULT_BAUD};
     for (uint32_t i = 0; list != NULL && i < n; i++)
@@ -796,7 +796,7 @@ uint32_t RFP_SetupBaudrate(void *h, uint32_t baud)
 {
     SESSION(h);
     if (baud != 0 && (baud < bauds[0] || baud > bauds[sizeof bauds / sizeof *bauds - 1]))
-        return rfp_fail(RFPERR_PARAM, "The speed %u bps is outside the range 9600-4000000 bps.", baud);
+        return rfp_fail(RFPERR_INVALID_ARG, "The speed %u bps is outside the range 9600-4000000 bps.", baud);
     s->baud = baud != 0 ? baud : DEFAULT_BAUD;
     if (!s->offline) {
         s->pid = RPID_SETUP;
@@ -811,11 +811,11 @@ uint32_t RFP_SaveParameter(void *h, const char *filename)
     SESSION(h);
     FILE *f = filename != NULL ? fopen(filename, "w") : NULL;
     if (f == NULL)
-        return rfp_fail(RFPERR_FILE_OPEN, "Cannot create the parameter file \"%s\".", filename ? filename : "");
+        return rfp_fail(RFPERR_FILE_NOT_FOUND, "Cannot create the parameter file \"%s\".", filename ? filename : "");
     fprintf(f, "# Parameter file of the simulated device (RFP stand-in)\nFamily=%s\nDevice=%s\nClock=%u\nBaudrate=%u\n",
             s->f->key, s->f->name, s->clock, s->baud);
     if (fclose(f) != 0)
-        return rfp_fail(RFPERR_FILE_OPEN, "Cannot write the parameter file \"%s\".", filename);
+        return rfp_fail(RFPERR_FILE_NOT_FOUND, "Cannot write the parameter file \"%s\".", filename);
     return rfp_ok();
 }
 
@@ -845,7 +845,7 @@ uint32_t RFP_LoadParameter(void *h, const char *filename)
     SESSION(h);
     FILE *f = filename != NULL ? fopen(filename, "r") : NULL;
     if (f == NULL)
-        return rfp_fail(RFPERR_FILE_OPEN, "Cannot open the parameter file \"%s\".", filename ? filename : "");
+        return rfp_fail(RFPERR_FILE_NOT_FOUND, "Cannot open the parameter file \"%s\".", filename ? filename : "");
     char line[512], family[64] = "", *k, *v;
     int device = 0;
     uint32_t clock = s->clock, baud = s->baud;
@@ -862,7 +862,7 @@ uint32_t RFP_LoadParameter(void *h, const char *filename)
         }
     fclose(f);
     if (family[0] == '\0' || !device)
-        return rfp_fail(RFPERR_FILE_FORMAT, "\"%s\" is not a parameter file of the simulated device.", filename);
+        return rfp_fail(RFPERR_BAD_FILE, "\"%s\" is not a parameter file of the simulated device.", filename);
     if (strcasecmp(family, s->f->key) != 0)
         return rfp_fail(RFPERR_DEVICE_MISMATCH, "The parameter file \"%s\" is for %s, not for %s.", filename, family, s->f->key);
     s->clock = clock;
@@ -902,7 +902,7 @@ uint32_t RFP_GetDeviceInfo(void *h, uint32_t type, uint32_t *data)
 {
     SESSION(h);
     if (data == NULL)
-        return rfp_fail(RFPERR_PARAM, "No output for the device information.");
+        return rfp_fail(RFPERR_INVALID_ARG, "No output for the device information.");
     *data = devinfo(s, type);
     return rfp_ok();
 }
@@ -911,7 +911,7 @@ uint32_t RFP_GetDeviceString(void *h, uint32_t type, char *name)
 {
     SESSION(h);
     if (name == NULL)
-        return rfp_fail(RFPERR_PARAM, "No output for the device information.");
+        return rfp_fail(RFPERR_INVALID_ARG, "No output for the device information.");
     const char *ext = s->ext_on ? s->loader.external_memory_name : "";
     switch (type) {
     case 100: snprintf(name, 64, "%s", s->f->name); break;       /* DEVINFO_NAME */
@@ -947,7 +947,7 @@ uint32_t RFP_CheckAreaOver(void *h, void *hex)
     SESSION(h);
     HexBuf *hb = hb_from_handle(hex);
     if (hb == NULL)
-        return RFPERR_PARAM;
+        return RFPERR_INVALID_ARG;
     uint32_t rs, re, from = 0;
     while (hb_next_run(hb, from, &rs, &re)) {
         uint32_t code = check_covered(s, rs, re, RFPERR_AREA_OVER, "The data at");
@@ -978,7 +978,7 @@ static uint32_t do_erase(Sess *s, const Rng *r, int nr, uint32_t pid)
     int n = get_units(s, r, nr, 1, &u);
     uint32_t code = 0;
     if (n < 0)
-        return rfp_fail(RFPERR_PARAM, "Out of memory.");
+        return rfp_fail(RFPERR_INVALID_ARG, "Out of memory.");
     Prog p = {(uint64_t)n, 0, 0};
     ABORT_IF(begin(s, pid));
     for (int i = 0; i < n; i++) {
@@ -1005,7 +1005,7 @@ static uint32_t do_write(Sess *s, HexBuf *hb, const Rng *r, int nr, uint32_t fla
     int n = get_units(s, r, nr, 0, &u), used = 0;
     uint32_t code = 0;
     if (n < 0)
-        return rfp_fail(RFPERR_PARAM, "Out of memory.");
+        return rfp_fail(RFPERR_INVALID_ARG, "Out of memory.");
     for (int i = 0; i < n; i++)                         /* only the units that take part */
         if (unit_used(hb, &u[i], flag))
             u[used++] = u[i];
@@ -1028,7 +1028,7 @@ static uint32_t do_write(Sess *s, HexBuf *hb, const Rng *r, int nr, uint32_t fla
             uint32_t a = u[i].b;
             while (!hb_get(s->mem, a, NULL))
                 a++;
-            code = rfp_fail(RFPERR_WRITE, "Write error at 0x%08X: the flash memory is not erased.", a);
+            code = rfp_fail(RFPERR_DEV_WRITE, "Write error at 0x%08X: the flash memory is not erased.", a);
             goto out;
         }
         for (uint64_t a = u[i].b; a <= u[i].e; a++)
@@ -1048,7 +1048,7 @@ static uint32_t do_verify(Sess *s, HexBuf *hb, const Rng *r, int nr, uint32_t fl
     int n = get_units(s, r, nr, 0, &u);
     uint32_t code = 0;
     if (n < 0)
-        return rfp_fail(RFPERR_PARAM, "Out of memory.");
+        return rfp_fail(RFPERR_INVALID_ARG, "Out of memory.");
     Prog p = {(uint64_t)n, 0, 0};
     ABORT_IF(begin(s, RPID_VERIFY));
     for (int i = 0; i < n; i++) {
@@ -1057,7 +1057,7 @@ static uint32_t do_verify(Sess *s, HexBuf *hb, const Rng *r, int nr, uint32_t fl
             for (uint64_t a = u[i].b; a <= u[i].e; a++) {
                 uint8_t d = byte_at(s->mem, (uint32_t)a), x = byte_at(hb, (uint32_t)a);
                 if (d != x) {
-                    code = rfp_fail(RFPERR_VERIFY, "Verify error at 0x%08X: device 0x%02X, data 0x%02X.", (uint32_t)a, d, x);
+                    code = rfp_fail(RFPERR_COMPARE, "Verify error at 0x%08X: device 0x%02X, data 0x%02X.", (uint32_t)a, d, x);
                     goto out;
                 }
             }
@@ -1125,7 +1125,7 @@ static uint32_t do_options(Sess *s, HexBuf *hb, int verify)
     ABORT_IF(begin(s, verify ? RPID_VERIFY : RPID_WRITE));
     for (int i = 0; hb_option_at(hb, i, &t, &d, &n); i++) {
         if (!opt_supported(s->f, t)) {
-            code = rfp_fail(RFPERR_NOT_SUPPORTED, "The device (%s) has no flash option 0x%X.", s->f->name, t);
+            code = rfp_fail(RFPERR_DEV_NOT_SUPPORTED, "The device (%s) has no flash option 0x%X.", s->f->name, t);
             goto out;
         }
         ABORT_IF(area_ev(s, KIND_OPTION, t, 0, 0));
@@ -1133,7 +1133,7 @@ static uint32_t do_options(Sess *s, HexBuf *hb, int verify)
             TRY(opt_write(s, t, d, n, 0));
         else if (is_key(t) ? !key_injected(s, t) :
                  (dev = opt_get(s, t, &dn, tmp)) == NULL || dn != n || memcmp(dev, d, n) != 0) {
-            code = rfp_fail(RFPERR_VERIFY, "Verify error in the flash option 0x%X.", t);
+            code = rfp_fail(RFPERR_COMPARE, "Verify error in the flash option 0x%X.", t);
             goto out;
         }
     }
@@ -1146,7 +1146,7 @@ out:
 static uint32_t need_clock(const Sess *s)
 {
     if (s->f->clock && s->clock == 0)
-        return rfp_fail(RFPERR_PARAM, "The input clock of the device is not set up (RFP_SetupClock).");
+        return rfp_fail(RFPERR_INVALID_ARG, "The input clock of the device is not set up (RFP_SetupClock).");
     return 0;
 }
 
@@ -1163,11 +1163,11 @@ uint32_t RFP_AutoProcedure(void *h, uint32_t actions, void *hex, int32_t n, cons
         TRY(need_clock(s));
     }
     if ((actions & (ACT_WRITE | ACT_VERIFY | ACT_WRITEOPT | ACT_VERIFYOPT | ACT_SUMFILE)) && (hb = hb_from_handle(hex)) == NULL)
-        return RFPERR_PARAM;
+        return RFPERR_INVALID_ARG;
     if (sum_type == 0)
         sum_type = s->f->sums & SUMTYPE_CRC32 ? SUMTYPE_CRC32 : s->f->sums & -s->f->sums;
     if ((actions & (ACT_SUMDEVICE | ACT_SUMFILE)) && sum_name(sum_type) == NULL)
-        return rfp_fail(RFPERR_PARAM, "Unknown checksum type 0x%X.", sum_type);
+        return rfp_fail(RFPERR_INVALID_ARG, "Unknown checksum type 0x%X.", sum_type);
     TRY(get_ranges(s, n, start, endaddr, (flag & RFLG_IGNORERANGE) != 0, &r, &nr));
     TRY(get_ranges(s, 0, NULL, NULL, 1, &areas, &na));
     if (actions & (ACT_ERASECHIP | ACT_ERASEALL))
@@ -1201,7 +1201,7 @@ uint32_t RFP_Erase(void *h, uint32_t area, uint32_t flag)
     Rng r[8];
     int nr = select_areas(s, area, r);
     if (code == 0 && nr == 0)
-        code = rfp_fail(RFPERR_ADDRESS, "The device (%s) has no area 0x%08X.", s->f->name, area);
+        code = rfp_fail(RFPERR_DEV_ADDRESS, "The device (%s) has no area 0x%08X.", s->f->name, area);
     if (code == 0)
         code = do_erase(s, r, nr, area == AREA_CHIP ? RPID_ERASECHIP : RPID_ERASE);
     if (code == 0 && area == AREA_CHIP)
@@ -1213,10 +1213,10 @@ static uint32_t blank(Sess *s, const Rng *r, int nr, uint32_t *isBlank)
 {
     uint32_t code = 0;
     if (isBlank == NULL)
-        return rfp_fail(RFPERR_PARAM, "No output for the blank check.");
+        return rfp_fail(RFPERR_INVALID_ARG, "No output for the blank check.");
     *isBlank = 1;
     if (!s->f->blankcheck)
-        return rfp_fail(RFPERR_NOT_SUPPORTED, "The device (%s) has no blank check command.", s->f->name);
+        return rfp_fail(RFPERR_DEV_NOT_SUPPORTED, "The device (%s) has no blank check command.", s->f->name);
     TRY(need_clock(s));
     ABORT_IF(begin(s, RPID_BLANKCHECK));
     for (int k = 0; k < nr; k++) {
@@ -1238,7 +1238,7 @@ uint32_t RFP_BlankCheck(void *h, uint32_t area, uint32_t flag, uint32_t *isBlank
     Rng r[8];
     int nr = select_areas(s, area, r);
     if (nr == 0)
-        return rfp_fail(RFPERR_ADDRESS, "The device (%s) has no area 0x%08X.", s->f->name, area);
+        return rfp_fail(RFPERR_DEV_ADDRESS, "The device (%s) has no area 0x%08X.", s->f->name, area);
     return finish(s, blank(s, r, nr, isBlank));
 }
 
@@ -1247,7 +1247,7 @@ uint32_t RFP_RangeBlankCheck(void *h, uint32_t start, uint32_t endaddr, uint32_t
     (void)flag;
     SESSION(h);
     CONNECTED(s);
-    uint32_t code = check_covered(s, start, endaddr, RFPERR_ADDRESS, "Address");
+    uint32_t code = check_covered(s, start, endaddr, RFPERR_DEV_ADDRESS, "Address");
     Rng r[8];
     int nr = 0;
     for (int i = 0; code == 0 && i < n_areas(s) && nr < 8; i++) {
@@ -1290,9 +1290,9 @@ static uint32_t read_ranges(Sess *s, void *hex, const Rng *r, int nr, uint32_t f
     HexBuf *hb = hb_from_handle(hex);
     uint32_t code = 0;
     if (hb == NULL)
-        return RFPERR_PARAM;
+        return RFPERR_INVALID_ARG;
     if (!s->f->read && nr > 0)
-        return rfp_fail(RFPERR_NOT_SUPPORTED, "The device (%s) has no read command.", s->f->name);
+        return rfp_fail(RFPERR_DEV_NOT_SUPPORTED, "The device (%s) has no read command.", s->f->name);
     TRY(need_clock(s));
     Prog p = {0, 0, 0};
     for (int k = 0; k < nr; k++)
@@ -1322,7 +1322,7 @@ uint32_t RFP_Read(void *h, void *hex, uint32_t area, uint32_t flag)
     Rng r[8];
     int nr = select_areas(s, area, r);
     if (nr == 0 && area != AREA_OPTION)
-        return rfp_fail(RFPERR_ADDRESS, "The device (%s) has no area 0x%08X.", s->f->name, area);
+        return rfp_fail(RFPERR_DEV_ADDRESS, "The device (%s) has no area 0x%08X.", s->f->name, area);
     return finish(s, read_ranges(s, hex, r, nr, flag, area == AREA_CHIP || area == AREA_OPTION));
 }
 
@@ -1332,7 +1332,7 @@ uint32_t RFP_RangeReadArray(void *h, void *hex, uint32_t n, const uint32_t *star
     CONNECTED(s);
     Rng *r;
     int nr;
-    uint32_t code = n == 0 ? rfp_fail(RFPERR_PARAM, "No address range given.") :
+    uint32_t code = n == 0 ? rfp_fail(RFPERR_INVALID_ARG, "No address range given.") :
                     get_ranges(s, (int)n, start, endaddr, 0, &r, &nr);
     if (code == 0) {
         code = read_ranges(s, hex, r, nr, flag, 0);
@@ -1354,7 +1354,7 @@ uint32_t RFP_RangeWriteArray(void *h, void *hex, uint32_t n, const uint32_t *sta
     HexBuf *hb = hb_from_handle(hex);
     Rng *r = NULL;
     int nr;
-    uint32_t code = hb == NULL ? RFPERR_PARAM : n == 0 ? rfp_fail(RFPERR_PARAM, "No address range given.") : need_clock(s);
+    uint32_t code = hb == NULL ? RFPERR_INVALID_ARG : n == 0 ? rfp_fail(RFPERR_INVALID_ARG, "No address range given.") : need_clock(s);
     if (code == 0 && (code = get_ranges(s, (int)n, start, endaddr, 0, &r, &nr)) == 0)
         code = do_write(s, hb, r, nr, flag);
     free(r);
@@ -1368,14 +1368,14 @@ uint32_t RFP_RangeCopyHex(void *h, void *ihex, void *ohex, uint32_t n, const uin
     SESSION(h);
     HexBuf *in = hb_from_handle(ihex), *out = in != NULL ? hb_from_handle(ohex) : NULL;
     if (out == NULL)
-        return RFPERR_PARAM;
+        return RFPERR_INVALID_ARG;
     uint32_t t, size;
     const uint8_t *d;
     for (int i = 0; hb_option_at(in, i, &t, &d, &size); i++)
         hb_set_option(out, t, d, size);
     for (uint32_t k = 0; k < n; k++) {
         if (start[k] > endaddr[k])
-            return rfp_fail(RFPERR_PARAM, "Bad address range 0x%08X-0x%08X.", start[k], endaddr[k]);
+            return rfp_fail(RFPERR_INVALID_ARG, "Bad address range 0x%08X-0x%08X.", start[k], endaddr[k]);
         for (uint64_t a = start[k]; a <= endaddr[k]; a++) {
             uint8_t v;
             const AreaDef *ar;
@@ -1397,7 +1397,7 @@ uint32_t RFP_WriteDeviceOption(void *h, void *hex, uint32_t opt, uint32_t flag)
     uint32_t size, code = 0;
     const uint8_t *d = hb != NULL ? hb_get_option(hb, opt, &size) : NULL;
     if (hb == NULL)
-        return RFPERR_PARAM;
+        return RFPERR_INVALID_ARG;
     if (d == NULL)
         return rfp_fail(RFPERR_OPTION_NOT_FOUND, "The buffer holds no flash option 0x%X.", opt);
     if (flag & RFLG_CHECKONLY)
@@ -1421,11 +1421,11 @@ uint32_t RFP_ReadDeviceOption(void *h, void *hex, uint32_t opt, uint32_t flag)
     uint8_t tmp[64];
     const uint8_t *d;
     if (hb == NULL)
-        return RFPERR_PARAM;
+        return RFPERR_INVALID_ARG;
     if (!opt_supported(s->f, opt))
-        return rfp_fail(RFPERR_NOT_SUPPORTED, "The device (%s) has no flash option 0x%X.", s->f->name, opt);
+        return rfp_fail(RFPERR_DEV_NOT_SUPPORTED, "The device (%s) has no flash option 0x%X.", s->f->name, opt);
     if (is_key(opt))
-        return rfp_fail(RFPERR_NOT_SUPPORTED, "The key 0x%X cannot be read back.", opt);
+        return rfp_fail(RFPERR_DEV_NOT_SUPPORTED, "The key 0x%X cannot be read back.", opt);
     if ((d = opt_get(s, opt, &size, tmp)) == NULL)
         return rfp_fail(RFPERR_OPTION_NOT_FOUND, "The device holds no flash option 0x%X.", opt);
     hb_set_option(hb, opt, d, size);
@@ -1439,17 +1439,17 @@ uint32_t RFP_VerifyDeviceOption(void *h, void *hex, uint32_t opt, uint32_t flag)
     SESSION(h);
     CONNECTED(s);
     if (!opt_supported(s->f, opt))
-        return rfp_fail(RFPERR_NOT_SUPPORTED, "The device (%s) has no flash option 0x%X.", s->f->name, opt);
+        return rfp_fail(RFPERR_DEV_NOT_SUPPORTED, "The device (%s) has no flash option 0x%X.", s->f->name, opt);
     if (is_key(opt))
-        return key_injected(s, opt) ? rfp_ok() : rfp_fail(RFPERR_VERIFY, "The key 0x%X is not injected.", opt);
+        return key_injected(s, opt) ? rfp_ok() : rfp_fail(RFPERR_COMPARE, "The key 0x%X is not injected.", opt);
     HexBuf *hb = hb_from_handle(hex);
     uint32_t n, dn;
     uint8_t tmp[64];
     const uint8_t *d = hb != NULL ? hb_get_option(hb, opt, &n) : NULL, *dev = opt_get(s, opt, &dn, tmp);
     if (hb == NULL)
-        return RFPERR_PARAM;
+        return RFPERR_INVALID_ARG;
     if (d == NULL || dev == NULL || n != dn || memcmp(d, dev, n) != 0)
-        return rfp_fail(RFPERR_VERIFY, "Verify error in the flash option 0x%X.", opt);
+        return rfp_fail(RFPERR_COMPARE, "Verify error in the flash option 0x%X.", opt);
     return rfp_ok();
 }
 
@@ -1459,9 +1459,9 @@ uint32_t RFP_BootCommand(void *h, uint32_t type, uint32_t flag)
     SESSION(h);
     CONNECTED(s);
     if (type != BOOT_SWASRECOVER)
-        return rfp_fail(RFPERR_PARAM, "Unknown boot command 0x%X.", type);
+        return rfp_fail(RFPERR_INVALID_ARG, "Unknown boot command 0x%X.", type);
     if (!s->f->swas)
-        return rfp_fail(RFPERR_NOT_SUPPORTED, "The device (%s) has no SWAS recovery.", s->f->name);
+        return rfp_fail(RFPERR_DEV_NOT_SUPPORTED, "The device (%s) has no SWAS recovery.", s->f->name);
     trace(s, 0x1b, 0, 0);
     if (logline(s, 5, "SWAS recovery done."))
         return cancelled();
@@ -1553,7 +1553,7 @@ uint32_t RFP_SetupExternalLoader(void *h, const char *conf_path, const char *tar
     if (target == NULL || target[0] == '\0')
         return rfp_ok();
     if (!s->f->ext)
-        return rfp_fail(RFPERR_NOT_SUPPORTED, "The device (%s) has no external memory.", s->f->name);
+        return rfp_fail(RFPERR_DEV_NOT_SUPPORTED, "The device (%s) has no external memory.", s->f->name);
     RFP_ExternalLoaderInfo li;
     uint32_t code = find_loader(s, target, &li);
     if (code != 0)
@@ -1569,7 +1569,7 @@ uint32_t RFP_GetExternalLoaderInfo(void *h, const char *target, RFP_ExternalLoad
 {
     SESSION(h);
     if (info == NULL)
-        return rfp_fail(RFPERR_PARAM, "No output for the loader information.");
+        return rfp_fail(RFPERR_INVALID_ARG, "No output for the loader information.");
     if (target == NULL || target[0] == '\0') {
         memset(info, 0, sizeof *info);
         return rfp_ok();

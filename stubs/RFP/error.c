@@ -23,9 +23,9 @@ uint32_t rfp_fail(uint32_t code, const char *fmt, ...)
 
 uint32_t rfp_ok(void)
 {
-    last_code = RFPERR_OK;
+    last_code = RFP_OK;
     last_text[0] = '\0';
-    return RFPERR_OK;
+    return RFP_OK;
 }
 
 uint32_t RFP_GetLastError(void)

@@ -3,7 +3,7 @@
  * A buffer is a sparse memory image of the whole 32-bit address space (64 KiB pages allocated
  * on demand, each with a presence bitmap) plus options (opt_type -> bytes). Files: Intel HEX,
  * Motorola S-record, raw binary and the stand-in's own image container (.rpi, see hb_save_rpi).
- * Encrypted or secure file types are refused with RFPERR_FILE_UNSUPPORT. See rfp.h.
+ * Encrypted or secure file types are refused with RFPERR_UNSUPPORTED_FILE. See rfp.h.
  */
 #include <stdio.h>
 #include <stdlib.h>
@@ -81,7 +81,7 @@ HexBuf *hb_from_handle(void *handle)
 {
     HexBuf *hb = handle;
     if (hb == NULL || hb->magic != HB_MAGIC) {
-        rfp_fail(RFPERR_PARAM, "Invalid buffer handle (%s).", hb == NULL ? "0" : "not a buffer");
+        rfp_fail(RFPERR_INVALID_ARG, "Invalid buffer handle (%s).", hb == NULL ? "0" : "not a buffer");
         return NULL;
     }
     return hb;
@@ -296,7 +296,7 @@ uint32_t hb_save_rpi(const HexBuf *hb, const char *path)
 {
     FILE *f = fopen(path, "wb");
     if (f == NULL)
-        return rfp_fail(RFPERR_FILE_OPEN, "Cannot create the file \"%s\".", path);
+        return rfp_fail(RFPERR_FILE_NOT_FOUND, "Cannot create the file \"%s\".", path);
     int ok = fwrite(RPI_MAGIC, 1, sizeof RPI_MAGIC, f) == sizeof RPI_MAGIC;
     uint32_t s, e, from = 0;
     while (ok && hb_next_run(hb, from, &s, &e)) {
@@ -321,7 +321,7 @@ uint32_t hb_save_rpi(const HexBuf *hb, const char *path)
              && fwrite(hb->opts[i].data, 1, hb->opts[i].size, f) == hb->opts[i].size;
     ok = ok && write_rec(f, 'E', 0, 0);
     if (fclose(f) != 0 || !ok)
-        return rfp_fail(RFPERR_FILE_OPEN, "Cannot write the file \"%s\".", path);
+        return rfp_fail(RFPERR_FILE_NOT_FOUND, "Cannot write the file \"%s\".", path);
     return rfp_ok();
 }
 
@@ -330,12 +330,12 @@ uint32_t hb_load_rpi(HexBuf *hb, const char *path)
 {
     FILE *f = fopen(path, "rb");
     if (f == NULL)
-        return rfp_fail(RFPERR_FILE_OPEN, "Cannot open the file \"%s\".", path);
+        return rfp_fail(RFPERR_FILE_NOT_FOUND, "Cannot open the file \"%s\".", path);
     char magic[sizeof RPI_MAGIC];
     uint8_t h[9];
-    uint32_t code = RFPERR_OK;
+    uint32_t code = RFP_OK;
     if (fread(magic, 1, sizeof magic, f) != sizeof magic || memcmp(magic, RPI_MAGIC, sizeof magic) != 0) {
-        code = rfp_fail(RFPERR_FILE_FORMAT, "The file \"%s\" is not an image file (.rpi).", path);
+        code = rfp_fail(RFPERR_BAD_FILE, "The file \"%s\" is not an image file (.rpi).", path);
         goto done;
     }
     for (;;) {
@@ -360,7 +360,7 @@ uint32_t hb_load_rpi(HexBuf *hb, const char *path)
                 hb_put(hb, value + i, buf[i]);
         free(buf);
     }
-    code = rfp_fail(RFPERR_FILE_FORMAT, "The image file \"%s\" is damaged or truncated.", path);
+    code = rfp_fail(RFPERR_BAD_FILE, "The image file \"%s\" is damaged or truncated.", path);
 done:
     fclose(f);
     return code;
@@ -372,7 +372,7 @@ void *RFPHex_Create(void)
 {
     HexBuf *hb = hb_new();
     if (hb == NULL)
-        rfp_fail(RFPERR_PARAM, "Out of memory: cannot create a buffer.");
+        rfp_fail(RFPERR_INVALID_ARG, "Out of memory: cannot create a buffer.");
     else
         rfp_ok();
     return hb;
@@ -399,7 +399,7 @@ void RFPHex_Delete(void *hex)
 #define FT_KEY 0x32u
 #define FT_SFP 0x3Cu
 
-#define FLAG_OVERWRITE 0x200u   /* SetData / LoadBinary: bytes already holding data may change */
+#define RFLG_OVERWRITE 0x200u   /* SetData / LoadBinary: bytes already holding data may change */
 #define FLAG_SKIPVALID 0x400u   /* GetData: addresses without data read as 0xFF */
 
 static int is_encrypted_type(uint32_t t)
@@ -410,7 +410,7 @@ static int is_encrypted_type(uint32_t t)
 
 static uint32_t fail_unsupported(const char *path, uint32_t type)
 {
-    return rfp_fail(RFPERR_FILE_UNSUPPORT,
+    return rfp_fail(RFPERR_UNSUPPORTED_FILE,
                     "Unsupported file type (0x%X: encrypted or secure files are not supported): \"%s\".",
                     type, path != NULL ? path : "");
 }
@@ -419,12 +419,12 @@ static uint32_t fail_unsupported(const char *path, uint32_t type)
 static uint8_t *read_all(const char *path, size_t *size)
 {
     if (path == NULL || path[0] == '\0') {
-        rfp_fail(RFPERR_FILE_OPEN, "No file name given.");
+        rfp_fail(RFPERR_FILE_NOT_FOUND, "No file name given.");
         return NULL;
     }
     FILE *f = fopen(path, "rb");
     if (f == NULL) {
-        rfp_fail(RFPERR_FILE_OPEN, "Cannot open the file \"%s\".", path);
+        rfp_fail(RFPERR_FILE_NOT_FOUND, "Cannot open the file \"%s\".", path);
         return NULL;
     }
     size_t cap = 65536, n = 0, r;
@@ -446,7 +446,7 @@ static uint8_t *read_all(const char *path, size_t *size)
     fclose(f);
     if (buf == NULL || err) {
         free(buf);
-        rfp_fail(RFPERR_FILE_OPEN, "Cannot read the file \"%s\".", path);
+        rfp_fail(RFPERR_FILE_NOT_FOUND, "Cannot read the file \"%s\".", path);
         return NULL;
     }
     buf[n] = '\0';
@@ -552,12 +552,12 @@ static uint32_t parse_records(HexBuf *hb, const char *path, char *text, uint32_t
             if (type == FT_IHEX) {
                 size_t n = (len - 1) / 2;
                 if (s[0] != ':' || len < 11 || (len - 1) % 2 != 0 || n > sizeof rec || !hex_bytes(s + 1, rec, n) || n != (size_t)rec[0] + 5u)
-                    return rfp_fail(RFPERR_FILE_FORMAT, "Bad record in line %d of \"%s\".", line, path);
+                    return rfp_fail(RFPERR_BAD_FILE, "Bad record in line %d of \"%s\".", line, path);
                 uint8_t sum = 0;
                 for (size_t i = 0; i < n; i++)
                     sum += rec[i];
                 if (sum != 0)
-                    return rfp_fail(RFPERR_FILE_FORMAT, "Checksum error in line %d of \"%s\".", line, path);
+                    return rfp_fail(RFPERR_BAD_FILE, "Checksum error in line %d of \"%s\".", line, path);
                 uint32_t a16 = (uint32_t)rec[1] << 8 | rec[2];
                 switch (rec[3]) {
                 case 0:
@@ -569,29 +569,29 @@ static uint32_t parse_records(HexBuf *hb, const char *path, char *text, uint32_t
                 case 2:
                 case 4:
                     if (rec[0] != 2)
-                        return rfp_fail(RFPERR_FILE_FORMAT, "Bad record in line %d of \"%s\".", line, path);
+                        return rfp_fail(RFPERR_BAD_FILE, "Bad record in line %d of \"%s\".", line, path);
                     base = ((uint32_t)rec[4] << 8 | rec[5]) << (rec[3] == 2 ? 4 : 16);
                     break;
                 case 3:
                 case 5:
                     break;
                 default:
-                    return rfp_fail(RFPERR_FILE_FORMAT, "Unknown record type %02X in line %d of \"%s\".", rec[3], line, path);
+                    return rfp_fail(RFPERR_BAD_FILE, "Unknown record type %02X in line %d of \"%s\".", rec[3], line, path);
                 }
             } else {
                 size_t n = (len - 2) / 2;
                 int t = len > 1 ? s[1] - '0' : -1;
                 if (s[0] != 'S' || t < 0 || t > 9 || t == 4 || len < 4 || len % 2 != 0
                     || n > sizeof rec || !hex_bytes(s + 2, rec, n) || n != (size_t)rec[0] + 1u)
-                    return rfp_fail(RFPERR_FILE_FORMAT, "Bad record in line %d of \"%s\".", line, path);
+                    return rfp_fail(RFPERR_BAD_FILE, "Bad record in line %d of \"%s\".", line, path);
                 uint8_t sum = 0;
                 for (size_t i = 0; i < n - 1; i++)
                     sum += rec[i];
                 if ((uint8_t)(sum + rec[n - 1]) != 0xFF)
-                    return rfp_fail(RFPERR_FILE_FORMAT, "Checksum error in line %d of \"%s\".", line, path);
+                    return rfp_fail(RFPERR_BAD_FILE, "Checksum error in line %d of \"%s\".", line, path);
                 size_t alen = (t == 0 || t == 1 || t == 5 || t == 9) ? 2 : (t == 2 || t == 6 || t == 8) ? 3 : 4;
                 if (rec[0] < alen + 1)
-                    return rfp_fail(RFPERR_FILE_FORMAT, "Bad record in line %d of \"%s\".", line, path);
+                    return rfp_fail(RFPERR_BAD_FILE, "Bad record in line %d of \"%s\".", line, path);
                 if (t >= 1 && t <= 3) {
                     uint32_t a = 0;
                     for (size_t i = 0; i < alen; i++)
@@ -650,7 +650,7 @@ static uint8_t *read_key(const char *path, uint32_t *size)
     }
     if (n == 0) {
         free(buf);
-        rfp_fail(RFPERR_FILE_FORMAT, "The key file \"%s\" is empty.", path);
+        rfp_fail(RFPERR_BAD_FILE, "The key file \"%s\" is empty.", path);
         return NULL;
     }
     *size = (uint32_t)n;
@@ -680,7 +680,7 @@ uint32_t RFPHex_SetPassword(void *hex, const uint8_t *password, uint32_t flag)
 {
     (void)password; (void)flag;
     if (hb_from_handle(hex) == NULL)
-        return RFPERR_PARAM;
+        return RFPERR_INVALID_ARG;
     return rfp_ok();
 }
 
@@ -689,7 +689,7 @@ uint32_t RFPHex_LoadFileOffset(void *hex, const char *filename, uint32_t offset,
     (void)flag;
     HexBuf *hb = hb_from_handle(hex);
     if (hb == NULL)
-        return RFPERR_PARAM;
+        return RFPERR_INVALID_ARG;
     size_t n;
     uint8_t *buf = read_all(filename, &n);
     if (buf == NULL)
@@ -699,7 +699,7 @@ uint32_t RFPHex_LoadFileOffset(void *hex, const char *filename, uint32_t offset,
         type = type_by_extension(filename);
     HexBuf *work = hb_new();
     if (work == NULL)
-        code = rfp_fail(RFPERR_PARAM, "Out of memory.");
+        code = rfp_fail(RFPERR_INVALID_ARG, "Out of memory.");
     else if (is_encrypted_type(type))
         code = fail_unsupported(filename, type);
     else if (type == FT_RPI)
@@ -707,25 +707,25 @@ uint32_t RFPHex_LoadFileOffset(void *hex, const char *filename, uint32_t offset,
     else if (type == FT_IHEX || type == FT_SREC)
         code = parse_records(work, filename, (char *)buf, type);
     else
-        code = rfp_fail(RFPERR_FILE_FORMAT, "\"%s\" is neither an Intel HEX, a Motorola S-record nor an image (.rpi) file.", filename);
-    if (code == RFPERR_OK)
+        code = rfp_fail(RFPERR_BAD_FILE, "\"%s\" is neither an Intel HEX, a Motorola S-record nor an image (.rpi) file.", filename);
+    if (code == RFP_OK)
         hb_merge(hb, work, offset);
     hb_free(work);
     free(buf);
     return code;
 }
 
-/* Puts bytes at address; without FLAG_OVERWRITE no byte may already hold data. */
+/* Puts bytes at address; without RFLG_OVERWRITE no byte may already hold data. */
 static uint32_t put_bytes(HexBuf *hb, uint32_t address, const uint8_t *data, size_t size, uint32_t flag, const char *what)
 {
     if (size == 0)
         return rfp_ok();
     if (size - 1 > 0xFFFFFFFFu - address)
-        return rfp_fail(RFPERR_PARAM, "%s: the range at %08X (size %zu) passes the end of the address space.", what, address, size);
-    if (!(flag & FLAG_OVERWRITE))
+        return rfp_fail(RFPERR_INVALID_ARG, "%s: the range at %08X (size %zu) passes the end of the address space.", what, address, size);
+    if (!(flag & RFLG_OVERWRITE))
         for (size_t i = 0; i < size; i++)
             if (hb_get(hb, address + (uint32_t)i, NULL))
-                return rfp_fail(RFPERR_PARAM, "%s: address %08X already holds data.", what, address + (uint32_t)i);
+                return rfp_fail(RFPERR_INVALID_ARG, "%s: address %08X already holds data.", what, address + (uint32_t)i);
     for (size_t i = 0; i < size; i++)
         hb_put(hb, address + (uint32_t)i, data[i]);
     return rfp_ok();
@@ -735,7 +735,7 @@ uint32_t RFPHex_LoadBinary(void *hex, uint32_t offset, const char *filename, uin
 {
     HexBuf *hb = hb_from_handle(hex);
     if (hb == NULL)
-        return RFPERR_PARAM;
+        return RFPERR_INVALID_ARG;
     size_t n;
     uint8_t *buf = read_all(filename, &n);
     if (buf == NULL)
@@ -750,7 +750,7 @@ uint32_t RFPHex_LoadKey(void *hex, uint32_t opt_type, const char *filename, uint
     (void)flag;
     HexBuf *hb = hb_from_handle(hex);
     if (hb == NULL)
-        return RFPERR_PARAM;
+        return RFPERR_INVALID_ARG;
     uint32_t size;
     uint8_t *key = read_key(filename, &size);
     if (key == NULL)
@@ -764,12 +764,12 @@ uint32_t RFPHex_LoadUserKey(void *hex, uint32_t address, const char *filename, u
 {
     HexBuf *hb = hb_from_handle(hex);
     if (hb == NULL)
-        return RFPERR_PARAM;
+        return RFPERR_INVALID_ARG;
     uint32_t size;
     uint8_t *key = read_key(filename, &size);
     if (key == NULL)
         return RFP_GetLastError();
-    uint32_t code = put_bytes(hb, address, key, size, flag | FLAG_OVERWRITE, filename);
+    uint32_t code = put_bytes(hb, address, key, size, flag | RFLG_OVERWRITE, filename);
     free(key);
     return code;
 }
@@ -778,9 +778,9 @@ uint32_t RFPHex_SetData(void *hex, uint32_t address, uint32_t size, const uint8_
 {
     HexBuf *hb = hb_from_handle(hex);
     if (hb == NULL)
-        return RFPERR_PARAM;
+        return RFPERR_INVALID_ARG;
     if (data == NULL && size > 0)
-        return rfp_fail(RFPERR_PARAM, "SetData: no data given.");
+        return rfp_fail(RFPERR_INVALID_ARG, "SetData: no data given.");
     return put_bytes(hb, address, data, size, flag, "SetData");
 }
 
@@ -788,15 +788,15 @@ uint32_t RFPHex_GetData(void *hex, uint32_t address, uint32_t size, uint8_t *dat
 {
     HexBuf *hb = hb_from_handle(hex);
     if (hb == NULL)
-        return RFPERR_PARAM;
+        return RFPERR_INVALID_ARG;
     if (size == 0)
         return rfp_ok();
     if (data == NULL || size - 1 > 0xFFFFFFFFu - address)
-        return rfp_fail(RFPERR_PARAM, "GetData: bad range at %08X (size %u).", address, size);
+        return rfp_fail(RFPERR_INVALID_ARG, "GetData: bad range at %08X (size %u).", address, size);
     for (uint32_t i = 0; i < size; i++)
         if (!hb_get(hb, address + i, &data[i])) {
             if (!(flag & FLAG_SKIPVALID))
-                return rfp_fail(RFPERR_PARAM, "GetData: address %08X holds no data.", address + i);
+                return rfp_fail(RFPERR_INVALID_ARG, "GetData: address %08X holds no data.", address + i);
             data[i] = 0xFF;
         }
     return rfp_ok();
@@ -835,9 +835,9 @@ uint32_t RFPHex_SetOption(void *hex, uint32_t opt_type, uint32_t size, const uin
 {
     HexBuf *hb = hb_from_handle(hex);
     if (hb == NULL)
-        return RFPERR_PARAM;
+        return RFPERR_INVALID_ARG;
     if (data == NULL && size > 0)
-        return rfp_fail(RFPERR_PARAM, "SetOption: no data given for option 0x%X.", opt_type);
+        return rfp_fail(RFPERR_INVALID_ARG, "SetOption: no data given for option 0x%X.", opt_type);
     hb_set_option(hb, opt_type, data, size);
     return rfp_ok();
 }
@@ -857,13 +857,13 @@ uint32_t RFPHex_GetOption(void *hex, uint32_t opt_type, uint32_t size, uint8_t *
 {
     HexBuf *hb = hb_from_handle(hex);
     if (hb == NULL)
-        return RFPERR_PARAM;
+        return RFPERR_INVALID_ARG;
     uint32_t have;
     const uint8_t *opt = hb_get_option(hb, opt_type, &have);
     if (opt == NULL)
-        return rfp_fail(RFPERR_PARAM, "The option 0x%X is not set.", opt_type);
+        return rfp_fail(RFPERR_INVALID_ARG, "The option 0x%X is not set.", opt_type);
     if (data == NULL && size > 0)
-        return rfp_fail(RFPERR_PARAM, "GetOption: no buffer given.");
+        return rfp_fail(RFPERR_INVALID_ARG, "GetOption: no buffer given.");
     if (size > 0) {
         memset(data, 0, size);
         memcpy(data, opt, size < have ? size : have);
@@ -913,7 +913,7 @@ static uint32_t save_text(const HexBuf *hb, const char *path, uint32_t type)
     size_t alen = (size_t)stype + 1;
     FILE *f = fopen(path, "w");
     if (f == NULL)
-        return rfp_fail(RFPERR_FILE_OPEN, "Cannot create the file \"%s\".", path);
+        return rfp_fail(RFPERR_FILE_NOT_FOUND, "Cannot create the file \"%s\".", path);
     if (type == FT_SREC)
         srec_line(f, 0, 2, 0, NULL, 0);
     uint32_t upper = 0;
@@ -950,7 +950,7 @@ static uint32_t save_text(const HexBuf *hb, const char *path, uint32_t type)
     else
         srec_line(f, 10 - stype, alen, 0, NULL, 0);
     if (ferror(f) | fclose(f))
-        return rfp_fail(RFPERR_FILE_OPEN, "Cannot write the file \"%s\".", path);
+        return rfp_fail(RFPERR_FILE_NOT_FOUND, "Cannot write the file \"%s\".", path);
     return rfp_ok();
 }
 
@@ -960,16 +960,16 @@ uint32_t RFPHex_SaveFile(void *hex, const char *filename, uint32_t file_type, ui
     (void)flag;
     HexBuf *hb = hb_from_handle(hex);
     if (hb == NULL)
-        return RFPERR_PARAM;
+        return RFPERR_INVALID_ARG;
     if (filename == NULL || filename[0] == '\0')
-        return rfp_fail(RFPERR_FILE_OPEN, "No file name given.");
+        return rfp_fail(RFPERR_FILE_NOT_FOUND, "No file name given.");
     if (file_type == FT_IHEX || file_type == FT_SREC)
         return save_text(hb, filename, file_type);
     if (file_type == FT_RPI)
         return hb_save_rpi(hb, filename);
     if (is_encrypted_type(file_type))
         return fail_unsupported(filename, file_type);
-    return rfp_fail(RFPERR_PARAM, "SaveFile: unsupported file type 0x%X.", file_type);
+    return rfp_fail(RFPERR_INVALID_ARG, "SaveFile: unsupported file type 0x%X.", file_type);
 }
 
 /* The range [address, address + size - 1] as raw bytes; bytes without data are written as 0xFF. */
@@ -978,14 +978,14 @@ uint32_t RFPHex_SaveBinary(void *hex, const char *filename, uint32_t address, ui
     (void)flag;
     HexBuf *hb = hb_from_handle(hex);
     if (hb == NULL)
-        return RFPERR_PARAM;
+        return RFPERR_INVALID_ARG;
     if (size == 0 || size - 1 > 0xFFFFFFFFu - address)
-        return rfp_fail(RFPERR_PARAM, "SaveBinary: bad range at %08X (size %u).", address, size);
+        return rfp_fail(RFPERR_INVALID_ARG, "SaveBinary: bad range at %08X (size %u).", address, size);
     if (filename == NULL || filename[0] == '\0')
-        return rfp_fail(RFPERR_FILE_OPEN, "No file name given.");
+        return rfp_fail(RFPERR_FILE_NOT_FOUND, "No file name given.");
     FILE *f = fopen(filename, "wb");
     if (f == NULL)
-        return rfp_fail(RFPERR_FILE_OPEN, "Cannot create the file \"%s\".", filename);
+        return rfp_fail(RFPERR_FILE_NOT_FOUND, "Cannot create the file \"%s\".", filename);
     uint8_t chunk[4096];
     for (uint32_t done = 0; done < size;) {
         uint32_t n = size - done < sizeof chunk ? size - done : (uint32_t)sizeof chunk;
@@ -996,6 +996,6 @@ uint32_t RFPHex_SaveBinary(void *hex, const char *filename, uint32_t address, ui
         done += n;
     }
     if (ferror(f) | fclose(f))
-        return rfp_fail(RFPERR_FILE_OPEN, "Cannot write the file \"%s\".", filename);
+        return rfp_fail(RFPERR_FILE_NOT_FOUND, "Cannot write the file \"%s\".", filename);
     return rfp_ok();
 }

@@ -20,20 +20,20 @@
 
 /* ---- error.c ---------------------------------------------------------------------------- */
 /* Error codes: the numbers of the library's error table (ErrorCodeRFP in RFPV3's RFPLib.cs). */
-#define RFPERR_OK              0x00000000u
-#define RFPERR_CANCEL          0xE3000001u  /* aborted by the information callback */
-#define RFPERR_FILE_OPEN       0xE3000002u  /* a file cannot be opened or read */
-#define RFPERR_FILE_FORMAT     0xE3000008u  /* a bad record, checksum or container */
-#define RFPERR_FILE_UNSUPPORT  0xE3000007u  /* an encrypted or secure file type */
-#define RFPERR_PARAM           0xE2000001u  /* a bad argument (handle 0, size, option type) */
-#define RFPERR_AREA_OVER       0xE3000109u  /* data lies outside every area of the device */
-#define RFPERR_NO_TOOL         0xE3000201u  /* the requested tool is not found */
-#define RFPERR_NOT_CONNECTED   0xE2000106u  /* no device connection */
-#define RFPERR_NOT_SUPPORTED   0xE1000003u  /* the device family has no such command */
-#define RFPERR_WRITE           0xE1000011u  /* writing onto memory that is not erased */
-#define RFPERR_VERIFY          0xE300010Au  /* verify found different data */
-#define RFPERR_ADDRESS         0xE1000008u  /* an address outside the memory map */
-#define RFPERR_AUTH            0xE1000007u  /* ID code / password authentication failed */
+#define RFP_OK                     0x00000000u
+#define RFPERR_CANCEL              0xE3000001u  /* aborted by the information callback */
+#define RFPERR_FILE_NOT_FOUND      0xE3000002u  /* a file cannot be opened or read */
+#define RFPERR_BAD_FILE            0xE3000008u  /* a bad record, checksum or container */
+#define RFPERR_UNSUPPORTED_FILE    0xE3000007u  /* an encrypted or secure file type */
+#define RFPERR_INVALID_ARG         0xE2000001u  /* a bad argument (handle 0, size, option type) */
+#define RFPERR_AREA_OVER           0xE3000109u  /* data lies outside every area of the device */
+#define RFPERR_COMM_NOT_FOUND      0xE3000201u  /* the requested tool is not found */
+#define RFPERR_ILLEGAL_CALL        0xE2000106u  /* no device connection */
+#define RFPERR_DEV_NOT_SUPPORTED   0xE1000003u  /* the device family has no such command */
+#define RFPERR_DEV_WRITE           0xE1000011u  /* writing onto memory that is not erased */
+#define RFPERR_COMPARE             0xE300010Au  /* verify found different data */
+#define RFPERR_DEV_ADDRESS         0xE1000008u  /* an address outside the memory map */
+#define RFPERR_DEV_AUTHENTICATION  0xE1000007u  /* ID code / password authentication failed */
 
 /* Records a failure (printf-style English text) and returns the code, so that a function can
  * end with `return rfp_fail(CODE, "...")`. */
