@@ -1908,12 +1908,12 @@ namespace RFPV3
                     areaNew.Size = areaInfo[index].size;
                     // Attribute bits used here: 0x4 lockbit, 0x8 OTP, and 0x2 blocks numbered from
                     // the top of the area.
-                    areaNew.SupportLockbit = (areaInfo[index].attribute & 0x00000004) != 0;
+                    areaNew.SupportLockbit = (areaInfo[index].attribute & TypeCodeRFP.MATTR_LOCKBIT) != 0;
                     if (areaNew.SupportLockbit)
                     {
                         ProjectData.Instance.DeviceInfo.SupportLockbit = true;
                     }
-                    areaNew.SupportOTP = (areaInfo[index].attribute & 0x00000008) != 0;
+                    areaNew.SupportOTP = (areaInfo[index].attribute & TypeCodeRFP.MATTR_OTP) != 0;
                     if (areaNew.SupportOTP)
                     {
                         ProjectData.Instance.DeviceInfo.SupportOTP = true;
@@ -1952,7 +1952,7 @@ namespace RFPV3
                             blockNew.AreaType = areaNew.AreaType;
                             blockNew.Num = blockNum;
                             blockNew.Name = "Block" + blockNum.ToString();
-                            if ((areaInfo[index].attribute & 0x00000002) != 0)
+                            if ((areaInfo[index].attribute & TypeCodeRFP.MATTR_DESCORDER) != 0)
                             {
                                 // Counted from the top. In the example above, block 0 starts at
                                 // 0xE000 and block 7 at 0x0.
@@ -2010,15 +2010,15 @@ namespace RFPV3
             uint api_result = 0;
             if (TempData.Instance.SaveFileType == Constants.ReadType.IntelHex)
             {
-                api_result = API.Instance.SaveFile(TempData.Instance.SaveFileName, RfpFileType.IHEX, 512);
+                api_result = API.Instance.SaveFile(TempData.Instance.SaveFileName, RfpFileType.IHEX, TypeCodeRFP.RFLG_OVERWRITE);
             }
             else if (TempData.Instance.SaveFileType == Constants.ReadType.SRecord)
             {
-                api_result = API.Instance.SaveFile(TempData.Instance.SaveFileName, RfpFileType.SREC, 512);
+                api_result = API.Instance.SaveFile(TempData.Instance.SaveFileName, RfpFileType.SREC, TypeCodeRFP.RFLG_OVERWRITE);
             }
             else if (TempData.Instance.SaveFileType == Constants.ReadType.Binary)
             {
-                api_result = API.Instance.SaveBinary(TempData.Instance.SaveFileName, startAddr, sumSize, 512);
+                api_result = API.Instance.SaveBinary(TempData.Instance.SaveFileName, startAddr, sumSize, TypeCodeRFP.RFLG_OVERWRITE);
             }
             else if (TempData.Instance.SaveFileType == Constants.ReadType.Show)
             {
@@ -2156,7 +2156,7 @@ namespace RFPV3
                                          index, out addr, out count, out data, out code)
                          && (count > 0))
                     {
-                        uint flagval = ProjectData.Instance.UniqueCodeTab.Overwrite ? (uint)RfpModifyFlag.RFP_MODIFY_ZERO : (uint)0;
+                        uint flagval = ProjectData.Instance.UniqueCodeTab.Overwrite ? (uint)RfpModifyFlag.RFP_MODIFY_ZERO : 0;
                         api_result = API.Instance.SetData(addr, count, data, flagval);
                         if (api_result == 0)
                         {
@@ -2404,7 +2404,7 @@ namespace RFPV3
             }
             if (func == 0)
             {
-                func = API.Instance.SaveFile(filePath, RfpFileType.RPI, 512);
+                func = API.Instance.SaveFile(filePath, RfpFileType.RPI, TypeCodeRFP.RFLG_OVERWRITE);
             }
             API.Instance.DeleteHex();
             return func == 0;
@@ -2511,8 +2511,8 @@ namespace RFPV3
                 // At most 256 loaders are listed. The count returned is used as is, so it must not
                 // exceed 256.
                 RFP_ExternalLoaderInfo[] loaderInfo = new RFP_ExternalLoaderInfo[256];
-                uint num = API.Instance.GetExternalLoaderList(256u, loaderInfo);
-                for (uint i = 0; i < num; ++i)
+                uint count = API.Instance.GetExternalLoaderList(256u, loaderInfo);
+                for (uint i = 0; i < count; ++i)
                 {
                     loaderInfos.Add(loaderInfo[i]);
                 }
