@@ -18,9 +18,9 @@ namespace RFPV3
             int i = 0;
             // The cast to uint requires an enum whose underlying type is uint; any other type
             // throws here.
-            foreach (uint num in values)
+            foreach (uint value in values)
             {
-                items[i] = new KeyValuePair<uint, string>(num, rm.GetString(Enum.GetName(enumType, num)));
+                items[i] = new KeyValuePair<uint, string>(value, rm.GetString(Enum.GetName(enumType, value)));
                 i++;
             }
 

@@ -1131,7 +1131,7 @@ namespace RFPV3
             else
             {
                 // Without a ListOPBT element, the list is filled with 16 entries of uint.MaxValue.
-                for (int i = 0; i < 16; i++)
+                for (int i = 0; i < Constants.MAX_OPTION_BYTE_ARRAY; i++)
                 {
                     ProjectData.Instance.DeviceOptionTab.ListOPBT.Add(uint.MaxValue);
                 }
