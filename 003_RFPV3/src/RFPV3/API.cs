@@ -535,10 +535,9 @@ namespace RFPV3
 
         public virtual uint HasAreaData(uint area)
         {
-            uint ret = RFP_HasAreaData(_flash, _hex, area);
             // The result is returned without being recorded in ErrorMsgList. GetCommList,
             // GetExternalLoaderList and GetOptionSize behave the same way.
-            return ret;
+            return RFP_HasAreaData(_flash, _hex, area);
         }
 
         public virtual uint HexChecksum(uint sum_type, uint area, ref uint hex_sum)
